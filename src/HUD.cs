@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// An empty component with no behaviour.
+/// </summary>
+public class HUD : MonoBehaviour
+{
+}

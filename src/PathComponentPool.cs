@@ -1,0 +1,7 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Pool specialised for path blocks.
+/// </summary>
+public class PathComponentPool : ComponentPool<PathComponent> {}

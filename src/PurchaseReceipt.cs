@@ -1,0 +1,4 @@
+class PurchaseReceipt
+{
+	public string ItemId;
+}

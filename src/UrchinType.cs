@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum UrchinType
+{
+	Static,
+	Hanging,
+	Thrown,
+	ThrownGround,
+	Count
+}
