@@ -2,21 +2,6 @@ using UnityEngine;
 using LitJson;
 
 /// <summary>
-/// Pairs a relative speed with the acceleration to use from that speed on.
-/// </summary>
-public class AccelerationValues
-{
-	public float	RelativeSpeed;
-	public float	Acceleration;
-	
-	public AccelerationValues(float pRelativeSpeed, float pAcceleration)
-	{
-		RelativeSpeed	= pRelativeSpeed;
-		Acceleration	= pAcceleration;
-	}
-}
-
-/// <summary>
 /// Main character movement and scoring tuning.
 /// </summary>
 public class ChaseBelnonoMC_Data : AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>

@@ -1,0 +1,102 @@
+// The host's part: starts the game the way the engine would, then reads a player's commands from
+// standard input, one a line, until the input ends or the game quits.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+public static class Program
+{
+	// The boot scene the game starts in.
+	public const string kFirstScene = "DevSplash";
+
+	public static void Main()
+	{
+		Start();
+		Run( Console.In, Console.Out );
+	}
+
+	public static void Start()
+	{
+		Host.Reset();
+		Host.LoadScene( kFirstScene );
+		Host.Step();
+	}
+
+	public static void Run( TextReader input, TextWriter output )
+	{
+		string lz_Line;
+		while ( !Host.QuitRequested && ( lz_Line = input.ReadLine() ) != null )
+		{
+			string[] lk_Words = lz_Line.Split( new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries );
+			if ( lk_Words.Length == 0 )
+			{
+				continue;
+			}
+			try
+			{
+				Execute( lk_Words, output );
+			}
+			catch ( Exception e ) when ( e is FormatException || e is IndexOutOfRangeException || e is ArgumentException )
+			{
+				output.WriteLine( "? " + lz_Line );
+			}
+		}
+	}
+
+	private static void Execute( string[] words, TextWriter output )
+	{
+		switch ( words[0] )
+		{
+			case "step":
+				Host.Step( words.Length > 1 ? int.Parse( words[1] ) : 1 );
+				break;
+			case "send":
+				GameObject lo_Target = GameObject.Find( words[1] );
+				if ( lo_Target == null )
+				{
+					output.WriteLine( "no object " + words[1] );
+				}
+				else
+				{
+					lo_Target.SendMessage( words[2], words.Length > 3 ? string.Join( " ", words.Skip( 3 ) ) : null );
+				}
+				break;
+			case "tap":
+				Host.Tap( new Vector2( Number( words[1] ), Number( words[2] ) ) );
+				break;
+			case "swipe":
+				Host.Swipe( new Vector2( Number( words[1] ), Number( words[2] ) ), new Vector2( Number( words[3] ), Number( words[4] ) ), words.Length > 5 ? int.Parse( words[5] ) : 5 );
+				break;
+			case "key":
+				Host.PressKey( (KeyCode)Enum.Parse( typeof( KeyCode ), words[1], true ) );
+				break;
+			case "tilt":
+				Host.Tilt( new Vector3( Number( words[1] ), Number( words[2] ), Number( words[3] ) ) );
+				break;
+			case "show":
+				Show( output );
+				break;
+			case "quit":
+				Application.Quit();
+				break;
+			default:
+				output.WriteLine( "? " + string.Join( " ", words ) );
+				break;
+		}
+	}
+
+	// What is on screen: the scene, the time, and the active objects at the top of the scene.
+	private static void Show( TextWriter output )
+	{
+		output.WriteLine( "scene: " + Application.loadedLevelName );
+		output.WriteLine( "time: " + Time.time.ToString( "0.00", CultureInfo.InvariantCulture ) );
+		output.WriteLine( "objects: " + string.Join( ", ", Host.ActiveRootObjects().Select( o => o.name ) ) );
+	}
+
+	private static float Number( string word )
+	{
+		return float.Parse( word, CultureInfo.InvariantCulture );
+	}
+}
