@@ -280,9 +280,9 @@ namespace UnityEngine
 			{
 				foreach ( Component lo_Component in lo_GameObject.m_Components.ToArray() )
 				{
-					if ( lo_Component is MonoBehaviour && lo_GameObject.activeInHierarchy )
+					if ( lo_Component is MonoBehaviour )
 					{
-						Host.Deactivate( (MonoBehaviour)lo_Component );
+						Host.Disable( (MonoBehaviour)lo_Component );
 					}
 				}
 			}
@@ -302,7 +302,7 @@ namespace UnityEngine
 			{
 				m_Transform.parent.m_Children.Remove( m_Transform );
 			}
-			Host.Unregister( lk_All );
+			Host.Unregister();
 		}
 	}
 }

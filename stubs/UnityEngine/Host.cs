@@ -38,7 +38,7 @@ namespace UnityEngine
 		private static readonly List<Object> s_DestroyQueue = new List<Object>();
 		private static readonly Dictionary<string, Object> s_LoadedAssets = new Dictionary<string, Object>();
 		private static readonly Queue<InputFrame> s_Input = new Queue<InputFrame>();
-		private static readonly Dictionary<string, MethodInfo> s_Messages = new Dictionary<string, MethodInfo>();
+		private static readonly Dictionary<(Type, string, bool), MethodInfo> s_Messages = new Dictionary<(Type, string, bool), MethodInfo>();
 		private static int s_DeferDepth;
 		private static int s_AssetDepth;
 		private static string s_PendingLevel;
@@ -272,7 +272,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void Unregister( List<GameObject> gameObjects )
+		internal static void Unregister()
 		{
 			s_Objects.RemoveAll( o => o.m_Destroyed );
 			s_Behaviours.RemoveAll( b => b.m_Destroyed );
@@ -466,9 +466,9 @@ namespace UnityEngine
 
 		private static MethodInfo FindMessage( Type type, string name, bool hasArgument )
 		{
-			string lz_Key = type.FullName + ":" + name + ":" + hasArgument;
+			(Type, string, bool) lk_Key = ( type, name, hasArgument );
 			MethodInfo lo_Found;
-			if ( s_Messages.TryGetValue( lz_Key, out lo_Found ) )
+			if ( s_Messages.TryGetValue( lk_Key, out lo_Found ) )
 			{
 				return lo_Found;
 			}
@@ -487,7 +487,7 @@ namespace UnityEngine
 					}
 				}
 			}
-			s_Messages[lz_Key] = lo_Found;
+			s_Messages[lk_Key] = lo_Found;
 			return lo_Found;
 		}
 

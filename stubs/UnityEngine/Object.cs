@@ -85,7 +85,7 @@ namespace UnityEngine
 
 		public static void DontDestroyOnLoad( Object target )
 		{
-			GameObject lo_GameObject = target as GameObject ?? ( target is Component ? ( (Component)target ).gameObject : null );
+			GameObject lo_GameObject = GameObjectOf( target );
 			if ( lo_GameObject != null )
 			{
 				lo_GameObject.transform.root.gameObject.m_DontDestroyOnLoad = true;
@@ -107,6 +107,12 @@ namespace UnityEngine
 				}
 			}
 			return null;
+		}
+
+		// The GameObject itself, or the one a component is on; null for other objects.
+		private static GameObject GameObjectOf( Object obj )
+		{
+			return obj as GameObject ?? ( obj is Component ? ( (Component)obj ).gameObject : null );
 		}
 
 		internal static void DestroyNow( Object obj )
@@ -142,7 +148,7 @@ namespace UnityEngine
 				throw new ArgumentException( "The Object you want to instantiate is null." );
 			}
 
-			GameObject lo_Source = original as GameObject ?? ( original is Component ? ( (Component)original ).gameObject : null );
+			GameObject lo_Source = GameObjectOf( original );
 			if ( lo_Source == null )
 			{
 				Object lo_Copy = (Object)Activator.CreateInstance( original.GetType(), true );
@@ -169,7 +175,6 @@ namespace UnityEngine
 				lo_Clone.name = lo_Source.name + "(Clone)";
 				lo_Clone.transform.localPosition = position ?? lo_Source.transform.position;
 				lo_Clone.transform.localRotation = rotation ?? lo_Source.transform.rotation;
-				lo_Clone.transform.localScale = lo_Source.transform.localScale;
 			}
 			finally
 			{
