@@ -83,6 +83,7 @@ namespace UnityEngine
 		public static void Quit()
 		{
 			Host.QuitRequested = true;
+			Host.SendToAll( "OnApplicationQuit", null, false );
 		}
 
 		internal static void Reset()

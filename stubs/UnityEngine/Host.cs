@@ -83,6 +83,7 @@ namespace UnityEngine
 			Input.Reset();
 			SetScreen( 1136, 640 );
 			Random.Reset( 0 );
+			Physics.Reset();
 			PlayerPrefs.Reset();
 			Application.Reset();
 		}
@@ -147,11 +148,16 @@ namespace UnityEngine
 		// The device sends the game to the background (true) or back (false).
 		public static void Pause( bool paused )
 		{
+			SendToAll( "OnApplicationPause", paused, true );
+		}
+
+		internal static void SendToAll( string message, object argument, bool hasArgument )
+		{
 			foreach ( MonoBehaviour lo_Behaviour in s_Behaviours.ToArray() )
 			{
 				if ( IsRunning( lo_Behaviour ) )
 				{
-					CallMessage( lo_Behaviour, "OnApplicationPause", paused, true );
+					CallMessage( lo_Behaviour, message, argument, hasArgument );
 				}
 			}
 		}

@@ -1,0 +1,77 @@
+using UnityEngine;
+
+/// <summary>
+/// A hitbox of a Sellaria_GameObject: sits on an object with a Collider, under its owner, and hands
+/// the trigger messages it gets to the owner.
+/// </summary>
+public class Sellaria_Collider : MonoBehaviour
+{
+	private Collider mo_Collider;
+	private Sellaria_GameObject mo_Owner;
+
+	void Awake()
+	{
+		mo_Collider = GetComponent<Collider>();
+		mo_Owner = GetComponentFromCollider<Sellaria_GameObject>( mo_Collider );
+	}
+
+	public Collider GetCollider()
+	{
+		return mo_Collider;
+	}
+
+	/// <summary>
+	/// The layers that this hitbox's layer collides with.
+	/// </summary>
+	public int CollisionMask
+	{
+		get
+		{
+			int li_Mask = 0;
+			for ( int i = 0; i < 32; ++i )
+			{
+				if ( !Physics.GetIgnoreLayerCollision( gameObject.layer, i ) )
+				{
+					li_Mask |= 1 << i;
+				}
+			}
+			return li_Mask;
+		}
+	}
+
+	public void IgnoreCollider( Collider ao_Collider )
+	{
+		Physics.IgnoreCollision( mo_Collider, ao_Collider );
+	}
+
+	public void IgnoreCollider( Sellaria_Collider ao_Collider )
+	{
+		IgnoreCollider( ao_Collider.GetCollider() );
+	}
+
+	void OnTriggerEnter( Collider ao_Other )
+	{
+		mo_Owner.HandleOnTriggerEnter( mo_Collider, ao_Other );
+	}
+
+	void OnTriggerStay( Collider ao_Other )
+	{
+		mo_Owner.HandleOnTriggerStay( mo_Collider, ao_Other );
+	}
+
+	/// <summary>
+	/// The T on the collider's object or the nearest of its parents (the owner of a hitbox), or null.
+	/// </summary>
+	public static T GetComponentFromCollider<T>( Collider ao_Collider ) where T : Component
+	{
+		for ( Transform lo_Transform = ao_Collider.transform; lo_Transform != null; lo_Transform = lo_Transform.parent )
+		{
+			T lo_Component = lo_Transform.GetComponent<T>();
+			if ( lo_Component != null )
+			{
+				return lo_Component;
+			}
+		}
+		return null;
+	}
+}
