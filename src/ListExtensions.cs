@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UnityEngine;
 
 namespace ListExtension
 {
@@ -24,11 +23,7 @@ namespace ListExtension
 		/// </summary>
 		public static T RandomElement<T>( this List<T> ak_List )
 		{
-			if ( ak_List.Count == 0 )
-			{
-				return default( T );
-			}
-			return ak_List[Random.Range( 0, ak_List.Count )];
+			return Tools.GetRandomElementFromList( ak_List );
 		}
 
 		/// <summary>

@@ -269,20 +269,12 @@ namespace UnityEngine
 				Debug.LogError( "Layer numbers must be between 0 and 31." );
 				return;
 			}
-			(int, int) lk_Pair = ( Mathf.Min( layer1, layer2 ), Mathf.Max( layer1, layer2 ) );
-			if ( ignore )
-			{
-				s_IgnoredLayers.Add( lk_Pair );
-			}
-			else
-			{
-				s_IgnoredLayers.Remove( lk_Pair );
-			}
+			SetIgnored( s_IgnoredLayers, Pair( layer1, layer2 ), ignore );
 		}
 
 		public static bool GetIgnoreLayerCollision( int layer1, int layer2 )
 		{
-			return s_IgnoredLayers.Contains( ( Mathf.Min( layer1, layer2 ), Mathf.Max( layer1, layer2 ) ) );
+			return s_IgnoredLayers.Contains( Pair( layer1, layer2 ) );
 		}
 
 		public static void IgnoreCollision( Collider collider1, Collider collider2, bool ignore = true )
@@ -292,20 +284,7 @@ namespace UnityEngine
 				Debug.LogError( "Ignore collision failed. Both colliders need to be valid." );
 				return;
 			}
-			(int, int) lk_Pair = ColliderPair( collider1, collider2 );
-			if ( ignore )
-			{
-				s_IgnoredColliders.Add( lk_Pair );
-			}
-			else
-			{
-				s_IgnoredColliders.Remove( lk_Pair );
-			}
-		}
-
-		internal static bool IsCollisionIgnored( Collider collider1, Collider collider2 )
-		{
-			return s_IgnoredColliders.Contains( ColliderPair( collider1, collider2 ) );
+			SetIgnored( s_IgnoredColliders, Pair( collider1.GetInstanceID(), collider2.GetInstanceID() ), ignore );
 		}
 
 		internal static void Reset()
@@ -314,11 +293,22 @@ namespace UnityEngine
 			s_IgnoredColliders.Clear();
 		}
 
-		private static (int, int) ColliderPair( Collider collider1, Collider collider2 )
+		// The two numbers, smaller first.
+		private static (int, int) Pair( int first, int second )
 		{
-			int li_First = collider1.GetInstanceID();
-			int li_Second = collider2.GetInstanceID();
-			return ( Mathf.Min( li_First, li_Second ), Mathf.Max( li_First, li_Second ) );
+			return ( Mathf.Min( first, second ), Mathf.Max( first, second ) );
+		}
+
+		private static void SetIgnored( HashSet<(int, int)> pairs, (int, int) pair, bool ignore )
+		{
+			if ( ignore )
+			{
+				pairs.Add( pair );
+			}
+			else
+			{
+				pairs.Remove( pair );
+			}
 		}
 
 		// The enabled colliders on active objects whose layer is in the mask.
