@@ -67,7 +67,7 @@ class BuildConfig_Data
         // if the file hasn't been loaded, attempt to get from assets
         if (jsonData == null)
         {
-            var textAsset = Resources.Load("Config/buildconfigs.json", typeof(TextAsset)) as TextAsset;
+            var textAsset = Resources.Load("Config/buildconfigs", typeof(TextAsset)) as TextAsset;
 
             if (textAsset)
             {

@@ -1188,7 +1188,7 @@ public class ChaseBelnonoGameManager : GameManager
 
 		if (ManagerSingleton<GameManager>.Instance.IsTutorialLevel == false)
 		{
-			GameData.Instance.AddScore(GameData.Instance.CurrentRunData.DistanceScore);
+			GameData.Instance.AddScore((long)GameData.Instance.CurrentRunData.DistanceScore);
 			GameData.Instance.AddScore(GameData.Instance.CurrentRunData.CoinScore);
 			GameData.Instance.AddScore(GameData.Instance.CurrentRunData.DifficultyBonus);
 			GameData.Instance.AddScore(GameData.Instance.CurrentRunData.TimeBonus);

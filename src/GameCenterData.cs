@@ -59,6 +59,7 @@ public class GameCenterData : ScriptableObject
 		ScareFrosh=20,
 		Scare220=21,
 		Scare330=22,
+		Squishiepalooza=23,
     }
     public enum LeaderboardType
     {

@@ -44,6 +44,13 @@ public class GameCenterService : UnityService< GameCenterService >
 	{
 		_gameCenterData = Resources.Load("Services/GameCenterData") as GameCenterData;
 		useReleaseIDs = BuildConfig_Data.Instance.UseReleaseGameCenterIDs;
+
+		GameCenterManager.achievementsLoaded += OnAchievementsLoadedCallback;
+		GameCenterManager.loadAchievementsFailed += OnAchievementsFailedCallback;
+		GameCenterManager.leaderboardsLoaded += OnLeaderboardsLoadedCallback;
+		GameCenterManager.loadLeaderboardsFailed += OnLeaderboardsFailedCallback;
+		GameCenterManager.scoresLoaded += OnScoresLoadedCallback;
+		GameCenterManager.retrieveScoresFailed += OnScoresFailedCallback;
 	}
 	
 	
@@ -77,10 +84,12 @@ public class GameCenterService : UnityService< GameCenterService >
 	
 	public void AuthenticatePlayer()
 	{
+		GameCenterBinding.authenticateLocalPlayer();
 	}
 	
 	public void ShowAchievementsScreen()
 	{
+		GameCenterBinding.showAchievements();
 	}
 	
 	// Update is called once per frame
@@ -90,7 +99,7 @@ public class GameCenterService : UnityService< GameCenterService >
 		// seconds once logged in.
 		if (Time.time > _nextPlayerChangedCheck)
 		{
-			string newID = _playerID;
+			string newID = GameCenterBinding.playerIdentifier();
 			if (newID != _playerID)
 			{
 				string oldID = _playerID;
@@ -152,6 +161,7 @@ public class GameCenterService : UnityService< GameCenterService >
 		{
 			// float.MaxValue stops further requests until a callback sets a new time.
 			_askLeaderboardsTime = float.MaxValue;
+			GameCenterBinding.retrieveScoresForPlayer(_leaderboards[_askNextScore].leaderboardId);
 		}
 	}
 	
@@ -170,7 +180,7 @@ public class GameCenterService : UnityService< GameCenterService >
 			}
 		}
 
-		// Needs _scores to already exist; it is never created here.
+		// _scores is created when the leaderboards load.
 		_scores.Add(localMaxScore);
 				
 		_askNextScore++;
@@ -198,6 +208,10 @@ public class GameCenterService : UnityService< GameCenterService >
 	{
 		if (IsLogged)
 		{
+			foreach (KeyValuePair<string, long> score in _scoresToPost)
+			{
+				GameCenterBinding.reportScore(score.Value, score.Key);
+			}
 			// Clear the queued scores
 			_scoresToPost.Clear();
 		}
@@ -234,15 +248,19 @@ public class GameCenterService : UnityService< GameCenterService >
 
 	void UpdateLeaderboards()
 	{
-		if (Time.time > _askLeaderboardsTime)
+		if (_leaderboards == null && Time.time > _askLeaderboardsTime)
 		{
 			_askLeaderboardsTime = float.MaxValue;
+			GameCenterBinding.loadLeaderboardTitles();
 		}
 	}
 
 	void OnLeaderboardsLoadedCallback(List<GameCenterLeaderboard> leaderboards)
 	{
 		_leaderboards = leaderboards;
+		_scores = new List<GameCenterScore>();
+		_askNextScore = 0;
+		_askLeaderboardsTime = Time.time;
 		
 		// Send callback
 		if (OnLeaderboardsLoaded != null)
@@ -303,6 +321,7 @@ public class GameCenterService : UnityService< GameCenterService >
 		if (Time.time > _askAchievementsTime)
 		{
 			_askAchievementsTime = float.MaxValue;
+			GameCenterBinding.getAchievements();
 		}
 	}
 	
@@ -310,6 +329,10 @@ public class GameCenterService : UnityService< GameCenterService >
 	{
 		if (IsLogged)
 		{
+			foreach (KeyValuePair<string, float> achievement in _achievementsToPost)
+			{
+				GameCenterBinding.reportAchievement(achievement.Key, achievement.Value * 100.0f);
+			}
 			// Clear the queued achievements
 			_achievementsToPost.Clear();
 		}

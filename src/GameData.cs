@@ -511,7 +511,7 @@ public class GameData
         // Duplicates still report the achievement counters but do not add again.
         if (CurrentRunData.ScareCardWon >= ScareCard.NONE)
         {
-            CurrentRunData.ScareCardWon = (ScareCard)UnityEngine.Random.Range(0, (int)ScareCard.NONE);
+            CurrentRunData.ScareCardWon = (ScareCard)UnityEngine.Random.Range(0, (int)ScareCard.COUNT);
             if (CurrentPlayerData.UnlockedScareCards.Contains(CurrentRunData.ScareCardWon) == false)
             {
                 CurrentPlayerData.UnlockedScareCards.Add(CurrentRunData.ScareCardWon);
@@ -564,9 +564,9 @@ public class GameData
 
     public void AddScore(long score)
     {
-        // The old level is computed from the score before it is added, so a level-up triggers the
-        // reports below exactly once.
-        int oldLevel = GameManager.GetLevelByCumulativeScore(GetCurrentCharacterLevelProgression().CumulativeScore);
+        // The old level is computed from the score before it is added and capped as RefreshLevel
+        // caps it, so a level-up triggers the reports below exactly once.
+        int oldLevel = Mathf.Min(GameManager.kMaxPlayerLevel, GameManager.GetLevelByCumulativeScore(GetCurrentCharacterLevelProgression().CumulativeScore));
         GetCurrentCharacterLevelProgression().CumulativeScore += score;
         RefreshLevel();
         int newLevel = GetCurrentCharacterLevelProgression().Level;

@@ -40,15 +40,14 @@ public class GameSettings_Data : AssetBundleJSONDataLoader<GameSettings_Data>
 		CharacterUnlockLevel[(int)GameManager.Characters.Mike]			            = 0;
 		// Levels become 0-based: unlock at level 6 is stored as 5.
 		CharacterUnlockLevel[(int)GameManager.Characters.Sulley]		            = UnlockCharacterLevel_Sulley - 1;
-		// Kermit and Calvin slots read the Squishie and Don fields; the Art values are never
-		// copied into a list.
-		CharacterUnlockLevel[(int)GameManager.Characters.Kermit]		            = UnlockCharacterLevel_Squishie - 1;
-		CharacterUnlockLevel[(int)GameManager.Characters.Calvin]		            = UnlockCharacterLevel_Don - 1;
+		// The Art values are never copied into a list.
+		CharacterUnlockLevel[(int)GameManager.Characters.Squishie]		            = UnlockCharacterLevel_Squishie - 1;
+		CharacterUnlockLevel[(int)GameManager.Characters.Don]		            = UnlockCharacterLevel_Don - 1;
 
 		CharacterPrice[(int)GameManager.Characters.Mike]						= 0;
 		CharacterPrice[(int)GameManager.Characters.Sulley]						= PriceCharacter_Sulley;
-		CharacterPrice[(int)GameManager.Characters.Kermit]						= PriceCharacter_Squishie;
-		CharacterPrice[(int)GameManager.Characters.Calvin]						= PriceCharacter_Don;
+		CharacterPrice[(int)GameManager.Characters.Squishie]						= PriceCharacter_Squishie;
+		CharacterPrice[(int)GameManager.Characters.Don]						= PriceCharacter_Don;
 	}
 
 	// Optimization / Game Management Data
