@@ -9,6 +9,7 @@ public class AmpsWrapper : ManagerSingletonPlugins<AmpsWrapper>
 	public delegate void FileReceivedDelegate( string fileName, string filePath );
 	public delegate void DownloadDidFinishDelegate();
 
+	public event FileReceivedDelegate BundleFileReceivedEvent;
 	public event FileReceivedDelegate DownloadOtherFileReceivedEvent;
 	public event DownloadDidFinishDelegate GlobalDownloadDidFinishEvent;
 

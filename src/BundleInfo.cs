@@ -443,7 +443,7 @@ public class BundleInfo
 		}
 	}
 
-	public void UnloadBundle(bool unloadAllLoadedObjects)
+	public void UnloadBundle(bool unloadAllLoadedObjects = false)
 	{
 		_unityAsset = null;
 

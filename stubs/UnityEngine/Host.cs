@@ -40,7 +40,7 @@ namespace UnityEngine
 		private static readonly Queue<InputFrame> s_Input = new Queue<InputFrame>();
 		private static readonly Dictionary<(Type, string, bool), MethodInfo> s_Messages = new Dictionary<(Type, string, bool), MethodInfo>();
 		private static int s_DeferDepth;
-		private static int s_AssetDepth;
+		internal static int s_AssetDepth;
 		private static string s_PendingLevel;
 		private static bool s_PendingAdditive;
 		private static double s_FixedTime;

@@ -1,0 +1,13 @@
+// temporary, deleted at merge: types of other areas that the bundle files use, with only the members they use.
+using UnityEngine;
+
+public class AudioManager : ManagerSingleton<AudioManager>
+{
+	public AudioNode AudioRootNode { get { return null; } }
+}
+
+public class UIAtlas : MonoBehaviour
+{
+	public UIAtlas replacement { get; set; }
+	public Material spriteMaterial { get; set; }
+}
