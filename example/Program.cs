@@ -20,6 +20,7 @@ public static class Program
 	public static void Start()
 	{
 		Host.Reset();
+		AudioPrefabs.Register();
 		Host.LoadScene( kFirstScene );
 		Host.Step();
 	}

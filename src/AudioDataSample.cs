@@ -143,7 +143,7 @@ public class AudioDataSample : AudioNode
 			_default2DAudioSample.Stop();
 		}
 		
-		foreach(AudioSample player in _registeredPlayer)
+		foreach(AudioSample player in _registeredPlayer.ToArray())
 		{
 			player.Stop();
 		}

@@ -75,6 +75,7 @@ public class AudioSample : MonoBehaviour, IPlayableAudio
 				if(_currentAudioDataSample != null)
 				{
 					_currentAudioDataSample.OnVolumeUpdated -= OnAudioDataSampleVolumeUpdated;
+					_currentAudioDataSample.UnregisterSamplePlayer(this);
 				}
 				
 				// Updating the data sample
@@ -87,6 +88,7 @@ public class AudioSample : MonoBehaviour, IPlayableAudio
 				if(_currentAudioDataSample != null)
 				{
 					_currentAudioDataSample.OnVolumeUpdated += OnAudioDataSampleVolumeUpdated;
+					_currentAudioDataSample.RegisterSamplePlayer(this);
 				}
 			}
 		}
@@ -104,6 +106,7 @@ public class AudioSample : MonoBehaviour, IPlayableAudio
 		else if(_audioSamplePlayer == null)
 		{
 			_audioSamplePlayer = new AudioSamplePlayer(_audioSource, _currentAudioDataSample.AudioSourceRef);
+			ManagerSingleton<AudioManager>.Instance.RegisterAudioSample(_audioSamplePlayer);
 		}
 		else if(_currentAudioDataSample != null)
 		{

@@ -164,7 +164,7 @@ public class AudioSamplePlayer
 			return;
 		}
 		
-		_wantedFadeVolume = 0.0f;
+		_wantedFadeVolume = 1.0f;
 		_wantedFadeVolumeInDelay = 0.0f;
 		_wantingDelayToPlay = false;
 		

@@ -29,4 +29,9 @@ namespace UnityEngine
 		{
 		}
 	}
+
+	// The base of the attributes that choose how the editor draws a field; nothing at run time.
+	public abstract class PropertyAttribute : Attribute
+	{
+	}
 }
