@@ -21,6 +21,7 @@ public static class Program
 	{
 		Host.Reset();
 		ServicesAssets.Register();
+		AudioPrefabs.Register();
 		Host.LoadScene( kFirstScene );
 		Host.Step();
 	}
