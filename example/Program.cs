@@ -20,6 +20,7 @@ public static class Program
 	public static void Start()
 	{
 		Host.Reset();
+		UIPrefabs.Register();
 		Host.LoadScene( kFirstScene );
 		Host.Step();
 	}

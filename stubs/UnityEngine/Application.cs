@@ -80,6 +80,12 @@ namespace UnityEngine
 			Host.RequestLoadLevel( name, true );
 		}
 
+		// There is no browser: the page is only logged.
+		public static void OpenURL( string url )
+		{
+			Debug.Log( "Application.OpenURL: " + url );
+		}
+
 		public static void Quit()
 		{
 			Host.QuitRequested = true;

@@ -1,0 +1,59 @@
+// The host's part: builds the UI prefabs the game loads from Resources ("UIWindow/..."). Each is the
+// window's component on a root object, a blank child object for each label or object it refers to,
+// and a button (UIButtonMessage) for each of its click handlers.
+using System;
+using System.Reflection;
+using UnityEngine;
+
+public static class UIPrefabs
+{
+	public static void Register()
+	{
+		Host.Prefabs["UIWindow/MessageDialog"] = () => Window<MessagePopup>( "MessageDialog", "Close:ClickClose" );
+		Host.Prefabs["UIWindow/PopupDialog"] = () => Window<PopupMenu>( "PopupDialog", "twoButtonParent/Yes:ClickOnYes", "twoButtonParent/No:ClickOnNo", "oneButtonParent/Ok:ClickOnOk" );
+		Host.Prefabs["UIWindow/EnterTextPopup"] = () => Window<EnterTextPopup>( "EnterTextPopup", "yesButton:ClickOnYes", "noButton:ClickOnNo", "okButton:ClickOnOk" );
+	}
+
+	// Each button is "path:function": the object at that path under the window (made if missing)
+	// sends the function to the window when clicked.
+	private static GameObject Window<T>( string name, params string[] buttons ) where T : UIWindow
+	{
+		T lo_Window = new GameObject( name ).AddComponent<T>();
+		FillReferences( lo_Window );
+		foreach ( string lz_Button in buttons )
+		{
+			string[] lk_Parts = lz_Button.Split( ':' );
+			Transform lo_Button = lo_Window.transform.Find( lk_Parts[0] );
+			if ( lo_Button == null )
+			{
+				int li_Slash = lk_Parts[0].LastIndexOf( '/' );
+				lo_Button = new GameObject( lk_Parts[0].Substring( li_Slash + 1 ) ).transform;
+				lo_Button.parent = li_Slash < 0 ? lo_Window.transform : lo_Window.transform.Find( lk_Parts[0].Substring( 0, li_Slash ) );
+			}
+			UIButtonMessage lo_Message = lo_Button.gameObject.AddComponent<UIButtonMessage>();
+			lo_Message.target = lo_Window.gameObject;
+			lo_Message.functionName = lk_Parts[1];
+		}
+		return lo_Window.gameObject;
+	}
+
+	// Gives each unset serialized reference of the script (an object or a component) a blank child
+	// object, named after the field, that holds it.
+	private static void FillReferences( MonoBehaviour script )
+	{
+		for ( Type lo_Type = script.GetType(); lo_Type != typeof( MonoBehaviour ); lo_Type = lo_Type.BaseType )
+		{
+			foreach ( FieldInfo lo_Field in lo_Type.GetFields( BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly ) )
+			{
+				bool lb_Serialized = lo_Field.IsPublic || lo_Field.IsDefined( typeof( SerializeField ), false );
+				bool lb_Reference = lo_Field.FieldType == typeof( GameObject ) || typeof( Component ).IsAssignableFrom( lo_Field.FieldType );
+				if ( lb_Serialized && lb_Reference && lo_Field.GetValue( script ) == null )
+				{
+					GameObject lo_Child = new GameObject( lo_Field.Name.TrimStart( '_' ) );
+					lo_Child.transform.parent = script.transform;
+					lo_Field.SetValue( script, lo_Field.FieldType == typeof( GameObject ) ? (object)lo_Child : lo_Child.AddComponent( lo_Field.FieldType ) );
+				}
+			}
+		}
+	}
+}

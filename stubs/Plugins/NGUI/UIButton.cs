@@ -1,0 +1,60 @@
+// NGUI stand-in (2.x API): buttons. A button is enabled while its collider is, and shows its colour
+// or its disabled colour on its target widget. A click (the OnClick message UICamera sends) goes
+// through UIButtonMessage to the target's function.
+using UnityEngine;
+
+public class UIButton : MonoBehaviour
+{
+	public GameObject tweenTarget;
+	public Color disabledColor = new Color( 0.5f, 0.5f, 0.5f, 1f );
+
+	private UIWidget mWidget;
+	private Color mDefaultColor;
+
+	public bool isEnabled
+	{
+		get
+		{
+			Collider col = GetComponent<Collider>();
+			return col != null && col.enabled;
+		}
+		set
+		{
+			Collider col = GetComponent<Collider>();
+			if ( col != null && col.enabled != value )
+			{
+				col.enabled = value;
+				UpdateColor( value, false );
+			}
+		}
+	}
+
+	// Nothing is animated, so the colour is set at once whether immediate or not.
+	public void UpdateColor( bool shouldBeEnabled, bool immediate )
+	{
+		if ( mWidget == null )
+		{
+			mWidget = ( tweenTarget != null ? tweenTarget : gameObject ).GetComponentInChildren<UIWidget>();
+			if ( mWidget == null )
+			{
+				return;
+			}
+			mDefaultColor = mWidget.color;
+		}
+		mWidget.color = shouldBeEnabled ? mDefaultColor : disabledColor;
+	}
+}
+
+public class UIButtonMessage : MonoBehaviour
+{
+	public GameObject target;
+	public string functionName;
+
+	private void OnClick()
+	{
+		if ( !string.IsNullOrEmpty( functionName ) )
+		{
+			( target != null ? target : gameObject ).SendMessage( functionName, gameObject );
+		}
+	}
+}
