@@ -22,6 +22,7 @@ public static class Program
 		Host.Reset();
 		ServicesAssets.Register();
 		AudioPrefabs.Register();
+		UIPrefabs.Register();
 		Host.LoadScene( kFirstScene );
 		Host.Step();
 	}
