@@ -1,6 +1,7 @@
-// The host's part: builds the UI prefabs the game loads from Resources ("UIWindow/..."). Each is the
-// window's component on a root object, a blank child object for each label or object it refers to,
-// and a button (UIButtonMessage) for each of its click handlers.
+// The host's part: builds the UI prefabs the game loads from Resources ("UIWindow/..." and the loading
+// screens, blank but for their NGUILoadingScreen). Each window is the window's component on a root
+// object, a blank child object for each label or object it refers to, and a button (UIButtonMessage)
+// for each of its click handlers.
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -12,6 +13,10 @@ public static class UIPrefabs
 		Host.Prefabs["UIWindow/MessageDialog"] = () => Window<MessagePopup>( "MessageDialog", "Close:ClickClose" );
 		Host.Prefabs["UIWindow/PopupDialog"] = () => Window<PopupMenu>( "PopupDialog", "twoButtonParent/Yes:ClickOnYes", "twoButtonParent/No:ClickOnNo", "oneButtonParent/Ok:ClickOnOk" );
 		Host.Prefabs["UIWindow/EnterTextPopup"] = () => Window<EnterTextPopup>( "EnterTextPopup", "yesButton:ClickOnYes", "noButton:ClickOnNo", "okButton:ClickOnOk" );
+		foreach ( string lz_LoadingScreen in new string[] { "LoadingScreen_Black", "LoadingScreen_ChaseBelnono", "LoadingScreen_ToxicityChallenge", "LoadingScreen_AvoidTheParent" } )
+		{
+			Host.Prefabs[lz_LoadingScreen] = () => new GameObject( lz_LoadingScreen, typeof( NGUILoadingScreen ) );
+		}
 	}
 
 	// Each button is "path:function": the object at that path under the window (made if missing)

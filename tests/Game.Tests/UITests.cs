@@ -158,4 +158,34 @@ public class UITests
 		Assert.False( lo_Web.IsActive() );
 		Assert.Equal( "shown gone ", lz_Events );
 	}
+
+	[Fact]
+	public void TheLoadingScreenStaysUntilTheSceneHasLoadedAndSaysItIsComplete()
+	{
+		ResetHost();
+		Host.Scenes["Next"] = () => new GameObject( "Next" );
+		bool lb_Complete = false;
+		int li_Gone = 0;
+		NGUILoadingScreen.CallbackCheckIfLoadingComplete = () => lb_Complete;
+		NGUILoadingScreen.CallbackLoadingScreenDissapear = () => li_Gone++;
+		try
+		{
+			GameFlowManager.LoadScene( "Next", "LoadingScreen_Black" );
+			Host.Step( 3 );
+			Assert.NotNull( GameObject.Find( "Next" ) );
+			Assert.True( GameFlowManager.IsLoading() );
+			Assert.Equal( 0, li_Gone );
+
+			lb_Complete = true;
+			Host.Step( 2 );
+
+			Assert.False( GameFlowManager.IsLoading() );
+			Assert.Equal( 1, li_Gone );
+		}
+		finally
+		{
+			NGUILoadingScreen.CallbackCheckIfLoadingComplete = null;
+			NGUILoadingScreen.CallbackLoadingScreenDissapear = null;
+		}
+	}
 }
