@@ -23,6 +23,7 @@ public static class Program
 		ServicesAssets.Register();
 		AudioPrefabs.Register();
 		UIPrefabs.Register();
+		TrackPrefabs.Register();
 		Host.LoadScene( kFirstScene );
 		Host.Step();
 	}

@@ -442,6 +442,9 @@ public class PathComponent : MonoBehaviour
         if (spline != null)
             return spline;
 
+        if (!isForceLastValid)
+            return null;
+
         // Invalid spline, return the closest from origin
         for (int splineIndex = requestedIndex; splineIndex >= 0; splineIndex--)
         {

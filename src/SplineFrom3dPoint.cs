@@ -21,8 +21,8 @@ public class SplineFrom3DPoint : MonoBehaviour
 
 	public int SplineTypeMask
 	{
-		get { return mi_SplineTypeMask; }
-		set { mi_SplineTypeMask = value; }	
+		get { return _splineTypeMask; }
+		set { _splineTypeMask = value; }	
 	}
 
 	[SerializeField, SplineNode(-1)] 
@@ -86,12 +86,12 @@ public class SplineFrom3DPoint : MonoBehaviour
 
 	public int GetSplineLane()
 	{
-		if ((SplineTypeMask & (int)SplineType.Lane1) != 0) return 1;
-		if ((SplineTypeMask & (int)SplineType.Lane2) != 0) return 2;
-		if ((SplineTypeMask & (int)SplineType.Lane3) != 0) return 3;
-		if ((SplineTypeMask & (int)SplineType.Lane4) != 0) return 4;
-		if ((SplineTypeMask & (int)SplineType.Lane5) != 0) return 5;
-		if ((SplineTypeMask & (int)SplineType.Lane6) != 0) return 6;
+		if ((SplineTypeMask & (int)SplineType.eToxicityChallengeLane_01) != 0) return 1;
+		if ((SplineTypeMask & (int)SplineType.eToxicityChallengeLane_02) != 0) return 2;
+		if ((SplineTypeMask & (int)SplineType.eToxicityChallengeLane_03) != 0) return 3;
+		if ((SplineTypeMask & (int)SplineType.eToxicityChallengeLane_04) != 0) return 4;
+		if ((SplineTypeMask & (int)SplineType.eToxicityChallengeLane_05) != 0) return 5;
+		if ((SplineTypeMask & (int)SplineType.eToxicityChallengeLane_06) != 0) return 6;
 		return -1;
 	}
 

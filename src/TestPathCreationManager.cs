@@ -19,7 +19,8 @@ public class TestPathCreationManager : ManagerSingleton<TestPathCreationManager>
     void Start()
     {
         Debug.Log("TO be refactored with yield return !!!!");
-        ManagerSingleton<TrackGenerator>.Instance.PreloadLevel(false);
+        System.Collections.IEnumerator preload = ManagerSingleton<TrackGenerator>.Instance.PreloadLevel(false);
+        while (preload.MoveNext()) { }
         ManagerSingleton<TrackGenerator>.Instance.InitLevel(16777215, 0);
         mo_SplineFollowerData.Init( SplineType.eMainCharacter, ManagerSingleton<TrackGenerator>.Instance.PathElementsObjects[0], 0);
         mo_ControlledObjectTransform.position = mo_SplineFollowerData.GetSpawnPosition();
@@ -56,6 +57,7 @@ public class TestPathCreationManager : ManagerSingleton<TestPathCreationManager>
             ManagerSingleton<TrackGenerator>.Instance.SpawnNextElement(b_destroyElement);
         }
         mo_ControlledObjectTransform.position = mo_SplineFollowerData.GetNextPosition( Time.deltaTime * mf_Speed );
+        ManagerSingleton<TrackGenerator>.Instance.UpdateFollowPosition( mo_SplineFollowerData, Time.deltaTime * mf_Speed );
 
         // Lerp factor scales with frame time, so turning speed roughly tracks mf_RotateSpeed per
         // second.

@@ -134,7 +134,7 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
     /// </summary>
     public bool HasSpawnStartingBlocks
     {
-        get { return this._initialBlockIndex >= this._startingComponentPaths.Count; }
+        get { return this._initialBlockIndex >= this._startingBlockPrefab.Count; }
     }
 
     /// <summary>
@@ -507,7 +507,7 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
 
                 if (startActivated)
                 {
-                    element.gameObject.SetActive(false);
+                    element.gameObject.SetActive(true);
                 }
             }
 

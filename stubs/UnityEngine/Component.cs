@@ -29,6 +29,12 @@ namespace UnityEngine
 			return m_GameObject.GetComponent<T>();
 		}
 
+		// The legacy accessor: the Rigidbody on the same object, or null.
+		public Rigidbody rigidbody
+		{
+			get { return GetComponent<Rigidbody>(); }
+		}
+
 		public Component GetComponent( Type type )
 		{
 			return m_GameObject.GetComponent( type );

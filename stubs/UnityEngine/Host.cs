@@ -197,6 +197,7 @@ namespace UnityEngine
 				RunStarts();
 				Broadcast( "FixedUpdate" );
 				RunCoroutines( Coroutine.Wait.FixedUpdate );
+				Physics.Simulate( Time.fixedDeltaTime );
 				Time.s_InFixedStep = false;
 			}
 

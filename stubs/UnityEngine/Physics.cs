@@ -119,9 +119,35 @@ namespace UnityEngine
 		}
 	}
 
-	// Its simulation is not written yet.
+	// A body that each physics step moves by its velocity, unless it is kinematic. No gravity or collision
+	// response yet.
 	public class Rigidbody : Component
 	{
+		private bool m_IsKinematic;
+		private Vector3 m_Velocity;
+
+		public bool isKinematic
+		{
+			get { return m_IsKinematic; }
+			set { m_IsKinematic = value; }
+		}
+
+		public Vector3 velocity
+		{
+			get { return m_Velocity; }
+			set { m_Velocity = value; }
+		}
+
+		public Vector3 position
+		{
+			get { return transform.position; }
+			set { transform.position = value; }
+		}
+
+		public void MovePosition( Vector3 position )
+		{
+			transform.position = position;
+		}
 	}
 
 	public struct RaycastHit
@@ -285,6 +311,19 @@ namespace UnityEngine
 				return;
 			}
 			SetIgnored( s_IgnoredColliders, Pair( collider1.GetInstanceID(), collider2.GetInstanceID() ), ignore );
+		}
+
+		// The physics step: each non-kinematic body on an active object moves by its velocity.
+		internal static void Simulate( float deltaTime )
+		{
+			foreach ( Object lo_Object in Object.FindObjectsOfType( typeof( Rigidbody ) ) )
+			{
+				Rigidbody lo_Body = (Rigidbody)lo_Object;
+				if ( !lo_Body.isKinematic )
+				{
+					lo_Body.position += lo_Body.velocity * deltaTime;
+				}
+			}
 		}
 
 		internal static void Reset()

@@ -208,6 +208,11 @@ namespace UnityEngine
 			return lhs.x * rhs.x + lhs.y * rhs.y + lhs.z * rhs.z;
 		}
 
+		public static Vector3 Cross(Vector3 lhs, Vector3 rhs)
+		{
+			return new Vector3(lhs.y * rhs.z - lhs.z * rhs.y, lhs.z * rhs.x - lhs.x * rhs.z, lhs.x * rhs.y - lhs.y * rhs.x);
+		}
+
 		public static Vector3 Lerp(Vector3 from, Vector3 to, float t)
 		{
 			t = Mathf.Clamp01(t);

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Base of a minigame's own data kept on its track generator prefab, beside the TrackGenerator.
+/// </summary>
+public class TrackGeneratorData : MonoBehaviour
+{
+}
