@@ -20,9 +20,11 @@ public static class Program
 	public static void Start()
 	{
 		Host.Reset();
+		Host.DataFolder = Application.persistentDataPath;
 		ServicesAssets.Register();
 		AudioPrefabs.Register();
 		UIPrefabs.Register();
+		DownloadScenes.Register();
 		Host.LoadScene( kFirstScene );
 		Host.Step();
 	}

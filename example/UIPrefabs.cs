@@ -39,7 +39,7 @@ public static class UIPrefabs
 
 	// Gives each unset serialized reference of the script (an object or a component) a blank child
 	// object, named after the field, that holds it.
-	private static void FillReferences( MonoBehaviour script )
+	public static void FillReferences( MonoBehaviour script )
 	{
 		for ( Type lo_Type = script.GetType(); lo_Type != typeof( MonoBehaviour ); lo_Type = lo_Type.BaseType )
 		{

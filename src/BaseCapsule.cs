@@ -99,9 +99,9 @@ public class BaseCapsule : MonoBehaviour
     {
         if (IsDownloading)
         {
-            // With the weighting below, ratio 0 shows 0.13, ratio 0.5 shows 0.565 and ratio 1
-            // shows 1.0.
-            _downloadProgress = ManagerSingletonPlugins<AmpsWrapper>.Instance.CurrentDownloadRatio;
+            // The wrapper's ratio runs from 0 to 100. With the weighting below, 0% shows 0.13, 50%
+            // shows 0.565 and 100% shows 1.0.
+            _downloadProgress = ManagerSingletonPlugins<AmpsWrapper>.Instance.CurrentDownloadRatio / 100.0f;
 			// Update should use equation : UpdateRatio = 0.13(ProcessRatio) + 0.87(DownloadRatio) because update processing takes approximately 13% of the time of the downloading.
 			DownloadProgressSlider.sliderValue = 0.87f*_downloadProgress + 0.13f;
 

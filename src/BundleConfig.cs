@@ -28,9 +28,10 @@ public class BundleConfig
 	public string BundlesCacheFolder = "Bundles";
 
 	/// <summary>
-	/// The content server: a folder on this machine (plain path or file:// URL). Empty means no download.
+	/// The content server: a folder on this machine (plain path or file:// URL), BuildConfig's AmpsServer,
+	/// else the CDN folder beside the game's data. Empty means no download.
 	/// </summary>
-	public string BundleRemotePath = Path.Combine(Application.dataPath, "CDN");
+	public string BundleRemotePath = string.IsNullOrEmpty(BuildConfig_Data.Instance.AmpsServer) ? Path.Combine(Application.dataPath, "CDN") : BuildConfig_Data.Instance.AmpsServer;
 
 	public bool IsVerbose = false;
 

@@ -96,11 +96,11 @@ public class CDNBundleManager : ManagerSingleton<CDNBundleManager>
         }
 
         //we have the version now retrieve the tags
-        int tagsIndex = over.IndexOf(BundleConfig.Instance.TagsDetectionCharacter) + 1;
+        int tagsIndex = over.LastIndexOf(fileName + BundleConfig.Instance.TagsDetectionCharacter) + fileName.Length + 1;
 
         string tags = null;
-        // IndexOf returning -1 becomes 0 here, which means no tags were found.
-        if (tagsIndex != 0)
+        // LastIndexOf returning -1 leaves the name's length here, which means no tags were found.
+        if (tagsIndex != fileName.Length)
         {
             tags = over.Substring(tagsIndex, versionDotIndex - tagsIndex - 1);
         }
@@ -259,7 +259,8 @@ public class CDNBundleManager : ManagerSingleton<CDNBundleManager>
     IEnumerator StartAssetsLoading()
     {
         // Assets are loaded one after another; each one finishes before the next is requested.
-        foreach (ICDNAssetInterface assetInfo in _assetsInfos)
+        // A copy is walked, as assets register and unregister while it waits.
+        foreach (ICDNAssetInterface assetInfo in _assetsInfos.ToArray())
         {
             IEnumerator enumerator = LoadBundleAndDependencies(assetInfo);
             while (enumerator.MoveNext())

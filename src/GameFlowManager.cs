@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -10,7 +11,8 @@ public static class GameFlowManager
 
 	/// <summary>
 	/// Shows the loading screen prefab found under Resources (it stays across the load and goes away
-	/// by itself) and loads the scene, which starts unpaused.
+	/// by itself) and loads the scene, which starts unpaused. Once it is loaded, the bundles of its
+	/// CDN assets and atlases are loaded into them.
 	/// </summary>
 	public static void LoadScene( string scene, string loadingScreenPrefab )
 	{
@@ -22,6 +24,16 @@ public static class GameFlowManager
 		}
 		_isPaused = false;
 		Application.LoadLevel( scene );
+		ManagerSingleton<CDNBundleManager>.Instance.StartCoroutine( ReloadBundlesWhenLoaded() );
+	}
+
+	private static IEnumerator ReloadBundlesWhenLoaded()
+	{
+		while ( Application.isLoadingLevel )
+		{
+			yield return null;
+		}
+		ManagerSingleton<CDNBundleManager>.Instance.ReloadBundles();
 	}
 
 	/// <summary>

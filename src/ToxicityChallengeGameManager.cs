@@ -592,7 +592,7 @@ public class ToxicityChallengeGameManager : GameManager
 				bool itemResourcePrefabLoadBool = false;
 				// The load is awaited frame by frame, and the error callback also sets the flag,
 				// so one failed prefab does not stall the loop.
-				BundleManager.Instance.LoadAsync(itemResourcePrefabLoad.SpawnablePath, (BundleInfo b, object o) =>
+				UnityService<BundleDownloadManager>.Instance.LoadBundle(itemResourcePrefabLoad.SpawnablePath, false, (BundleInfo b, object o) =>
 				                                 {
 					_patterns.PatternItemsPrefabs[itemResourcePrefabLoad.SpawnablePath] = new TCPatterns.SpawnablePrefabPreload((b.Asset as GameObject).GetComponent<Spawnable>(), itemResourcePrefabLoad.NumberToPreload);
 					itemResourcePrefabLoadBool = true;
