@@ -20,10 +20,12 @@ public static class Program
 	public static void Start()
 	{
 		Host.Reset();
+		Host.DataFolder = Application.persistentDataPath;
 		ServicesAssets.Register();
 		AudioPrefabs.Register();
 		UIPrefabs.Register();
 		TrackPrefabs.Register();
+		DownloadScenes.Register();
 		Host.LoadScene( kFirstScene );
 		Host.Step();
 	}
