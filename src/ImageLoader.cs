@@ -54,8 +54,8 @@ public class ImageLoader : MonoBehaviour {
 			// Fallback textures are named by screen width. Example: FallbackPath
 			// "texture/splashscreen/TermsOfUse/" on a 960-wide screen loads ".../TermsOfUse/960",
 			// then falls back to ".../1136".
-			int width	= ForceWidth == 0 ? Screen.width : ForceWidth;
-			texture 	= Resources.Load( FallbackPath + width.ToString()) as Texture;
+			int fallbackWidth	= ForceWidth == 0 ? Screen.width : ForceWidth;
+			texture 	= Resources.Load( FallbackPath + fallbackWidth.ToString()) as Texture;
 		}
 		
 		if( texture == null) {
