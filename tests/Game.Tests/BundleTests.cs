@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -12,8 +11,7 @@ public class BundleTests
 	private static void Relaunch()
 	{
 		Host.Reset();
-		typeof( UnityService<BundleLibrary> ).GetField( "_instance", BindingFlags.NonPublic | BindingFlags.Static ).SetValue( null, null );
-		typeof( UnityService<BundleDownloadManager> ).GetField( "_instance", BindingFlags.NonPublic | BindingFlags.Static ).SetValue( null, null );
+		ProcessStatics.Reset();
 	}
 
 	// The test's own temp folder, holding the data folder and the content server's folder, which lists

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -16,10 +15,7 @@ public class DownloadTests
 		UIPrefabs.Register();
 		DownloadScenes.Register();
 		Host.Scenes["Next"] = () => { };
-		typeof( UnityService<BundleLibrary> ).GetField( "_instance", BindingFlags.NonPublic | BindingFlags.Static ).SetValue( null, null );
-		typeof( UnityService<BundleDownloadManager> ).GetField( "_instance", BindingFlags.NonPublic | BindingFlags.Static ).SetValue( null, null );
-		typeof( AssetBundleJSONDataLoader<GameSettings_Data> ).GetField( "_instance", BindingFlags.NonPublic | BindingFlags.Static ).SetValue( null, null );
-		typeof( LocalAssetPathManager ).GetField( "_localAssetPathData", BindingFlags.NonPublic | BindingFlags.Static ).SetValue( null, new LocalAssetPathDatas() );
+		ProcessStatics.Reset();
 	}
 
 	// The test's own data folder and content server folder (its path in lz_Content), holding the

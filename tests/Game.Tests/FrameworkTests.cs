@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -203,7 +202,7 @@ public class FrameworkTests
 
 	private static void ForgetLoadedData<T>() where T : AssetBundleJSONDataLoader<T>, new()
 	{
-		typeof( AssetBundleJSONDataLoader<T> ).GetField( "_instance", BindingFlags.NonPublic | BindingFlags.Static ).SetValue( null, null );
+		ProcessStatics.Forget( typeof( AssetBundleJSONDataLoader<T> ), "_instance" );
 	}
 
 	[Fact]

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -12,18 +11,7 @@ public class SaveTests
 		Host.Reset();
 		ServicesAssets.Register();
 		Host.DataFolder = Path.Combine( Path.GetTempPath(), Guid.NewGuid().ToString() );
-		Relaunch();
-	}
-
-	// As on a new launch of the game: the save is read again on first use, and a new Game Center service starts.
-	private static void Relaunch()
-	{
-		foreach ( FieldInfo lo_Event in typeof( GameCenterManager ).GetFields( BindingFlags.NonPublic | BindingFlags.Static ) )
-		{
-			lo_Event.SetValue( null, null );
-		}
-		typeof( UnityService<GameCenterService> ).GetField( "_instance", BindingFlags.NonPublic | BindingFlags.Static ).SetValue( null, null );
-		typeof( GameData ).GetField( "_sInstance", BindingFlags.NonPublic | BindingFlags.Static ).SetValue( null, null );
+		ProcessStatics.Reset();
 	}
 
 	private static string SavePath()
@@ -42,7 +30,7 @@ public class SaveTests
 		GameData.Instance.CurrentPlayerData.UnlockedScareCards.Add( ScareCard.JoeRanft );
 		GameData.Save();
 
-		Relaunch();
+		ProcessStatics.Reset();
 
 		Assert.Equal( 120, GameData.Instance.CurrentPlayerData.Coins );
 		Assert.Equal( 1, GameData.Instance.PlayerLevel );
@@ -61,7 +49,7 @@ public class SaveTests
 		Assert.Equal( new List<bool> { true, false, false, false }, GameData.Instance.CurrentPlayerData.CharacterLockStatus );
 		GameData.Instance.AddCoins( 10, false );
 		GameData.Save();
-		Relaunch();
+		ProcessStatics.Reset();
 
 		Assert.Equal( 10, GameData.Instance.CurrentPlayerData.Coins );
 	}

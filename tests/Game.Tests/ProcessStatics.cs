@@ -1,0 +1,26 @@
+using System;
+using System.Reflection;
+
+// The statics the game and its stand-ins keep for as long as the process lives. A test that plays a
+// new launch of the game puts them back where a new process starts them.
+public static class ProcessStatics
+{
+	public static void Forget( Type type, string field, object value = null )
+	{
+		type.GetField( field, BindingFlags.NonPublic | BindingFlags.Static ).SetValue( null, value );
+	}
+
+	public static void Reset()
+	{
+		foreach ( FieldInfo lo_Event in typeof( GameCenterManager ).GetFields( BindingFlags.NonPublic | BindingFlags.Static ) )
+		{
+			lo_Event.SetValue( null, null );
+		}
+		Forget( typeof( UnityService<GameCenterService> ), "_instance" );
+		Forget( typeof( UnityService<BundleLibrary> ), "_instance" );
+		Forget( typeof( UnityService<BundleDownloadManager> ), "_instance" );
+		Forget( typeof( AssetBundleJSONDataLoader<GameSettings_Data> ), "_instance" );
+		Forget( typeof( LocalAssetPathManager ), "_localAssetPathData", new LocalAssetPathDatas() );
+		Forget( typeof( GameData ), "_sInstance" );
+	}
+}
