@@ -32,7 +32,7 @@ public static class GameCenterManager
 	public static event Action<List<GameCenterScore>> scoresLoaded;
 	public static event Action<string> retrieveScoresFailed;
 
-	internal static void Answer<T>( T answer, Action<T> loaded, Action<string> failed )
+	private static void Answer<T>( T answer, Action<T> loaded, Action<string> failed )
 	{
 		if ( !GameCenterBinding.isPlayerAuthenticated() )
 		{
@@ -89,18 +89,12 @@ public static class GameCenterBinding
 
 	public static void reportAchievement( string identifier, float percentComplete )
 	{
-		if ( isPlayerAuthenticated() && ( !Reports().Achievements.ContainsKey( identifier ) || Reports().Achievements[identifier] < percentComplete ) )
-		{
-			Reports().Achievements[identifier] = percentComplete;
-		}
+		KeepBest( Reports().Achievements, identifier, percentComplete );
 	}
 
 	public static void reportScore( long score, string leaderboardId )
 	{
-		if ( isPlayerAuthenticated() && ( !Reports().Scores.ContainsKey( leaderboardId ) || Reports().Scores[leaderboardId] < score ) )
-		{
-			Reports().Scores[leaderboardId] = score;
-		}
+		KeepBest( Reports().Scores, leaderboardId, score );
 	}
 
 	public static void getAchievements()
@@ -133,6 +127,15 @@ public static class GameCenterBinding
 			lk_Scores.Add( new GameCenterScore { category = leaderboardId, value = ll_Score } );
 		}
 		GameCenterManager.AnswerScores( lk_Scores );
+	}
+
+	// Only a signed-in player's report is kept, and only when it beats the one already kept.
+	private static void KeepBest<T>( Dictionary<string, T> reports, string id, T value ) where T : IComparable<T>
+	{
+		if ( isPlayerAuthenticated() && ( !reports.ContainsKey( id ) || reports[id].CompareTo( value ) < 0 ) )
+		{
+			reports[id] = value;
+		}
 	}
 
 	private static PlayerReports Reports()

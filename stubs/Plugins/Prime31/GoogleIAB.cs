@@ -36,16 +36,11 @@ public static class GoogleIABManager
 	public static event Action<List<GooglePurchase>, List<GoogleSkuInfo>> queryInventorySucceededEvent;
 	public static event Action<string> queryInventoryFailedEvent;
 
-	internal static void Raise<T>( Action<T> handler, T value )
-	{
-		handler?.Invoke( value );
-	}
-
 	internal static void BillingSupported() { billingSupportedEvent?.Invoke(); }
-	internal static void PurchaseSucceeded( GooglePurchase purchase ) { Raise( purchaseSucceededEvent, purchase ); }
-	internal static void PurchaseFailed( string error ) { Raise( purchaseFailedEvent, error ); }
-	internal static void ConsumeSucceeded( GooglePurchase purchase ) { Raise( consumePurchaseSucceededEvent, purchase ); }
-	internal static void ConsumeFailed( string error ) { Raise( consumePurchaseFailedEvent, error ); }
+	internal static void PurchaseSucceeded( GooglePurchase purchase ) { purchaseSucceededEvent?.Invoke( purchase ); }
+	internal static void PurchaseFailed( string error ) { purchaseFailedEvent?.Invoke( error ); }
+	internal static void ConsumeSucceeded( GooglePurchase purchase ) { consumePurchaseSucceededEvent?.Invoke( purchase ); }
+	internal static void ConsumeFailed( string error ) { consumePurchaseFailedEvent?.Invoke( error ); }
 	internal static void InventoryLoaded( List<GooglePurchase> purchases, List<GoogleSkuInfo> skus ) { queryInventorySucceededEvent?.Invoke( purchases, skus ); }
 }
 
