@@ -41,7 +41,7 @@ public class IdleBreakController : MonoBehaviour
             _idleBreak = Random.Range(0, NumIdleBreaksOnCharacterAnim) + 1;
             _animator.SetBool("IdleBreak" + _idleBreak.ToString(), true);
 
-			if (GameManager.SelectedCharacter == Enums.Characters.Belnono && _idleBreak == 3) 
+			if (GameManager.SelectedCharacter == GameManager.Characters.Mike && _idleBreak == 3) 
 			{
 				ManagerSingleton<AudioManager>.Instance.GetAudioGroup("SFX.UI.MainMenu.CharacterIdle").Play();
 			}

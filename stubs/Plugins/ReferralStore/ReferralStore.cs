@@ -1,0 +1,13 @@
+// SDK stand-in: the publisher's referral store ("more games"). There is no store to show: every request answers at
+// once that the window was not shown.
+using System;
+using UnityEngine;
+
+public static class ReferralStore
+{
+	public static void ShowMoreGames( Action<bool> onShown )
+	{
+		Debug.Log( "Referral store: nothing to show" );
+		onShown( false );
+	}
+}
