@@ -21,13 +21,20 @@ public static class Program
 	{
 		Host.Reset();
 		Host.DataFolder = Application.persistentDataPath;
+		Register();
+		Host.LoadScene( kFirstScene );
+		Host.Step();
+	}
+
+	// The scenes and prefabs the game loads.
+	public static void Register()
+	{
 		ServicesAssets.Register();
 		AudioPrefabs.Register();
 		UIPrefabs.Register();
 		TrackPrefabs.Register();
 		DownloadScenes.Register();
-		Host.LoadScene( kFirstScene );
-		Host.Step();
+		MenuScenes.Register();
 	}
 
 	public static void Run( TextReader input, TextWriter output )
@@ -81,6 +88,9 @@ public static class Program
 			case "tilt":
 				Host.Tilt( new Vector3( Number( words[1] ), Number( words[2] ), Number( words[3] ) ) );
 				break;
+			case "alert":
+				EtceteraAndroidManager.PressAlertButton( string.Join( " ", words.Skip( 1 ) ) );
+				break;
 			case "show":
 				Show( output );
 				break;
@@ -99,6 +109,11 @@ public static class Program
 		output.WriteLine( "scene: " + Application.loadedLevelName );
 		output.WriteLine( "time: " + Time.time.ToString( "0.00", CultureInfo.InvariantCulture ) );
 		output.WriteLine( "objects: " + string.Join( ", ", Host.ActiveRootObjects().Select( o => o.name ) ) );
+		output.WriteLine( "windows: " + string.Join( ", ", UnityEngine.Object.FindObjectsOfType( typeof( UIWindow ) ).Select( w => w.name ) ) );
+		if ( EtceteraAndroid.ShownAlert != null )
+		{
+			output.WriteLine( "alert: " + string.Join( " | ", EtceteraAndroid.ShownAlert ) );
+		}
 	}
 
 	private static float Number( string word )

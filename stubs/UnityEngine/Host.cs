@@ -57,11 +57,15 @@ namespace UnityEngine
 		// Destroys every object and puts time, input, settings and tables back to their start.
 		public static void Reset()
 		{
-			foreach ( GameObject lo_GameObject in s_Objects.ToArray() )
+			// Again while an OnDestroy made new objects (a singleton reached while it was gone).
+			while ( s_Objects.Exists( o => !o.m_Destroyed ) )
 			{
-				if ( lo_GameObject.transform.parent == null )
+				foreach ( GameObject lo_GameObject in s_Objects.ToArray() )
 				{
-					Object.DestroyNow( lo_GameObject );
+					if ( !lo_GameObject.m_Destroyed && lo_GameObject.transform.parent == null )
+					{
+						Object.DestroyNow( lo_GameObject );
+					}
 				}
 			}
 			s_Objects.Clear();

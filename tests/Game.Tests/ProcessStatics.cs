@@ -22,5 +22,8 @@ public static class ProcessStatics
 		Forget( typeof( AssetBundleJSONDataLoader<GameSettings_Data> ), "_instance" );
 		Forget( typeof( LocalAssetPathManager ), "_localAssetPathData", new LocalAssetPathDatas() );
 		Forget( typeof( GameData ), "_sInstance" );
+		Forget( typeof( AssetBundleJSONDataLoader<AdManager_Data> ), "_instance" );
+		Forget( typeof( AdsManager ), "_sInstance" );
+		Forget( typeof( MainMenu ), "firstTimeUpdate", true );
 	}
 }

@@ -1,0 +1,52 @@
+// The host's part: builds the boot scene ("DevSplash": the splash with its two promoter ads, which then loads
+// "MainMenu") and the main menu ("MainMenu": the menu window under a UI root with a button for each of its click
+// handlers, the pre-game ad, the little card, and a blank animated model for each character).
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class MenuScenes
+{
+	public static void Register()
+	{
+		Host.Scenes["DevSplash"] = () =>
+		{
+			DevSplash lo_Splash = new GameObject( "DevSplash" ).AddComponent<DevSplash>();
+			lo_Splash.NextSceneName = "MainMenu";
+			lo_Splash.LoadingScreenPrefabName = "LoadingScreen_Black";
+			lo_Splash.ELVOFENPromoterSponsor = PromoterAd( lo_Splash, ELVOFENPromoterBinding.AdType.BootSplash );
+			lo_Splash.ELVOFENPromoterStartInterstitial = PromoterAd( lo_Splash, ELVOFENPromoterBinding.AdType.BootInterstitial );
+		};
+		Host.Scenes["MainMenu"] = () =>
+		{
+			GameObject lo_Root = new GameObject( "UIRoot" );
+			lo_Root.AddComponent<UIManager>();
+			MainMenu lo_Menu = UIPrefabs.Window<MainMenu>( "MainMenu", "Play:Play", "Settings:OnSettingsClicked", "Store:OnClickShop",
+				"ScareCards:OnClickScareCards", "MoreMonsters:OnClickMoreMonsters", "MoreCytera:OnClickMoreCytera",
+				"GameCenter:OnClickGameCenter" ).GetComponent<MainMenu>();
+			lo_Menu.transform.parent = lo_Root.transform;
+			lo_Menu.CyteraBanner.gameObject.AddComponent<UITexture>();
+			UIPrefabs.FillReferences( lo_Menu.LittleCard );
+			UIButtonMessage lo_Card = lo_Menu.LittleCard.gameObject.AddComponent<UIButtonMessage>();
+			lo_Card.target = lo_Menu.LittleCard.gameObject;
+			lo_Card.functionName = "OnCardClicked";
+
+			GameObject lo_Models = new GameObject( "CharacterModels" );
+			lo_Models.SetActive( false );
+			lo_Menu.Characters = new List<MainMenu.CharacterType>();
+			for ( GameManager.Characters le_Character = 0; le_Character < GameManager.Characters.Count; le_Character++ )
+			{
+				GameObject lo_Model = new GameObject( le_Character.ToString() );
+				lo_Model.transform.parent = lo_Models.transform;
+				lo_Menu.Characters.Add( new MainMenu.CharacterType { Character = le_Character, Animator = lo_Model.AddComponent<Animator>() } );
+			}
+		};
+	}
+
+	private static ELVOFENPromoterInterstitial PromoterAd( DevSplash splash, ELVOFENPromoterBinding.AdType type )
+	{
+		ELVOFENPromoterInterstitial lo_Ad = new GameObject( type.ToString() ).AddComponent<ELVOFENPromoterInterstitial>();
+		lo_Ad.transform.parent = splash.transform;
+		lo_Ad.Type = type;
+		return lo_Ad;
+	}
+}
