@@ -24,6 +24,7 @@ public static class Program
 		ServicesAssets.Register();
 		AudioPrefabs.Register();
 		UIPrefabs.Register();
+		SocialPrefabs.Register();
 		TrackPrefabs.Register();
 		DownloadScenes.Register();
 		Host.LoadScene( kFirstScene );

@@ -21,7 +21,7 @@ public static class UIPrefabs
 
 	// Each button is "path:function": the object at that path under the window (made if missing)
 	// sends the function to the window when clicked.
-	private static GameObject Window<T>( string name, params string[] buttons ) where T : UIWindow
+	public static GameObject Window<T>( string name, params string[] buttons ) where T : UIWindow
 	{
 		T lo_Window = new GameObject( name ).AddComponent<T>();
 		FillReferences( lo_Window );

@@ -41,6 +41,7 @@ public class SellariaTwitterWrapper : ManagerSingleton<SellariaTwitterWrapper>
 				// Flags are reset per command because the same list object is reused across calls.
 				_success = false;
 				_fail = false;
+				_error = null;
 				float totalTime = 0.0f;
 				
 				// Callbacks are attached before Execute, so a command that succeeds synchronously
