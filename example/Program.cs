@@ -32,6 +32,7 @@ public static class Program
 		ServicesAssets.Register();
 		AudioPrefabs.Register();
 		UIPrefabs.Register();
+		SocialPrefabs.Register();
 		TrackPrefabs.Register();
 		DownloadScenes.Register();
 		MenuScenes.Register();
