@@ -26,6 +26,7 @@ public static class Program
 		UIPrefabs.Register();
 		TrackPrefabs.Register();
 		DownloadScenes.Register();
+		ChaseScenes.Register();
 		Host.LoadScene( kFirstScene );
 		Host.Step();
 	}

@@ -18,6 +18,14 @@ public abstract class CameraComponent : MonoBehaviour
 	{
 	}
 
+	/// <summary>
+	/// One frame of the camera, for the manager that drives it: UpdateCamera.
+	/// </summary>
+	public void Execute(float elapsedTime)
+	{
+		UpdateCamera(elapsedTime);
+	}
+
 	public virtual void StartWithTransition(Transform targetTransform)
 	{
 	}

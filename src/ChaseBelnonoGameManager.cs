@@ -796,12 +796,12 @@ public class ChaseBelnonoGameManager : GameManager
 
 				if (_win)
 				{
-					MessagePopup.ShowPopup("CA_Message_GotHim");
+					MessagePopup.ShowPopup("CA_Message_GotHim", null);
 					ManagerSingleton<AudioManager>.Instance.GetAudioNode("SFX.UI.GameManager.GotHim").Play();
 				}
 				else
 				{
-					MessagePopup.ShowPopup("CA_Message_HeGotAway");
+					MessagePopup.ShowPopup("CA_Message_HeGotAway", null);
 				}
 				break;
 			case eState.ke_EndTransition:

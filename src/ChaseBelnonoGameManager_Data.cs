@@ -2,7 +2,9 @@ using UnityEngine;
 using LitJson;
 
 /// <summary>
-/// One row of per-level difficulty, filled by position in the constructor.
+/// One row of per-level difficulty, filled by position in the constructor. The chase's own values
+/// (game and ride times, speeds, obstacles, grab window) are the same on every row unless the data
+/// file sets them; the three-star score is as far above two stars as two stars are above one.
 /// </summary>
 public class DifficultyLevel
 {
@@ -15,8 +17,21 @@ public class DifficultyLevel
 	public float WaveCycleCompression;
 	public int ChancesToRecover;
 	public int ScoreForOneStar;
-	public int ScoreForTwoStars;
+	public int ScoreForTwoStar;
+	public int ScoreForThreeStar;
 	public float BelnonoTopSpeedPercent;
+	public float ObstacleSpawnPercent = 0.5f;
+	public float GameTime = 90f;
+	public float TimeToRideBelnono = 8f;
+	public float TimeToRideBelnonoVariation = 2f;
+	public float MainCharacterTopSpeed = 20f;
+	public float BelnonoSpeedDifferenceFactor = 4f;
+	public float BelnonoRideDifficulty = 1f;
+	public float BelnonoGrabTimer = 3f;
+
+	public DifficultyLevel()
+	{
+	}
 
 	public DifficultyLevel(float pBoxImpactSpeedPercent, float pAmplitudeOfWave, float pMaxTimeBetweenObstacle, float pMinTimeBetweenObstacle,
 	                       float pWaveCycleLength, float pWaveCyclePauseTime, float pWaveCycleCompression, int pChancesToRecover, 
@@ -31,7 +46,8 @@ public class DifficultyLevel
 		WaveCycleCompression		= pWaveCycleCompression;
 		ChancesToRecover 			= pChancesToRecover;
 		ScoreForOneStar 			= pScoreForOneStar;
-		ScoreForTwoStars 			= pScoreForTwoStars;
+		ScoreForTwoStar 			= pScoreForTwoStars;
+		ScoreForThreeStar			= 2 * pScoreForTwoStars - pScoreForOneStar;
 		BelnonoTopSpeedPercent 		= pBelnonoTopSpeedPercent;
 	}
 }
@@ -112,7 +128,7 @@ public class ChaseBelnonoGameManager_Data : AssetBundleJSONDataLoader<ChaseBelno
 	public float 	CA_TimeBonusMultiplicationAfterSecondChance = 0.5f;
 	
 	/// <summary>
-	/// Levels are indexed by position: entry 0 is level 1, and there are 21 in all. Argument order
+	/// Levels are indexed by position: entry 0 is level 1 (stage 0), and there are 31 in all. Argument order
 	/// must follow the header comment below.
 	/// </summary>
 	public DifficultyLevel[] DifficultyLevels = new DifficultyLevel[] {
@@ -138,6 +154,16 @@ public class ChaseBelnonoGameManager_Data : AssetBundleJSONDataLoader<ChaseBelno
 		new DifficultyLevel(1, 180, 15, 0.5f, 14, 0.9f, 1f, 0, 205000, 230000, 0.992f),
 		new DifficultyLevel(1, 180, 15, 0.5f, 14, 0.9f, 1f, 0, 210000, 235000, 0.929f),
 		new DifficultyLevel(1, 180, 15, 0.5f, 14, 0.9f, 1f, 0, 215000, 240000, 0.866f),
-		new DifficultyLevel(1, 180, 15, 0.5f, 14, 0.9f, 1f, 0, 220000, 245000, 0.803f) 
+		new DifficultyLevel(1, 180, 15, 0.5f, 14, 0.9f, 1f, 0, 220000, 245000, 0.803f),
+		new DifficultyLevel(1, 210, 15, 0.5f, 14, 0.9f, 1f, 0, 225000, 250000, 0.74f),  // level 22
+		new DifficultyLevel(1, 210, 15, 0.5f, 14, 0.9f, 1f, 0, 230000, 255000, 0.677f),
+		new DifficultyLevel(1, 210, 15, 0.5f, 14, 0.9f, 1f, 0, 235000, 260000, 0.614f),
+		new DifficultyLevel(1, 210, 15, 0.5f, 14, 0.9f, 1f, 0, 240000, 265000, 0.551f),
+		new DifficultyLevel(1, 210, 15, 0.5f, 14, 0.9f, 1f, 0, 245000, 270000, 0.488f),
+		new DifficultyLevel(1, 240, 15, 0.5f, 14, 0.9f, 1f, 0, 250000, 275000, 0.425f),
+		new DifficultyLevel(1, 240, 15, 0.5f, 14, 0.9f, 1f, 0, 255000, 280000, 0.362f),
+		new DifficultyLevel(1, 240, 15, 0.5f, 14, 0.9f, 1f, 0, 260000, 285000, 0.299f),
+		new DifficultyLevel(1, 240, 15, 0.5f, 14, 0.9f, 1f, 0, 265000, 290000, 0.236f),
+		new DifficultyLevel(1, 240, 15, 0.5f, 14, 0.9f, 1f, 0, 270000, 295000, 0.173f)  // level 31
 	};
 }

@@ -48,6 +48,7 @@ public class Collector : MonoBehaviour
 	public void Reset()
 	{
 		ActivePowerupType = PowerupType.None;
+		_pause = false;
 	}
 
 	private void OnTriggerEnter(Collider other)
@@ -141,6 +142,7 @@ public class Collector : MonoBehaviour
 		PowerupType previousPowerup = ActivePowerupType;
 		ActivePowerupType = PowerupType.None;
 		_activePowerupTimer.Stop();
+		_pause = false;
 		
 		if(OnPowerupStopDelegate != null)
 		{

@@ -91,6 +91,11 @@ public class Sellaria_GameObject : MonoBehaviour
 		return CachedTransform.forward;
 	}
 
+	public void SetActive( bool ab_Active )
+	{
+		CachedGameObject.SetActive( ab_Active );
+	}
+
 	public Quaternion GetTransform_Rotation()
 	{
 		return CachedTransform.rotation;

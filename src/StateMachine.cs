@@ -116,8 +116,16 @@ public class StateMachine : MonoBehaviour
 		return false;
 	}
 
+	/// <summary>
+	/// Back to the start state. A machine that has not entered a state yet enters it on its first
+	/// Update, once its states have started.
+	/// </summary>
 	public void RestartStateMachine()
 	{
+		if ( mo_CurrentState == null )
+		{
+			return;
+		}
 		EnterState( mo_StartState );
 	}
 

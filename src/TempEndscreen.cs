@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// End screen whose only action is returning to the menu.
 /// </summary>
-public class TempEndScreen : MonstersUniversityMenu
+public class TempEndScreen : UIWindow
 {
 	public void ReturnToMenu()
 	{

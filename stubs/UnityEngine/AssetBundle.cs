@@ -57,7 +57,16 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
+		private bool m_Enabled = true;
+
 		public Material material { get; set; }
+
+		// Whether it would be drawn; it draws nothing either way.
+		public bool enabled
+		{
+			get { return m_Enabled; }
+			set { m_Enabled = value; }
+		}
 	}
 
 	public class MeshRenderer : Renderer

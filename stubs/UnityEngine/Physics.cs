@@ -1,4 +1,5 @@
-// Engine stand-in: colliders and their shapes, layers, and the physics queries, which test the colliders' world bounds.
+// Engine stand-in: colliders and their shapes, layers, the physics queries, which test the colliders' world bounds,
+// and the trigger messages for overlapping bounds.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -119,12 +120,33 @@ namespace UnityEngine
 		}
 	}
 
-	// A body that each physics step moves by its velocity, unless it is kinematic. No gravity or collision
-	// response yet.
+	public enum ForceMode
+	{
+		Force,
+		Acceleration,
+		Impulse,
+		VelocityChange
+	}
+
+	// A body that each physics step moves by its velocity, and speeds up by gravity when it uses it, unless it is
+	// kinematic. Its mass is 1. No collision response.
 	public class Rigidbody : Component
 	{
 		private bool m_IsKinematic;
+		private bool m_UseGravity = true;
 		private Vector3 m_Velocity;
+
+		public bool useGravity
+		{
+			get { return m_UseGravity; }
+			set { m_UseGravity = value; }
+		}
+
+		// Impulses and velocity changes act at once; forces and accelerations over one physics step.
+		public void AddForce( Vector3 force, ForceMode mode )
+		{
+			m_Velocity += mode == ForceMode.Impulse || mode == ForceMode.VelocityChange ? force : force * Time.fixedDeltaTime;
+		}
 
 		public bool isKinematic
 		{
@@ -313,7 +335,13 @@ namespace UnityEngine
 			SetIgnored( s_IgnoredColliders, Pair( collider1.GetInstanceID(), collider2.GetInstanceID() ), ignore );
 		}
 
-		// The physics step: each non-kinematic body on an active object moves by its velocity.
+		public static Vector3 gravity = new Vector3( 0.0f, -9.81f, 0.0f );
+
+		// The pairs of colliders whose bounds overlapped at the last physics step, by instance id, smaller first.
+		private static Dictionary<(int, int), (Collider, Collider)> s_Touching = new Dictionary<(int, int), (Collider, Collider)>();
+
+		// The physics step: each non-kinematic body on an active object speeds up by gravity if it uses it and
+		// moves by its velocity; then the trigger messages are sent.
 		internal static void Simulate( float deltaTime )
 		{
 			foreach ( Object lo_Object in Object.FindObjectsOfType( typeof( Rigidbody ) ) )
@@ -321,7 +349,122 @@ namespace UnityEngine
 				Rigidbody lo_Body = (Rigidbody)lo_Object;
 				if ( !lo_Body.isKinematic )
 				{
+					if ( lo_Body.useGravity )
+					{
+						lo_Body.velocity += gravity * deltaTime;
+					}
 					lo_Body.position += lo_Body.velocity * deltaTime;
+				}
+			}
+			SendTriggers();
+		}
+
+		// Two enabled colliders on active objects touch when their bounds overlap, one is a trigger, one has a
+		// rigid body (on its object or a parent's) and they are not on the same body, their layers collide and
+		// they don't ignore each other. A pair that begins to touch gets OnTriggerEnter, one that goes on
+		// touching OnTriggerStay, one that stops OnTriggerExit (unless a collider is gone or off). Each
+		// collider's object gets the other collider, and so does its body's object when that is another one.
+		private static void SendTriggers()
+		{
+			List<Collider> lk_Colliders = Colliders( ~0 );
+			Dictionary<(int, int), (Collider, Collider)> lk_Touching = new Dictionary<(int, int), (Collider, Collider)>();
+			for ( int i = 0; i < lk_Colliders.Count; i++ )
+			{
+				for ( int j = i + 1; j < lk_Colliders.Count; j++ )
+				{
+					Collider lo_A = lk_Colliders[i];
+					Collider lo_B = lk_Colliders[j];
+					if ( Touch( lo_A, lo_B ) )
+					{
+						lk_Touching[Pair( lo_A.GetInstanceID(), lo_B.GetInstanceID() )] = ( lo_A, lo_B );
+					}
+				}
+			}
+			Dictionary<(int, int), (Collider, Collider)> lk_Before = s_Touching;
+			s_Touching = lk_Touching;
+			foreach ( KeyValuePair<(int, int), (Collider, Collider)> lk_Pair in lk_Touching )
+			{
+				SendPair( lk_Pair.Value.Item1, lk_Pair.Value.Item2, lk_Before.ContainsKey( lk_Pair.Key ) ? "OnTriggerStay" : "OnTriggerEnter" );
+			}
+			foreach ( KeyValuePair<(int, int), (Collider, Collider)> lk_Pair in lk_Before )
+			{
+				Collider lo_A = lk_Pair.Value.Item1;
+				Collider lo_B = lk_Pair.Value.Item2;
+				if ( !lk_Touching.ContainsKey( lk_Pair.Key ) && lo_A != null && lo_B != null && lo_A.enabled && lo_B.enabled
+					&& lo_A.gameObject.activeInHierarchy && lo_B.gameObject.activeInHierarchy )
+				{
+					SendPair( lo_A, lo_B, "OnTriggerExit" );
+				}
+			}
+		}
+
+		private static bool Touch( Collider a, Collider b )
+		{
+			if ( !a.isTrigger && !b.isTrigger )
+			{
+				return false;
+			}
+			Rigidbody lo_BodyA = AttachedRigidbody( a );
+			Rigidbody lo_BodyB = AttachedRigidbody( b );
+			if ( ( lo_BodyA == null && lo_BodyB == null ) || ( lo_BodyA != null && lo_BodyA == lo_BodyB ) )
+			{
+				return false;
+			}
+			if ( GetIgnoreLayerCollision( a.gameObject.layer, b.gameObject.layer ) || s_IgnoredColliders.Contains( Pair( a.GetInstanceID(), b.GetInstanceID() ) ) )
+			{
+				return false;
+			}
+			Bounds lo_BoundsA = a.bounds;
+			Bounds lo_BoundsB = b.bounds;
+			return lo_BoundsA.min.x <= lo_BoundsB.max.x && lo_BoundsB.min.x <= lo_BoundsA.max.x
+				&& lo_BoundsA.min.y <= lo_BoundsB.max.y && lo_BoundsB.min.y <= lo_BoundsA.max.y
+				&& lo_BoundsA.min.z <= lo_BoundsB.max.z && lo_BoundsB.min.z <= lo_BoundsA.max.z;
+		}
+
+		// The rigid body on the collider's object or the nearest parent's.
+		private static Rigidbody AttachedRigidbody( Collider collider )
+		{
+			for ( Transform lo_Transform = collider.transform; lo_Transform != null; lo_Transform = lo_Transform.parent )
+			{
+				Rigidbody lo_Body = lo_Transform.GetComponent<Rigidbody>();
+				if ( lo_Body != null )
+				{
+					return lo_Body;
+				}
+			}
+			return null;
+		}
+
+		private static void SendPair( Collider a, Collider b, string message )
+		{
+			Send( a, b, message );
+			if ( a != null && b != null )
+			{
+				Send( b, a, message );
+			}
+		}
+
+		private static void Send( Collider self, Collider other, string message )
+		{
+			if ( self == null || other == null || !self.gameObject.activeInHierarchy )
+			{
+				return;
+			}
+			Rigidbody lo_Body = AttachedRigidbody( self );
+			SendTo( self.gameObject, other, message );
+			if ( lo_Body != null && lo_Body.gameObject != self.gameObject )
+			{
+				SendTo( lo_Body.gameObject, other, message );
+			}
+		}
+
+		private static void SendTo( GameObject target, Collider other, string message )
+		{
+			foreach ( MonoBehaviour lo_Behaviour in target.GetComponents<MonoBehaviour>() )
+			{
+				if ( lo_Behaviour.m_Awoken && !lo_Behaviour.m_Destroyed && target.activeInHierarchy )
+				{
+					Host.CallMessage( lo_Behaviour, message, other, true );
 				}
 			}
 		}
@@ -330,6 +473,8 @@ namespace UnityEngine
 		{
 			s_IgnoredLayers.Clear();
 			s_IgnoredColliders.Clear();
+			s_Touching.Clear();
+			gravity = new Vector3( 0.0f, -9.81f, 0.0f );
 		}
 
 		// The two numbers, smaller first.

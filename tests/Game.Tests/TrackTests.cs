@@ -184,7 +184,7 @@ public class TrackTests
 		SplineFollowerData lo_Follower = new SplineFollowerData();
 		lo_Follower.Init( SplineType.eMainCharacter, lo_Generator.PathElementsObjects[0], 0.0f );
 		GameObject lo_Object = new GameObject( "Runner" );
-		lo_Object.AddComponent<Rigidbody>();
+		lo_Object.AddComponent<Rigidbody>().useGravity = false;
 		Runner lo_Runner = lo_Object.AddComponent<Runner>();
 		lo_Runner.Physic = new SplineFollowerPhysic( lo_Runner, lo_Follower );
 

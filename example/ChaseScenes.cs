@@ -1,0 +1,371 @@
+// The host's part: the Chase Belnono scene ("ChaseBelnono_GameplaySetup") and the prefabs it loads, in their
+// plainest shape. The scene holds the game manager, the window manager with plain windows (HUD, tally screen,
+// pause menu, end cut-scene), the input controller, the camera rig (camera manager, the normal lerp camera
+// between two anchors that follow the runner, the end camera) and Belnono with his states. The prefabs are a
+// runner per character (a body with its four hitboxes, a model with an animator and shadow snap points, sound
+// banks), the runner's control with its states, the human controller, a coin, the power-ups, the save-me popup
+// and the tutorial manager. The chase track's road blocks get a coin each, and CA_Road_03 a magnet instead.
+// The runner's hitboxes are on the Default layer, pickups and Belnono on c_Object (which the game keeps apart
+// from the environment and from each other).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+public static class ChaseScenes
+{
+	public const string kScene = "ChaseBelnono_GameplaySetup";
+	public const string kMainCharacterPrefab = "ChaseBelnono/MainCharacter_";
+	public const string kCoinPrefab = "ChaseBelnono/Coin";
+	public const string kPowerupPrefab = "ChaseBelnono/Powerup_";
+
+	private static readonly int kObjectLayer = LayerMask.NameToLayer( "c_Object" );
+
+	public static void Register()
+	{
+		for ( int i = 0; i < (int)GameManager.Characters.Count; i++ )
+		{
+			Host.Prefabs[kMainCharacterPrefab + (GameManager.Characters)i] = MainCharacter;
+		}
+		Host.Prefabs["ChaseBelnono/MainCharacterControl"] = MainCharacterControl;
+		Host.Prefabs["ChaseBelnono/MainCharacterController"] = () => new GameObject( "MainCharacterController", typeof( ChaseBelnonoMCController_Human ) );
+		Host.Prefabs[kCoinPrefab] = Coin;
+		for ( int i = 0; i < (int)PowerupType.Count; i++ )
+		{
+			PowerupType le_Type = (PowerupType)i;
+			Host.Prefabs[kPowerupPrefab + le_Type] = () => Powerup( le_Type );
+		}
+		Host.Prefabs["ChaseBelnono/BelnonoParticles"] = () => Particles( "RidingBelnono", "LandBelnono", "SpeedBoost" ).gameObject;
+		Host.Prefabs["UIWindow/PopupSaveMe"] = SaveMePopup;
+		Host.Prefabs["UIWindow/CA_TutorialManager"] = TutorialManager;
+		Host.Scenes[kScene] = Scene;
+
+		// A pickup in the middle of each road block, on the runner's spline.
+		AddToBlock( "CA_Road_01", kCoinPrefab );
+		AddToBlock( "CA_Road_02", kCoinPrefab );
+		AddToBlock( "CA_Road_03", kPowerupPrefab + PowerupType.Magnet );
+	}
+
+	private static void AddToBlock( string block, string pickup )
+	{
+		Func<UnityEngine.Object> lo_Builder;
+		if ( !Host.Prefabs.TryGetValue( block, out lo_Builder ) )
+		{
+			return;
+		}
+		Host.Prefabs[block] = () =>
+		{
+			GameObject lo_Block = (GameObject)lo_Builder();
+			GameObject lo_Pickup = (GameObject)UnityEngine.Object.Instantiate( Resources.Load( pickup ) );
+			lo_Pickup.transform.parent = lo_Block.transform;
+			lo_Pickup.transform.localPosition = new Vector3( 0, 0.5f, TrackPrefabs.kBlockLength * 0.5f );
+			return lo_Block;
+		};
+	}
+
+	// ----- The scene -----
+
+	private static void Scene()
+	{
+		Physics.gravity = new Vector3( 0, -60, 0 );
+
+		InputController lo_Input = new GameObject( "InputController" ).AddComponent<InputController>();
+		lo_Input.mte_ActiveControlModes = new InputControl.eControlMode[] { InputControl.eControlMode.ke_Normal };
+		lo_Input.mo_ClickableLayers = -1;
+
+		GameObject lo_UIRoot = new GameObject( "UIRoot" );
+		lo_UIRoot.AddComponent<GameUIManager>();
+		foreach ( string lz_Window in new string[] { "HUD", "TallyScreen", "PauseMenu", "EndGameCutSceneLike" } )
+		{
+			Child<UIWindow>( lo_UIRoot, lz_Window ).gameObject.SetActive( false );
+		}
+
+		BelnonoControl lo_Belnono = Belnono();
+		CameraRig( lo_Belnono.ControlledObject.transform );
+
+		GameObject lo_ManagerObject = new GameObject( "ChaseBelnonoGameManager" );
+		ChaseBelnonoGameManager lo_Manager = lo_ManagerObject.AddComponent<ChaseBelnonoGameManager>();
+		ChaseBelnonoMC[] lk_Characters = new ChaseBelnonoMC[(int)GameManager.Characters.Count];
+		for ( int i = 0; i < lk_Characters.Length; i++ )
+		{
+			lk_Characters[i] = ( (GameObject)Resources.Load( kMainCharacterPrefab + (GameManager.Characters)i ) ).GetComponent<ChaseBelnonoMC>();
+		}
+		Set( lo_Manager, "_chaseBelnonoMCPrefabs", lk_Characters );
+		Set( lo_Manager, "mo_ChaseBelnonoMCControlPrefab", ( (GameObject)Resources.Load( "ChaseBelnono/MainCharacterControl" ) ).GetComponent<ChaseBelnonoMCControl>() );
+		Set( lo_Manager, "mo_ChaseBelnonoMCControllerPrefab", ( (GameObject)Resources.Load( "ChaseBelnono/MainCharacterController" ) ).GetComponent<ChaseBelnonoMCController>() );
+		Set( lo_Manager, "_pathIndexToBelnonoStart", 2 );
+		Set( lo_Manager, "_pathIndexToMCStart", 1 );
+		foreach ( string lz_Field in new string[] { "mto_SkipTransitionGameObjects", "mto_VictoryGameObjects", "mto_LoseGameObjects", "mto_EndGameGameObjects" } )
+		{
+			Set( lo_Manager, lz_Field, new GameObject[0] );
+		}
+		Set( lo_Manager, "mto_VictoryUITweens", new ChaseBelnonoGameManager.UITweenInfo[0] );
+		lo_Manager.BelnonoControl = lo_Belnono;
+	}
+
+	// Belnono's control (his states, the start one first) and, under it, Belnono: a body with his collider, his
+	// tap zone, the point a rider sits on, a model and his effects.
+	private static BelnonoControl Belnono()
+	{
+		GameObject lo_Root = new GameObject( "BelnonoControl" );
+		lo_Root.AddComponent<BelnonoState_Start>();
+		lo_Root.AddComponent<BelnonoState_Run>();
+		lo_Root.AddComponent<BelnonoState_Idle>();
+
+		GameObject lo_Object = Layer( new GameObject( "Belnono" ), kObjectLayer );
+		lo_Object.transform.parent = lo_Root.transform;
+		lo_Object.AddComponent<Rigidbody>().useGravity = false;
+		BoxCollider lo_Collider = lo_Object.AddComponent<BoxCollider>();
+		lo_Collider.center = new Vector3( 0, 1, 0 );
+		lo_Collider.size = new Vector3( 1, 2, 2 );
+		lo_Object.AddComponent<Sellaria_EventReceiver>();
+		lo_Object.AddComponent<BelnonoEventList>();
+
+		InputControl lo_TapZone = Child<InputControl>( lo_Object, "TapZone" );
+		lo_TapZone.mte_ActiveControlModes = new InputControl.eControlMode[] { InputControl.eControlMode.ke_Normal };
+		lo_TapZone.mb_TakeTouch = true;
+		BoxCollider lo_TapCollider = lo_TapZone.gameObject.AddComponent<BoxCollider>();
+		lo_TapCollider.isTrigger = true;
+		lo_TapCollider.center = lo_Collider.center;
+		lo_TapCollider.size = lo_Collider.size;
+		Layer( lo_TapZone.gameObject, kObjectLayer );
+
+		Belnono lo_Belnono = lo_Object.AddComponent<Belnono>();
+		Set( lo_Belnono, "mo_Animator", Child<Animator>( lo_Object, "Model" ) );
+		Set( lo_Belnono, "mo_CharacterSnapPosition", Child<Transform>( lo_Object, "CharacterSnapPosition", new Vector3( 0, 2, 0 ) ) );
+		Set( lo_Belnono, "mo_Collider", lo_Collider );
+		Set( lo_Belnono, "mo_TapZone", lo_TapZone );
+		Set( lo_Belnono, "mo_BelnonoSoundBank", Bank( lo_Object, "SoundBank", "LandReaction", "SpeedBoost" ) );
+		Set( lo_Belnono, "mto_FX", new GameObject[0] );
+		UIPrefabs.FillReferences( lo_Belnono );
+		lo_Belnono.po_TiredParticles.SetActive( false );
+
+		BelnonoControl lo_Control = lo_Root.AddComponent<BelnonoControl>();
+		Set( lo_Control, "mo_ControlledObject", lo_Belnono );
+		Set( lo_Control, "_particleDictionaryPrefab", (ParticlePrefabDictionary)Resources.Load( "ChaseBelnono/BelnonoParticles", typeof( ParticlePrefabDictionary ) ) );
+		Set( lo_Control, "_sellariaAnimation", lo_Object.AddComponent<SellariaAnimation>() );
+		return lo_Control;
+	}
+
+	// The camera and its manager. The anchor follows the runner along the track and holds the near and far
+	// placements the lerp camera moves between; it is made first so that it moves before the camera each frame.
+	private static void CameraRig( Transform belnono )
+	{
+		GameObject lo_Root = new GameObject( "ChaseCamera" );
+		GameObject lo_Anchor = new GameObject( "CameraAnchor" );
+		lo_Anchor.transform.parent = lo_Root.transform;
+		CA_MoveCameraAnchorPosition lo_Mover = lo_Anchor.AddComponent<CA_MoveCameraAnchorPosition>();
+		Transform lo_Near = Child<Transform>( lo_Anchor, "Near", new Vector3( 0, 3, -5 ) );
+		Transform lo_Far = Child<Transform>( lo_Anchor, "Far", new Vector3( 0, 5, -9 ) );
+		lo_Near.localRotation = Quaternion.Euler( 15, 0, 0 );
+		lo_Far.localRotation = Quaternion.Euler( 20, 0, 0 );
+
+		lo_Root.AddComponent<Camera>();
+		ChaseBelnonoCameraManager lo_Manager = lo_Root.AddComponent<ChaseBelnonoCameraManager>();
+		Set( lo_Mover, "_chaseBelnonoCameraManager", lo_Manager );
+
+		CA_LerpCamera lo_Normal = lo_Root.AddComponent<CA_LerpCamera>();
+		Set( lo_Normal, "_mainCharacterTransform", lo_Anchor.transform );
+		Set( lo_Normal, "_belnonoTransform", belnono );
+		Set( lo_Normal, "_nearAnchor", lo_Near );
+		Set( lo_Normal, "_farAnchor", lo_Far );
+
+		FollowSplineFollower lo_End = lo_Root.AddComponent<FollowSplineFollower>();
+		Set( lo_End, "_target", lo_Anchor.transform );
+		Set( lo_End, "_followSpeedEquation", new Tools.QuadraticEquation { C = 2 } );
+		Set( lo_End, "_cameraManager", lo_Manager );
+
+		Set( lo_Manager, "_normalCamera", lo_Normal );
+		Set( lo_Manager, "_winCamera", lo_End );
+		Set( lo_Manager, "_failCamera", lo_End );
+	}
+
+	// ----- The prefabs -----
+
+	private static GameObject MainCharacter()
+	{
+		GameObject lo_Root = new GameObject( "MainCharacter" );
+		lo_Root.AddComponent<Rigidbody>().useGravity = false;
+		lo_Root.AddComponent<Sellaria_EventReceiver>();
+		lo_Root.AddComponent<ChaseBelnonoMCEventList>();
+
+		ChaseBelnonoMC lo_Character = lo_Root.AddComponent<ChaseBelnonoMC>();
+		Set( lo_Character, "mo_ColliderNormal", Hitbox( lo_Root, "ColliderNormal", 1.8f, false ) );
+		Set( lo_Character, "mo_ColliderNormalTrigger", Hitbox( lo_Root, "ColliderNormalTrigger", 1.8f, true ) );
+		Set( lo_Character, "mo_ColliderSlide", Hitbox( lo_Root, "ColliderSlide", 0.8f, false ) );
+		Set( lo_Character, "mo_ColliderSlideTrigger", Hitbox( lo_Root, "ColliderSlideTrigger", 0.8f, true ) );
+
+		GameObject lo_Model = new GameObject( "Model" );
+		lo_Model.AddComponent<Animator>();
+		AnimatorControllerSelector lo_Selector = lo_Model.AddComponent<AnimatorControllerSelector>();
+		lo_Selector.Animators = new List<AnimatorControllerSelector.AnimatorInfo>();
+		foreach ( AnimatorControllerSelector.AnimatorType le_Type in Enum.GetValues( typeof( AnimatorControllerSelector.AnimatorType ) ) )
+		{
+			lo_Selector.Animators.Add( new AnimatorControllerSelector.AnimatorInfo { Type = le_Type } );
+		}
+		Child<Transform>( lo_Model, "ShadowSnap" );
+		Child<Transform>( lo_Model, "EndShadowSnap" );
+		Set( lo_Character, "mo_ModelAndAnimatorPrefab", lo_Model.GetComponent<Animator>() );
+		Set( lo_Character, "msz_ShadowSnapPointTransformName", "ShadowSnap" );
+		Set( lo_Character, "msz_EndGameShadowSnapPointTransformName", "EndShadowSnap" );
+		Set( lo_Character, "mo_ShadowPrefab", new GameObject( "Shadow" ) );
+		Set( lo_Character, "mo_LowresShadowPrefab", new GameObject( "LowresShadow" ) );
+		Set( lo_Character, "mo_SoundBankPrefab", Bank( null, "SoundBank", "Slide", "Jump", "Impact", "pickup" ) );
+		Set( lo_Character, "mo_VOSoundBankPrefab", Bank( null, "VOSoundBank", "Ride", "Intro" ) );
+		Set( lo_Character, "mo_RunSample", Child<AudioSample>( lo_Root, "RunSample" ) );
+		TransformDictionary lo_SnapPoints = Child<TransformDictionary>( lo_Root, "ParticleSnapPoints" );
+		Child<Transform>( lo_SnapPoints.gameObject, "Body", new Vector3( 0, 1, 0 ) );
+		Set( lo_Character, "mo_ParticleSnapPoints", lo_SnapPoints );
+		return lo_Root;
+	}
+
+	private static Sellaria_Collider Hitbox( GameObject character, string name, float height, bool trigger )
+	{
+		GameObject lo_Object = Child<Transform>( character, name ).gameObject;
+		BoxCollider lo_Box = lo_Object.AddComponent<BoxCollider>();
+		lo_Box.isTrigger = trigger;
+		lo_Box.center = new Vector3( 0, height * 0.5f, 0 );
+		lo_Box.size = new Vector3( 0.8f, height, 0.8f );
+		return lo_Object.AddComponent<Sellaria_Collider>();
+	}
+
+	// The runner's control, its start state first.
+	private static GameObject MainCharacterControl()
+	{
+		GameObject lo_Root = new GameObject( "MainCharacterControl" );
+		foreach ( Type lo_State in new Type[] { typeof( ChaseBelnonoMCState_Start ), typeof( ChaseBelnonoMCState_Run ), typeof( ChaseBelnonoMCState_Slide ),
+			typeof( ChaseBelnonoMCState_Jump ), typeof( ChaseBelnonoMCState_Strafe ), typeof( ChaseBelnonoMCState_Pounce ), typeof( ChaseBelnonoMCState_RideBelnono ),
+			typeof( ChaseBelnonoMCState_Fall ), typeof( ChaseBelnonoMCState_HitObstacle ), typeof( ChaseBelnonoMCState_End ) } )
+		{
+			lo_Root.AddComponent( lo_State );
+		}
+		ChaseBelnonoMCControl lo_Control = lo_Root.AddComponent<ChaseBelnonoMCControl>();
+		Set( lo_Control, "_particleDictionaryPrefab", Particles( "SpeedBoost", "CapMagnet", "Invulnerability" ) );
+
+		GameObject lo_Vacuum = new GameObject( "CoinVaccum" );
+		BoxCollider lo_Reach = lo_Vacuum.AddComponent<BoxCollider>();
+		lo_Reach.isTrigger = true;
+		lo_Reach.size = new Vector3( 6, 3, 6 );
+		Set( lo_Control, "_coinVaccumPrefab", lo_Vacuum.AddComponent<CoinVaccum>() );
+		return lo_Root;
+	}
+
+	private static GameObject Coin()
+	{
+		GameObject lo_Root = Pickup( "Coin" );
+		Coin lo_Coin = lo_Root.AddComponent<Coin>();
+		Collectable( lo_Coin, CollectableType.Count, lo_Root.transform.Find( "ModelCoin" ).gameObject );
+		lo_Coin.SoundBank = Bank( lo_Root, "SoundBank", "pickup" );
+		lo_Coin.ShadowTransform = Child<Transform>( lo_Root, "Shadow" );
+		return lo_Root;
+	}
+
+	private static GameObject Powerup( PowerupType type )
+	{
+		GameObject lo_Root = Pickup( "Powerup_" + type );
+		Powerup lo_Powerup = type == PowerupType.BigCoin ? lo_Root.AddComponent<PowerupBigCap>()
+			: type == PowerupType.TimeBonus ? lo_Root.AddComponent<PowerupTimeBonus>()
+			: lo_Root.AddComponent<Powerup>();
+		Set( lo_Powerup, "_type", type, typeof( Powerup ) );
+		Collectable( lo_Powerup, (CollectableType)(int)type, lo_Root.transform.Find( "ModelCoin" ).gameObject );
+		return lo_Root;
+	}
+
+	// A pickup: a trigger a metre wide on c_Object, with a model that goes away when it is collected.
+	private static GameObject Pickup( string name )
+	{
+		GameObject lo_Root = Layer( new GameObject( name ), kObjectLayer );
+		BoxCollider lo_Box = lo_Root.AddComponent<BoxCollider>();
+		lo_Box.isTrigger = true;
+		Child<Transform>( lo_Root, "ModelCoin" );
+		return lo_Root;
+	}
+
+	// The lists and arrays the inspector would give a collectable, and its type.
+	private static void Collectable( Collectable collectable, CollectableType type, GameObject model )
+	{
+		Set( collectable, "_collectableType", type, typeof( Collectable ) );
+		Set( collectable, "_objectsToDeactivateOnCollect", new GameObject[] { model }, typeof( Collectable ) );
+		Set( collectable, "_objectsToActivateOnCollect", new GameObject[0], typeof( Collectable ) );
+		Set( collectable, "_renderers", new List<Renderer>(), typeof( Collectable ) );
+		Set( collectable, "_colliders", new List<Collider>(), typeof( Collectable ) );
+	}
+
+	private static GameObject SaveMePopup()
+	{
+		PopupSaveMe lo_Popup = new GameObject( "PopupSaveMe" ).AddComponent<PopupSaveMe>();
+		UIPrefabs.FillReferences( lo_Popup );
+		foreach ( string lz_Button in new string[] { "OnSaveMeClicked", "OnBuySecondChanceClicked", "OnBuySecondChanceDeclineClicked", "OnBuyCoinPackClicked", "OnBuyCoinPackDeclineClicked", "OnBuyCoinPackOKClicked" } )
+		{
+			UIButtonMessage lo_Message = Child<UIButtonMessage>( lo_Popup.gameObject, lz_Button.Replace( "On", "" ).Replace( "Clicked", "" ) );
+			lo_Message.target = lo_Popup.gameObject;
+			lo_Message.functionName = lz_Button;
+		}
+		return lo_Popup.gameObject;
+	}
+
+	private static GameObject TutorialManager()
+	{
+		CA_TutorialManager lo_Manager = new GameObject( "CA_TutorialManager" ).AddComponent<CA_TutorialManager>();
+		foreach ( string lz_Window in new string[] { CA_TutorialManager.kStartWindow, CA_TutorialManager.kTapToRideWindow, CA_TutorialManager.kTapLeftWindow,
+			CA_TutorialManager.kTapRightWindow, CA_TutorialManager.kRidingWindow, CA_TutorialManager.kCompleteWindow } )
+		{
+			Child<UIWindow>( lo_Manager.gameObject, lz_Window ).gameObject.SetActive( false );
+		}
+		return lo_Manager.gameObject;
+	}
+
+	// A particle dictionary prefab with a blank particle effect for each name.
+	private static ParticlePrefabDictionary Particles( params string[] names )
+	{
+		ParticlePrefabDictionary lo_Dictionary = new GameObject( "Particles" ).AddComponent<ParticlePrefabDictionary>();
+		List<ParticlePrefabDictionary.ParticlePrefabInfo> lk_Infos = new List<ParticlePrefabDictionary.ParticlePrefabInfo>();
+		foreach ( string lz_Name in names )
+		{
+			lk_Infos.Add( new ParticlePrefabDictionary.ParticlePrefabInfo { Name = lz_Name, Prefab = new GameObject( lz_Name, typeof( ParticleSystem ) ), SnapPointName = "Body" } );
+		}
+		Set( lo_Dictionary, "_particlePrefabs", lk_Infos );
+		return lo_Dictionary;
+	}
+
+	// A sound bank with a group for each name; the groups play nothing.
+	private static SoundBank Bank( GameObject parent, string name, params string[] groups )
+	{
+		GameObject lo_Object = new GameObject( name );
+		if ( parent != null )
+		{
+			lo_Object.transform.parent = parent.transform;
+		}
+		List<SoundBank.SoundGroup> lk_Groups = new List<SoundBank.SoundGroup>();
+		foreach ( string lz_Group in groups )
+		{
+			lk_Groups.Add( new SoundBank.SoundGroup { _name = lz_Group, _sounds = new AudioClip[0], _path = string.Empty } );
+		}
+		SoundBank lo_Bank = lo_Object.AddComponent<SoundBank>();
+		Set( lo_Bank, "_soundGroups", lk_Groups.ToArray() );
+		return lo_Bank;
+	}
+
+	// ----- Helpers -----
+
+	private static T Child<T>( GameObject parent, string name, Vector3 localPosition = default( Vector3 ) ) where T : Component
+	{
+		GameObject lo_Child = new GameObject( name );
+		lo_Child.transform.parent = parent.transform;
+		lo_Child.transform.localPosition = localPosition;
+		lo_Child.layer = parent.layer;
+		return typeof( T ) == typeof( Transform ) ? lo_Child.GetComponent<T>() : lo_Child.AddComponent<T>();
+	}
+
+	private static GameObject Layer( GameObject gameObject, int layer )
+	{
+		gameObject.layer = layer;
+		return gameObject;
+	}
+
+	// Sets a serialized field the script keeps private, as the editor does.
+	private static void Set( object script, string field, object value, Type declaringType = null )
+	{
+		( declaringType ?? script.GetType() ).GetField( field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public ).SetValue( script, value );
+	}
+}

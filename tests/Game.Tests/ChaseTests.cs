@@ -1,0 +1,253 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// Chase Belnono runs, started the way the level selection starts them and played through the host's scene.
+public class ChaseTests
+{
+	private const int kStage = 1;
+
+	// A new launch, then the stage started as the menus start it; returns once the scene is up. The tuning
+	// changes the stage's row of the game data first.
+	private static ChaseBelnonoGameManager StartRun( Action<DifficultyLevel> tuning = null )
+	{
+		ProcessStatics.Reset();
+		ProcessStatics.Forget( typeof( AssetBundleJSONDataLoader<ChaseBelnonoGameManager_Data> ), "_instance" );
+		Program.Start();
+		Host.DataFolder = Path.Combine( Path.GetTempPath(), Guid.NewGuid().ToString() );
+		if ( tuning != null )
+		{
+			tuning( AssetBundleJSONDataLoader<ChaseBelnonoGameManager_Data>.Instance.DifficultyLevels[kStage] );
+		}
+		GameManager.CurrentMinigame = GameManager.Minigame.ChaseBelnono;
+		GameManager.SelectedDifficulty = kStage;
+		GameManager.StartGame();
+		StepUntil( () => ChaseBelnonoGameManager.Instance != null, 60 );
+		return ChaseBelnonoGameManager.Instance;
+	}
+
+	private static void StepUntil( Func<bool> condition, int maxFrames )
+	{
+		for ( int i = 0; i < maxFrames && !condition(); i++ )
+		{
+			Host.Step();
+		}
+		Assert.True( condition() );
+	}
+
+	private static ChaseBelnonoMCControl Control( ChaseBelnonoGameManager manager )
+	{
+		return manager.GetMainCharacterController().Control;
+	}
+
+	private static void Swipe( float dx, float dy )
+	{
+		// From the lower left of the screen, away from Belnono, whose tap zone would take the touch.
+		Vector2 lv2_Start = new Vector2( Screen.width * 0.2f, Screen.height * 0.2f );
+		Host.Swipe( lv2_Start, lv2_Start + new Vector2( dx, dy ), 3 );
+		Host.Step( 4 );
+	}
+
+	// Steps until the run has ended and been scored.
+	private static void StepUntilScored()
+	{
+		StepUntil( () => GameData.Instance.CurrentRunData.Played, 3000 );
+	}
+
+	[Fact]
+	public void TheRunStartsAfterTheCountdownAndScoresTheDistanceRun()
+	{
+		ChaseBelnonoGameManager lo_Manager = StartRun();
+		float lf_Loaded = Time.time;
+		StepUntil( lo_Manager.IsInPlayableGamePhase, 400 );
+		Assert.True( Time.time - lf_Loaded >= AssetBundleJSONDataLoader<ChaseBelnonoGameManager_Data>.Instance.DelayBeforeGameStart );
+		Assert.True( lo_Manager.GetMainCharacterController().gameObject.activeInHierarchy );
+
+		ChaseBelnonoMCControl lo_Control = Control( lo_Manager );
+		Vector3 lv3_Start = lo_Control.ControlledObject.GetPosition();
+		ChaseBelnonoMC_Data lo_Data = AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance;
+		for ( int i = 0; i < 30; i++ )
+		{
+			float lf_Before = GameData.Instance.CurrentRunData.DistanceScore;
+			Host.Step();
+			// The nearer Belnono the more a second is worth, times the time-left multiplier, cut to an integer each frame.
+			float lf_Near = Tools.ToClampedPercent( lo_Control.GetDistanceToBelnono(), lo_Data.DistanceFromBelnonoForMaxScore, lo_Data.DistanceFromBelnonoForMinScore );
+			float lf_PerSecond = lo_Data.ConstantScorePerSecond + Tools.PercentToRange( 1.0f - lf_Near * lf_Near, lo_Data.MinScorePerSecond, lo_Data.MaxScorePerSecond );
+			Assert.Equal( (int)( lo_Control.pf_ScoreMultiplier * lf_PerSecond * Time.deltaTime ), GameData.Instance.CurrentRunData.DistanceScore - lf_Before, 3 );
+		}
+		Assert.True( GameData.Instance.CurrentRunData.DistanceScore > 0 );
+		Vector3 lv3_End = lo_Control.ControlledObject.GetPosition();
+		Assert.True( lv3_End.z - lv3_Start.z > 10.0f );
+		Assert.Equal( 0.0f, lv3_End.x, 3 );
+		Assert.Empty( Host.Exceptions );
+	}
+
+	[Fact]
+	public void SwipesStrafeJumpAndSlide()
+	{
+		ChaseBelnonoGameManager lo_Manager = StartRun();
+		StepUntil( lo_Manager.IsInPlayableGamePhase, 400 );
+		ChaseBelnonoMCControl lo_Control = Control( lo_Manager );
+		ChaseBelnonoMC lo_Runner = lo_Control.ControlledObject;
+		float lf_Lane = AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance.StrafeDistance;
+
+		Swipe( 200, 0 );
+		Assert.Equal( lf_Lane, lo_Runner.GetPosition().x, 1 );
+		Host.Step( 30 );
+		Assert.Equal( 0.0f, lo_Runner.GetPosition().x, 2 );
+		Swipe( -200, 0 );
+		Assert.Equal( -lf_Lane, lo_Runner.GetPosition().x, 1 );
+		Host.Step( 30 );
+
+		Swipe( 0, 200 );
+		Host.Step( 4 );
+		Assert.True( lo_Runner.po_Animator.GetBool( "Jump" ) );
+		Assert.True( lo_Runner.GetPosition().y > 1.0f );
+		Host.Step( 30 );
+		Assert.False( lo_Runner.po_Animator.GetBool( "Jump" ) );
+		Assert.Equal( 0.0f, lo_Runner.GetPosition().y, 3 );
+
+		Swipe( 0, -200 );
+		Assert.True( lo_Runner.po_Animator.GetBool( "Slide" ) );
+		Host.Step( 30 );
+		Assert.False( lo_Runner.po_Animator.GetBool( "Slide" ) );
+		Assert.Empty( Host.Exceptions );
+	}
+
+	[Fact]
+	public void CoinsCountForTheRunAndTheWalletAndTheMagnetEndsOnTime()
+	{
+		ChaseBelnonoGameManager lo_Manager = StartRun();
+		StepUntil( lo_Manager.IsInPlayableGamePhase, 400 );
+		Collector lo_Collector = Control( lo_Manager ).ControlledObject.CachedCollector;
+		int li_Wallet = GameData.Instance.CurrentPlayerData.Coins;
+		int li_Run = GameData.Instance.CurrentRunData.Coins;
+		float lf_Started = -1.0f;
+		lo_Collector.OnPowerupStartDelegate += p => lf_Started = lf_Started < 0.0f ? Time.time : lf_Started;
+
+		StepUntil( () => GameData.Instance.CurrentRunData.Coins > li_Run, 300 );
+		Assert.Equal( li_Run + 1, GameData.Instance.CurrentRunData.Coins );
+		Assert.Equal( li_Wallet + 1, GameData.Instance.CurrentPlayerData.Coins );
+
+		StepUntil( () => lf_Started >= 0.0f, 600 );
+		Assert.Equal( PowerupType.Magnet, lo_Collector.ActivePowerupType );
+		Assert.True( Control( lo_Manager )._coinVaccum.gameObject.activeSelf );
+		StepUntil( () => lo_Collector.ActivePowerupType == PowerupType.None, 600 );
+		Assert.Equal( Powerup.GetPowerupDuration( PowerupType.Magnet ), Time.time - lf_Started, 1 );
+		Assert.False( Control( lo_Manager )._coinVaccum.gameObject.activeSelf );
+		Assert.Empty( Host.Exceptions );
+	}
+
+	// A ride that ends with the power-up it paused (as a won ride does) must not leave the next power-up paused.
+	[Fact]
+	public void APowerupEndedDuringARideDoesNotFreezeTheNextOne()
+	{
+		ChaseBelnonoGameManager lo_Manager = StartRun();
+		StepUntil( lo_Manager.IsInPlayableGamePhase, 400 );
+		Collector lo_Collector = Control( lo_Manager ).ControlledObject.CachedCollector;
+
+		lo_Collector.StartPowerup( PowerupType.Magnet, 1.0f );
+		lo_Collector.Pause( true );
+		lo_Collector.EndCurrentPowerup();
+		lo_Collector.Pause( false );
+		lo_Collector.StartPowerup( PowerupType.Invulnerability, 1.0f );
+		Host.Step( 40 );
+
+		Assert.Equal( PowerupType.None, lo_Collector.ActivePowerupType );
+	}
+
+	// Plays the ride: taps the side opposite to the lean whenever it leaves the middle.
+	private static void Balance( ChaseBelnonoMCControl control, Func<bool> until, int maxFrames )
+	{
+		ChaseBelnonoMCState_RideBelnono lo_Ride = control.GetComponent<ChaseBelnonoMCState_RideBelnono>();
+		for ( int i = 0; i < maxFrames && !until(); i++ )
+		{
+			if ( lo_Ride.mf_CurrentLean > 0.6f || lo_Ride.mf_CurrentLean < 0.4f )
+			{
+				Host.Tap( new Vector2( Screen.width * ( lo_Ride.mf_CurrentLean > 0.5f ? 0.1f : 0.9f ), Screen.height * 0.1f ) );
+				Host.Step( 2 );
+			}
+			Host.Step();
+		}
+	}
+
+	private static void PounceWhenInReach( ChaseBelnonoGameManager manager )
+	{
+		ChaseBelnonoMCControl lo_Control = Control( manager );
+		StepUntil( lo_Control.CanPounce, 1500 );
+		Host.Tap( Camera.main.WorldToScreenPoint( manager.BelnonoControl.ControlledObject.po_TapZone.GetCollider().bounds.center ) );
+		StepUntil( () => lo_Control.StatusFlags.GetFlag( ChaseBelnonoMCControl.eStatusFlags.ke_RidingBelnono ), 60 );
+	}
+
+	[Fact]
+	public void PouncingStartsTheRideAndHoldingTheBalanceTillTheRideTimerEndsWins()
+	{
+		ChaseBelnonoGameManager lo_Manager = StartRun( d => { d.GameTime = 20; d.TimeToRideBelnono = 2; d.TimeToRideBelnonoVariation = 0; } );
+		StepUntil( lo_Manager.IsInPlayableGamePhase, 400 );
+		PounceWhenInReach( lo_Manager );
+
+		Balance( Control( lo_Manager ), () => GameData.Instance.CurrentRunData.Played, 3000 );
+
+		GameData.RunData lo_Run = GameData.Instance.CurrentRunData;
+		Assert.True( lo_Run.Win );
+		Assert.Equal( ChaseBelnonoGameManager.kScorePerDifficultyLevel * kStage, lo_Run.DifficultyBonus );
+		Assert.True( lo_Run.TimeBonus > 0 );
+		Assert.Equal( (int)( lo_Run.DistanceScore + lo_Run.CoinScore + lo_Run.DifficultyBonus + lo_Run.TimeBonus ), lo_Run.TotalScore );
+		Assert.Equal( kStage + 1, GameData.Instance.CurrentPlayerData.MiniGamesUnlockDifficultyLevel[0] );
+		Assert.Empty( Host.Exceptions );
+	}
+
+	[Fact]
+	public void FallingOffBelnonoReturnsToTheChase()
+	{
+		ChaseBelnonoGameManager lo_Manager = StartRun( d => { d.GameTime = 20; d.TimeToRideBelnono = 30; } );
+		StepUntil( lo_Manager.IsInPlayableGamePhase, 400 );
+		PounceWhenInReach( lo_Manager );
+		ChaseBelnonoMCControl lo_Control = Control( lo_Manager );
+
+		// No taps: Belnono leans him off.
+		StepUntil( () => lo_Control.StatusFlags.GetFlag( ChaseBelnonoMCControl.eStatusFlags.ke_FallingOffBelnono ), 900 );
+		Assert.False( lo_Control.StatusFlags.GetFlag( ChaseBelnonoMCControl.eStatusFlags.ke_RidingBelnono ) );
+		Assert.Equal( 1, GameData.Instance.CurrentPlayerData.TotalFallOffOfBelnono );
+		StepUntil( () => !lo_Control.StatusFlags.GetFlag( ChaseBelnonoMCControl.eStatusFlags.ke_FallingOffBelnono ), 60 );
+		float lf_Z = lo_Control.ControlledObject.GetPosition().z;
+		Host.Step( 10 );
+		Assert.True( lo_Control.ControlledObject.GetPosition().z > lf_Z );
+		Assert.True( lo_Manager.IsInPlayableGamePhase() );
+		Assert.Empty( Host.Exceptions );
+	}
+
+	[Theory]
+	[InlineData( "OnSaveMeClicked" )]
+	[InlineData( "OnBuySecondChanceDeclineClicked" )]
+	[InlineData( null )]
+	public void TheTimerRunningOutOffersTheSecondChanceOnce( string answer )
+	{
+		ChaseBelnonoGameManager lo_Manager = StartRun( d => d.GameTime = 3 );
+		GameData.Instance.CurrentPlayerData.SecondChanceCount = answer == "OnSaveMeClicked" ? 1 : 0;
+		StepUntil( () => PopupSaveMe.IsValid() && !PopupSaveMe.Instance.IsClosed, 600 );
+		Assert.True( GameFlowManager.IsPaused() );
+
+		if ( answer == "OnBuySecondChanceDeclineClicked" )
+		{
+			PopupSaveMe.Instance.gameObject.SendMessage( "OnSaveMeClicked" );
+		}
+		if ( answer != null )
+		{
+			PopupSaveMe.Instance.gameObject.SendMessage( answer );
+		}
+		if ( answer == "OnSaveMeClicked" )
+		{
+			Host.Step();
+			Assert.False( GameFlowManager.IsPaused() );
+			Assert.True( lo_Manager.IsInPlayableGamePhase() );
+			Assert.Equal( 0, GameData.Instance.CurrentPlayerData.SecondChanceCount );
+		}
+
+		StepUntilScored();
+		Assert.False( GameData.Instance.CurrentRunData.Win );
+		Assert.True( PopupSaveMe.Instance.IsClosedOrClosing );
+		Assert.Empty( Host.Exceptions );
+	}
+}
