@@ -242,7 +242,11 @@ public static class ChaseScenes
 		ChaseBelnonoMCControl lo_Control = lo_Root.AddComponent<ChaseBelnonoMCControl>();
 		Set( lo_Control, "_particleDictionaryPrefab", Particles( "SpeedBoost", "CapMagnet", "Invulnerability" ) );
 
+		// A body of its own, so that what its reach touches goes to it and not to the runner's collector.
 		GameObject lo_Vacuum = new GameObject( "CoinVaccum" );
+		Rigidbody lo_VacuumBody = lo_Vacuum.AddComponent<Rigidbody>();
+		lo_VacuumBody.isKinematic = true;
+		lo_VacuumBody.useGravity = false;
 		BoxCollider lo_Reach = lo_Vacuum.AddComponent<BoxCollider>();
 		lo_Reach.isTrigger = true;
 		lo_Reach.size = new Vector3( 6, 3, 6 );

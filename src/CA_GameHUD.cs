@@ -337,7 +337,7 @@ public class CA_GameHUD : UIWindow
         if (_currentPowerup != hudData.CurrentPowerup)
         {
             // Turn off the current powerup
-            if (_currentPowerup != PowerupType.None && _currentPowerup < PowerupType.Total
+            if (_currentPowerup != PowerupType.None && _currentPowerup < PowerupType.Count
                 && _PowerUpIndicators.Length > 0 && _currentPowerup < (PowerupType)_PowerUpIndicators.Length
                 && _PowerUpIndicators[(int)_currentPowerup] != null)
             {
@@ -351,7 +351,7 @@ public class CA_GameHUD : UIWindow
         }
 
         bool newPowerUpVisible = false;
-        if (_currentPowerup != PowerupType.None && _currentPowerup < PowerupType.Total)
+        if (_currentPowerup != PowerupType.None && _currentPowerup < PowerupType.Count)
         {
             if (hudData.IsPowerupPaused)
             {

@@ -10,7 +10,7 @@ public class ChaseTests
 
 	// A new launch, then the stage started as the menus start it; returns once the scene is up. The tuning
 	// changes the stage's row of the game data first.
-	private static ChaseBelnonoGameManager StartRun( Action<DifficultyLevel> tuning = null )
+	private static ChaseBelnonoGameManager StartRun( Action<DifficultyLevel> tuning = null, int stage = kStage )
 	{
 		ProcessStatics.Reset();
 		ProcessStatics.Forget( typeof( AssetBundleJSONDataLoader<ChaseBelnonoGameManager_Data> ), "_instance" );
@@ -18,10 +18,10 @@ public class ChaseTests
 		Host.DataFolder = Path.Combine( Path.GetTempPath(), Guid.NewGuid().ToString() );
 		if ( tuning != null )
 		{
-			tuning( AssetBundleJSONDataLoader<ChaseBelnonoGameManager_Data>.Instance.DifficultyLevels[kStage] );
+			tuning( AssetBundleJSONDataLoader<ChaseBelnonoGameManager_Data>.Instance.DifficultyLevels[stage] );
 		}
 		GameManager.CurrentMinigame = GameManager.Minigame.ChaseBelnono;
-		GameManager.SelectedDifficulty = kStage;
+		GameManager.SelectedDifficulty = stage;
 		GameManager.StartGame();
 		StepUntil( () => ChaseBelnonoGameManager.Instance != null, 60 );
 		return ChaseBelnonoGameManager.Instance;
@@ -49,16 +49,13 @@ public class ChaseTests
 		Host.Step( 4 );
 	}
 
-	// Steps until the run has ended and been scored.
-	private static void StepUntilScored()
+	// Stage 30 is the last of the 31 rows of the difficulty table.
+	[Theory]
+	[InlineData( kStage )]
+	[InlineData( 30 )]
+	public void TheRunStartsAfterTheCountdownAndScoresTheDistanceRun( int stage )
 	{
-		StepUntil( () => GameData.Instance.CurrentRunData.Played, 3000 );
-	}
-
-	[Fact]
-	public void TheRunStartsAfterTheCountdownAndScoresTheDistanceRun()
-	{
-		ChaseBelnonoGameManager lo_Manager = StartRun();
+		ChaseBelnonoGameManager lo_Manager = StartRun( null, stage );
 		float lf_Loaded = Time.time;
 		StepUntil( lo_Manager.IsInPlayableGamePhase, 400 );
 		Assert.True( Time.time - lf_Loaded >= AssetBundleJSONDataLoader<ChaseBelnonoGameManager_Data>.Instance.DelayBeforeGameStart );
@@ -195,6 +192,7 @@ public class ChaseTests
 		Assert.True( lo_Run.TimeBonus > 0 );
 		Assert.Equal( (int)( lo_Run.DistanceScore + lo_Run.CoinScore + lo_Run.DifficultyBonus + lo_Run.TimeBonus ), lo_Run.TotalScore );
 		Assert.Equal( kStage + 1, GameData.Instance.CurrentPlayerData.MiniGamesUnlockDifficultyLevel[0] );
+		Assert.False( GameUIManager.Instance.transform.Find( "TallyScreen" ).GetComponent<UIWindow>().IsClosedOrClosing );
 		Assert.Empty( Host.Exceptions );
 	}
 
@@ -245,7 +243,16 @@ public class ChaseTests
 			Assert.Equal( 0, GameData.Instance.CurrentPlayerData.SecondChanceCount );
 		}
 
-		StepUntilScored();
+		// Never offered again: the run ends at the next time-out.
+		int li_Offers = 0;
+		bool lb_Open = true;
+		StepUntil( () =>
+		{
+			li_Offers += !lb_Open && !PopupSaveMe.Instance.IsClosedOrClosing ? 1 : 0;
+			lb_Open = !PopupSaveMe.Instance.IsClosedOrClosing;
+			return GameData.Instance.CurrentRunData.Played;
+		}, 3000 );
+		Assert.Equal( 0, li_Offers );
 		Assert.False( GameData.Instance.CurrentRunData.Win );
 		Assert.True( PopupSaveMe.Instance.IsClosedOrClosing );
 		Assert.Empty( Host.Exceptions );
