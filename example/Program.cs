@@ -36,6 +36,7 @@ public static class Program
 		TrackPrefabs.Register();
 		DownloadScenes.Register();
 		MenuScenes.Register();
+		ChaseScenes.Register();
 	}
 
 	public static void Run( TextReader input, TextWriter output )

@@ -156,7 +156,7 @@ public class CA_TallyScreen : UIWindow
     public override void Close()
     {
         base.Close();
-        BurstlyPlugin.Instance.HideAd(BurstlyPlugin.AdType.BANNER);
+        BurstlyPlugin.Instance.HideAd(BurstlyPlugin.AdType.Banner);
         
         if (_cyteraBanner != null)
         {
@@ -171,7 +171,7 @@ public class CA_TallyScreen : UIWindow
         // first so they do not overlap it.
         if(datas.FullScreenEndLevelImageEnabled && GameManager.SelectedDifficulty == 30 && GameData.Instance.CurrentRunData.Win)
         {
-            BurstlyPlugin.Instance.HideAd(BurstlyPlugin.AdType.BANNER);
+            BurstlyPlugin.Instance.HideAd(BurstlyPlugin.AdType.Banner);
             if (_cyteraBanner != null)
             {
                 _cyteraBanner.Hide();
@@ -355,7 +355,7 @@ public class CA_TallyScreen : UIWindow
 
     IEnumerator RestartRoutine()
     {
-        BurstlyPlugin.Instance.HideAd(BurstlyPlugin.AdType.BANNER);
+        BurstlyPlugin.Instance.HideAd(BurstlyPlugin.AdType.Banner);
         // Show elvofen promoter ad
         ShowELVOFENPromoterAd();
         while (_elvofenPromoterPostGameInterstitial != null && !_elvofenPromoterPostGameInterstitial.IsDone)
