@@ -104,7 +104,7 @@ public class TCPatternLoader : MonoBehaviour
         }
 
         // Collectable Spawner setup
-        for (int i = 0; i < (int)CollectableType.NumTypes; ++i)
+        for (int i = 0; i < (int)CollectableType.Count; ++i)
         {
             _collectableSpawnerTypes.Add((CollectableType)i);
         }
@@ -133,10 +133,10 @@ public class TCPatternLoader : MonoBehaviour
         if (_collectableSpawnLocations.Count > 0)
         {
             CollectableType selectedType = CollectableType.None;
-            // The manager picks the type; a result of NumTypes or more means no spawner this time.
+            // The manager picks the type; a result of Count or more means no spawner this time.
             ToxicityChallengeGameManager.Instance.RequestMultiCollectableSpawnerSpawn(_collectableSpawnerTypes, ref selectedType);
 
-            if (selectedType < CollectableType.NumTypes)
+            if (selectedType < CollectableType.Count)
             {
                 string spawnerResourcePath = ToxicityChallengeGameManager.Instance.CollectableResourcePaths[(int)selectedType];
 

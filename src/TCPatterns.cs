@@ -71,6 +71,7 @@ public class TCPatterns : MonoBehaviour
     {
         public string Name;
         public string PatternType;
+        public List<string> Types = new List<string>();
         public int Difficulty;
         public List<SplineData> Splines = new List<SplineData>();
 
@@ -133,6 +134,41 @@ public class TCPatterns : MonoBehaviour
         }
     }
     
+    /// <summary>
+    /// Adds a pattern read from a pattern file: its types become supported and its slot codes are
+    /// matched to dictionary entries, as Awake does for the patterns set in the inspector.
+    /// </summary>
+    public void AddPattern(Pattern pattern)
+    {
+        Patterns.Add(pattern);
+
+        foreach (string type in pattern.Types)
+        {
+            if (!SupportedPatternTypeList.Contains(type))
+            {
+                SupportedPatternTypeList.Add(type);
+            }
+        }
+
+        foreach (SplineData splines in pattern.Splines)
+        {
+            foreach (SlotData slot in splines.Slots)
+            {
+                foreach (SlotEntryGroup entryGroup in slot.EntryGroups)
+                {
+                    foreach (string code in entryGroup.Codes)
+                    {
+                        DictionaryEntry entry = Dictionary.Find (x => x.Code == code);
+                        if (entry != null)
+                        {
+                            entryGroup.Entries.Add(entry);
+                        }
+                    }
+                }
+            }
+        }
+    }
+
     //
     // Search functions
     //

@@ -527,7 +527,7 @@ public class ToxicityChallengeGameManager : GameManager
 		
 		foreach (string element in elements)
 		{
-			TCPatternLoader loader = new TCPatternLoader(element);
+			TCPatternFileReader loader = new TCPatternFileReader(element);
 			
 			while(!loader.IsDone())
 			{
@@ -554,9 +554,9 @@ public class ToxicityChallengeGameManager : GameManager
 			}
 		}
 		
-		foreach(TCPatterns.DictionaryEntry spawnableListEntry in _patterns.PatternItemsPrefabs)
+		foreach(TCPatterns.DictionaryEntry spawnableListEntry in _patterns.Dictionary)
 		{
-			string[] itemResourcePaths = spawnableListEntry.Value.ItemPrefabResourcePaths;
+			string[] itemResourcePaths = new string[] { spawnableListEntry.Prefab };
 			
 			List<SpawnablePrefabPreloadList> preloadForZone = new List<SpawnablePrefabPreloadList>();
 			

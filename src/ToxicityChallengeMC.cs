@@ -36,7 +36,18 @@ public class ToxicityChallengeMC : Sellaria_GameObject
 		DeclineSaveMe,
 		HackFail,
 		
-		Count
+		Count,
+
+		// Transition ids for the control's ExecuteTransitions masks: single bits, kept clear of the event ids above.
+		StartRun = 1 << 3,
+		RequestingNextLane = 1 << 4,
+		Jump = 1 << 5,
+		Slide = 1 << 6,
+		PickUpCoin = 1 << 7,
+		PickUpPowerup = 1 << 8,
+		Hurt = 1 << 9,
+		HitUrchin = 1 << 10,
+		writhe = 1 << 11
 	}
 
 	public enum eStatusFlags

@@ -15,5 +15,9 @@ namespace UnityEngine
 		public static void DrawCube( Vector3 center, Vector3 size )
 		{
 		}
+
+		public static void DrawSphere( Vector3 center, float radius )
+		{
+		}
 	}
 }
