@@ -20,17 +20,22 @@ public class CollisionMask
 
 	public int Mask
 	{
-		get
+		get { return ForLayer(mo_Collider.gameObject.layer); }
+	}
+
+	/// <summary>
+	/// The layers that the given layer collides with.
+	/// </summary>
+	public static int ForLayer(int layer)
+	{
+		int li_Mask = 0;
+		for (int i = 0; i < 32; ++i)
 		{
-			int li_Mask = 0;
-			for (int i = 0; i < 32; ++i)
+			if (!Physics.GetIgnoreLayerCollision(layer, i))
 			{
-				if (!Physics.GetIgnoreLayerCollision(mo_Collider.gameObject.layer, i))
-				{
-					li_Mask |= 1 << i;
-				}
+				li_Mask |= 1 << i;
 			}
-			return li_Mask;
 		}
+		return li_Mask;
 	}
 }

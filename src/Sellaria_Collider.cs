@@ -25,18 +25,7 @@ public class Sellaria_Collider : MonoBehaviour
 	/// </summary>
 	public int CollisionMask
 	{
-		get
-		{
-			int li_Mask = 0;
-			for ( int i = 0; i < 32; ++i )
-			{
-				if ( !Physics.GetIgnoreLayerCollision( gameObject.layer, i ) )
-				{
-					li_Mask |= 1 << i;
-				}
-			}
-			return li_Mask;
-		}
+		get { return global::CollisionMask.ForLayer( gameObject.layer ); }
 	}
 
 	public void IgnoreCollider( Collider ao_Collider )
