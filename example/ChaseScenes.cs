@@ -9,7 +9,7 @@
 // from the environment and from each other).
 using System;
 using System.Collections.Generic;
-using System.Reflection;
+using static UIPrefabs;
 using UnityEngine;
 
 public static class ChaseScenes
@@ -365,11 +365,5 @@ public static class ChaseScenes
 	{
 		gameObject.layer = layer;
 		return gameObject;
-	}
-
-	// Sets a serialized field the script keeps private, as the editor does.
-	private static void Set( object script, string field, object value, Type declaringType = null )
-	{
-		( declaringType ?? script.GetType() ).GetField( field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public ).SetValue( script, value );
 	}
 }

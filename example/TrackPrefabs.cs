@@ -8,7 +8,7 @@
 // generator's environment index n) is environment bit n-1, and a junction block leads from one zone into the next.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
+using static UIPrefabs;
 using UnityEngine;
 
 public static class TrackPrefabs
@@ -124,11 +124,5 @@ public static class TrackPrefabs
 		lo_Spline.StartPoint = offset;
 		lo_Spline.EndPoint = offset + new Vector3( 0, 0, kBlockLength );
 		lo_Spline.UpdateSplineData();
-	}
-
-	// Sets a serialized field the script keeps private, as the editor does.
-	private static void Set( object script, string field, object value )
-	{
-		script.GetType().GetField( field, BindingFlags.Instance | BindingFlags.NonPublic ).SetValue( script, value );
 	}
 }

@@ -61,4 +61,11 @@ public static class UIPrefabs
 			}
 		}
 	}
+
+	// Sets a serialized field the script keeps private, as the editor does (declared on declaringType when
+	// that is a base class of the script).
+	public static void Set( object script, string field, object value, Type declaringType = null )
+	{
+		( declaringType ?? script.GetType() ).GetField( field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public ).SetValue( script, value );
+	}
 }
