@@ -12,10 +12,11 @@ public class ChaseTests
 	// changes the stage's row of the game data first.
 	private static ChaseBelnonoGameManager StartRun( Action<DifficultyLevel> tuning = null, int stage = kStage )
 	{
+		Host.Reset();
+		Host.DataFolder = Path.Combine( Path.GetTempPath(), Guid.NewGuid().ToString() );
 		ProcessStatics.Reset();
 		ProcessStatics.Forget( typeof( AssetBundleJSONDataLoader<ChaseBelnonoGameManager_Data> ), "_instance" );
-		Program.Start();
-		Host.DataFolder = Path.Combine( Path.GetTempPath(), Guid.NewGuid().ToString() );
+		Program.Register();
 		if ( tuning != null )
 		{
 			tuning( AssetBundleJSONDataLoader<ChaseBelnonoGameManager_Data>.Instance.DifficultyLevels[stage] );
