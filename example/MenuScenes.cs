@@ -1,6 +1,7 @@
 // The host's part: builds the boot scene ("DevSplash": the splash with its two promoter ads, which then loads
 // "MainMenu") and the main menu ("MainMenu": the menu window under a UI root with a button for each of its click
-// handlers, the pre-game ad, the little card, and a blank animated model for each character).
+// handlers, the pre-game ad, the little card, and a blank animated model for each character), the settings
+// ("Settings": the window with its sliders, which tell the window when moved, and its buttons) and "About".
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -18,12 +19,9 @@ public static class MenuScenes
 		};
 		Host.Scenes["MainMenu"] = () =>
 		{
-			GameObject lo_Root = new GameObject( "UIRoot" );
-			lo_Root.AddComponent<UIManager>();
-			MainMenu lo_Menu = UIPrefabs.Window<MainMenu>( "MainMenu", "Play:Play", "Settings:OnSettingsClicked", "Store:OnClickShop",
+			MainMenu lo_Menu = MenuWindow<MainMenu>( "MainMenu", "Play:Play", "Settings:OnSettingsClicked", "Store:OnClickShop",
 				"ScareCards:OnClickScareCards", "MoreMonsters:OnClickMoreMonsters", "MoreCytera:OnClickMoreCytera",
-				"GameCenter:OnClickGameCenter" ).GetComponent<MainMenu>();
-			lo_Menu.transform.parent = lo_Root.transform;
+				"GameCenter:OnClickGameCenter" );
 			lo_Menu.CyteraBanner.gameObject.AddComponent<UITexture>();
 			UIPrefabs.FillReferences( lo_Menu.LittleCard );
 			UIButtonMessage lo_Card = lo_Menu.LittleCard.gameObject.AddComponent<UIButtonMessage>();
@@ -40,6 +38,36 @@ public static class MenuScenes
 				lo_Menu.Characters.Add( new MainMenu.CharacterType { Character = le_Character, Animator = lo_Model.AddComponent<Animator>() } );
 			}
 		};
+		Host.Scenes["Settings"] = () =>
+		{
+			SettingsMenu lo_Menu = MenuWindow<SettingsMenu>( "SettingsMenu", "Back:OnBackClicked", "Reset:OnResetClicked", "Facebook:OnFacebookClick",
+				"Twitter:OnTwitterClick", "Info:OnInfoClicked", "Privacy:OnClickPrivavy", "TermsOfUse:OnClickTermsOfUse" );
+			lo_Menu.SliderDownSoundPath = "SFX.UI.Slider.Down";
+			lo_Menu.SliderUpSoundPath = "SFX.UI.Slider.Up";
+			lo_Menu.SliderSlideSoundPath = "SFX.UI.Slider.Slide";
+			Receive( lo_Menu.SliderMusic, "OnMusicSliderChanged" );
+			Receive( lo_Menu.SliderSound, "OnSoundSliderChanged" );
+			Receive( lo_Menu.SliderSubtitles, "OnSubSwithChanged" );
+			Receive( lo_Menu.SliderAccelerometerEnable, "OnAccSwitchChanged" );
+			Receive( lo_Menu.SliderAccelerometerSensitivity, "OnAccSliderChanged" );
+		};
+		Host.Scenes["About"] = () => MenuWindow<AboutMenu>( "AboutMenu", "Back:OnBackClicked", "CustomerSupport:OnClickCustomerSupport", "VisitUs:OnClickVisitUs" );
+	}
+
+	// A menu window under a UI root.
+	private static T MenuWindow<T>( string name, params string[] buttons ) where T : UIWindow
+	{
+		GameObject lo_Root = new GameObject( "UIRoot" );
+		lo_Root.AddComponent<UIManager>();
+		T lo_Menu = UIPrefabs.Window<T>( name, buttons ).GetComponent<T>();
+		lo_Menu.transform.parent = lo_Root.transform;
+		return lo_Menu;
+	}
+
+	private static void Receive( UISlider slider, string function )
+	{
+		slider.eventReceiver = slider.transform.parent.gameObject;
+		slider.functionName = function;
 	}
 
 	private static ELVOFENPromoterInterstitial PromoterAd( DevSplash splash, ELVOFENPromoterBinding.AdType type )

@@ -53,7 +53,7 @@ public static class Program
 			{
 				Execute( lk_Words, output );
 			}
-			catch ( Exception e ) when ( e is FormatException || e is IndexOutOfRangeException || e is ArgumentException )
+			catch ( Exception e ) when ( e is FormatException || e is IndexOutOfRangeException || e is ArgumentException || e is NullReferenceException )
 			{
 				output.WriteLine( "? " + lz_Line );
 			}
@@ -77,6 +77,9 @@ public static class Program
 				{
 					lo_Target.SendMessage( words[2], words.Length > 3 ? string.Join( " ", words.Skip( 3 ) ) : null );
 				}
+				break;
+			case "slide":
+				GameObject.Find( words[1] ).GetComponent<UISlider>().sliderValue = Number( words[2] );
 				break;
 			case "tap":
 				Host.Tap( new Vector2( Number( words[1] ), Number( words[2] ) ) );
