@@ -37,6 +37,7 @@ public static class Program
 		DownloadScenes.Register();
 		MenuScenes.Register();
 		ChaseScenes.Register();
+		StoreScenes.Register();
 	}
 
 	public static void Run( TextReader input, TextWriter output )
@@ -68,7 +69,7 @@ public static class Program
 				Host.Step( words.Length > 1 ? int.Parse( words[1] ) : 1 );
 				break;
 			case "send":
-				GameObject lo_Target = GameObject.Find( words[1] );
+				GameObject lo_Target = Find( words[1] );
 				if ( lo_Target == null )
 				{
 					output.WriteLine( "no object " + words[1] );
@@ -116,6 +117,19 @@ public static class Program
 		{
 			output.WriteLine( "alert: " + string.Join( " | ", EtceteraAndroid.ShownAlert ) );
 		}
+	}
+
+	// An active object by name or path, or with "name#n" the nth active object of that name (from 1), for
+	// one of a row of copies (the store's capsules).
+	private static GameObject Find( string name )
+	{
+		int li_Hash = name.LastIndexOf( '#' );
+		if ( li_Hash < 0 )
+		{
+			return GameObject.Find( name );
+		}
+		return UnityEngine.Object.FindObjectsOfType( typeof( Transform ) ).Cast<Transform>().Where( t => t.name == name.Substring( 0, li_Hash ) )
+			.Select( t => t.gameObject ).ElementAtOrDefault( int.Parse( name.Substring( li_Hash + 1 ) ) - 1 );
 	}
 
 	private static float Number( string word )

@@ -18,6 +18,7 @@ class InAppPurchasesManager : ManagerSingleton<InAppPurchasesManager>
 	#region Private members
 	
 	private Dictionary<string, StoreItem> _fetchedItems = new Dictionary<string, StoreItem>();
+	private string _purchasingItemId;
 	#endregion
 	
 	#region Initialization
@@ -50,6 +51,7 @@ class InAppPurchasesManager : ManagerSingleton<InAppPurchasesManager>
 	
 	public void PurchaseItem(string itemId)
 	{
+		_purchasingItemId = itemId;
 		GoogleIAB.purchaseProduct(itemId);
 	}	
 
@@ -163,7 +165,7 @@ class InAppPurchasesManager : ManagerSingleton<InAppPurchasesManager>
 		UnityEngine.Debug.Log("InAppPurchasesManager:purchaseFailedEvent:" + error);
 		
 		if(OnPurchaseFailed != null)
-			OnPurchaseFailed(error);
+			OnPurchaseFailed(_purchasingItemId);
 	}
 	
 	void consumePurchaseSucceededEvent( GooglePurchase purchase )

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 
 // The statics the game and its stand-ins keep for as long as the process lives. A test that plays a
@@ -12,7 +13,8 @@ public static class ProcessStatics
 
 	public static void Reset()
 	{
-		foreach ( FieldInfo lo_Event in typeof( GameCenterManager ).GetFields( BindingFlags.NonPublic | BindingFlags.Static ) )
+		foreach ( FieldInfo lo_Event in typeof( GameCenterManager ).GetFields( BindingFlags.NonPublic | BindingFlags.Static )
+			.Concat( typeof( GoogleIABManager ).GetFields( BindingFlags.NonPublic | BindingFlags.Static ) ) )
 		{
 			lo_Event.SetValue( null, null );
 		}
@@ -22,6 +24,7 @@ public static class ProcessStatics
 		Forget( typeof( AssetBundleJSONDataLoader<GameSettings_Data> ), "_instance" );
 		Forget( typeof( LocalAssetPathManager ), "_localAssetPathData", new LocalAssetPathDatas() );
 		Forget( typeof( GameData ), "_sInstance" );
+		Forget( typeof( BuildConfig_Data ), "_instance" );
 		Forget( typeof( AssetBundleJSONDataLoader<AdManager_Data> ), "_instance" );
 		Forget( typeof( AdsManager ), "_sInstance" );
 		Forget( typeof( MainMenu ), "firstTimeUpdate", true );
