@@ -128,7 +128,8 @@ public static class Program
 		{
 			return GameObject.Find( name );
 		}
-		return UnityEngine.Object.FindObjectsOfType( typeof( Transform ) ).Cast<Transform>().Where( t => t.name == name.Substring( 0, li_Hash ) )
+		string lz_Name = name.Substring( 0, li_Hash );
+		return UnityEngine.Object.FindObjectsOfType( typeof( Transform ) ).Cast<Transform>().Where( t => t.name == lz_Name )
 			.Select( t => t.gameObject ).ElementAtOrDefault( int.Parse( name.Substring( li_Hash + 1 ) ) - 1 );
 	}
 

@@ -12,9 +12,9 @@ public static class StoreScenes
 
 	public static void Register()
 	{
-		Host.Prefabs[kCapsules[0]] = () => Capsule( new GameObject( "StoreBoostCapsule" ).AddComponent<StoreBoostCapsule>() );
-		Host.Prefabs[kCapsules[1]] = () => Capsule( new GameObject( "StoreItemCapsule" ).AddComponent<StoreItemCapsule>() );
-		Host.Prefabs[kCapsules[2]] = () => Capsule( new GameObject( "StoreIAPCapsule" ).AddComponent<StoreIAPCapsule>() );
+		Host.Prefabs[kCapsules[0]] = Capsule<StoreBoostCapsule>;
+		Host.Prefabs[kCapsules[1]] = Capsule<StoreItemCapsule>;
+		Host.Prefabs[kCapsules[2]] = Capsule<StoreIAPCapsule>;
 		Host.Prefabs["Store/SelectDot"] = () => new GameObject( "SelectDot", typeof( UISprite ), typeof( GameSelectionSelectDot ) );
 		Host.Scenes["Store"] = Scene;
 	}
@@ -56,16 +56,17 @@ public static class StoreScenes
 		lo_Zone.size = new Vector3( 100, 100, 1 );
 	}
 
-	private static GameObject Capsule( StoreCapsule capsule )
+	private static GameObject Capsule<T>() where T : StoreCapsule
 	{
+		T lo_Capsule = new GameObject( typeof( T ).Name ).AddComponent<T>();
 		Transform lo_Background = new GameObject( "Background", typeof( UISprite ) ).transform;
-		lo_Background.parent = capsule.transform;
+		lo_Background.parent = lo_Capsule.transform;
 		lo_Background.localScale = new Vector3( 300, 400, 1 );
-		UIPrefabs.FillReferences( capsule );
+		UIPrefabs.FillReferences( lo_Capsule );
 		UIButtonMessage lo_Buy = new GameObject( "Buy" ).AddComponent<UIButtonMessage>();
-		lo_Buy.transform.parent = capsule.transform;
-		lo_Buy.target = capsule.gameObject;
+		lo_Buy.transform.parent = lo_Capsule.transform;
+		lo_Buy.target = lo_Capsule.gameObject;
 		lo_Buy.functionName = "OnBuyClicked";
-		return capsule.gameObject;
+		return lo_Capsule.gameObject;
 	}
 }
