@@ -37,6 +37,7 @@ public static class Program
 		DownloadScenes.Register();
 		MenuScenes.Register();
 		ChaseScenes.Register();
+		SelectionScenes.Register();
 	}
 
 	public static void Run( TextReader input, TextWriter output )

@@ -226,6 +226,7 @@ public class CharacterSelection : UIWindow
 				// reports the balance after the purchase.
 				GameData.Instance.SpendCoins(GameSettings_Data.GetPriceOfCharacter(characterCapsule.Character));
 				GameData.Instance.CurrentPlayerData.CharacterLockStatus[(int)characterCapsule.Character] = true;
+				GameData.Save();
 				characterCapsule.UpdateInterface();
 
 				AnalyticsEvent.SendInAppCurrencyAction(GameSettings_Data.GetPriceOfCharacter(characterCapsule.Character), "Monster purchase", GameManager.GetCharacterName(characterCapsule.Character), 1, GameData.Instance.CurrentPlayerData.Coins, "CharacterSelect", 1);
@@ -247,7 +248,7 @@ public class CharacterSelection : UIWindow
 		if (characterCapsule.IsDownloaded)
 		{
 			GameManager.SelectedCharacter = characterCapsule.Character;
-			MainMenu.voToPlay = "SFX/Game/" + characterCapsule.Character.ToString() + "/VO/Select";
+			MainMenu.voToPlay = "SFX.Game." + characterCapsule.Character.ToString() + ".VO.Select";
 			GameData.Instance.CurrentPlayerData.HasNewCharacterUnlocked = false;
 			GameData.Save();
 
@@ -285,7 +286,7 @@ public class CharacterSelection : UIWindow
 	
 	public void UpdateDebugButton()
 	{
-		DebugMenuObject.SetActive(BuildConfig_Data.Instance.LevelSelectDebugMenu);
+		DebugMenuObject.SetActive(BuildConfig_Data.Instance.CharacterSelectDebugMenu);
 	}
 	
 	/// <summary>

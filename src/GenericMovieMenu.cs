@@ -107,7 +107,7 @@ public abstract class GenericMovieMenu : MonoBehaviour
 		//  We shouldn't get a double call to OnMovieLoaded, so we don't set _lastFilePath to null.
 		ManagerSingleton<LocalAssetPathManager>.Instance.CancelRequest(_lastFileName, PlayMovie);
 
-		Debug.LogError(string.Format("GenericMovieMenu - PlayMovie {0} - {1}", fileName, filePath));
+		Debug.Log(string.Format("GenericMovieMenu - PlayMovie {0} - {1}", fileName, filePath));
 
 		// A null or empty path means the asset could not be found, so the menu skips instead of
 		// playing.

@@ -57,6 +57,7 @@ public class Star : MonoBehaviour
 				this.Slider.gameObject.SetActive(false);
 				this.FilledSprite.SetActive(true);
 			}
+			this.Slider.sliderValue = progression;
 			this._shownProgression = progression;
 			this._initialized = true;
 		}
