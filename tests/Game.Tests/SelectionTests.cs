@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -6,8 +7,8 @@ using Xunit;
 // The selection screens, reached as a player reaches them from the main menu.
 public class SelectionTests
 {
-	// A new launch in its own data folder, up to the main menu; then the given screen, as the menu loads it.
-	private static void Launch( string scene, Action<GameData.PlayerData> save = null )
+	// A new launch in its own data folder with the save given, up to the main menu.
+	private static void Launch( Action<GameData.PlayerData> save = null )
 	{
 		Host.Reset();
 		Host.DataFolder = Path.Combine( Path.GetTempPath(), Guid.NewGuid().ToString() );
@@ -16,29 +17,48 @@ public class SelectionTests
 		Host.LoadScene( Program.kFirstScene );
 		Host.Step( 10 );
 		save?.Invoke( GameData.Instance.CurrentPlayerData );
-		GameFlowManager.LoadScene( scene, "LoadingScreen_Black" );
+		GameFlowManager.LoadScene( "MainMenu", "LoadingScreen_Black" );
 		Host.Step( 10 );
 	}
 
-	private static void Click( string button, string message = "OnClick" )
+	// The main menu's Play, which checks the content server first.
+	private static void Play()
+	{
+		Click( "Play", "OnClick", 0 );
+		StepUntilScene( "GameSelection" );
+		Host.Step( 10 );
+	}
+
+	private static void Click( string button, string message = "OnClick", int frames = 10 )
 	{
 		GameObject.Find( button ).SendMessage( message );
-		Host.Step( 10 );
+		Host.Step( frames );
 	}
 
-	private static void TapCentre()
+	private static void TapCentre( int frames = 10 )
 	{
 		Host.Tap( new Vector2( Screen.width / 2, Screen.height / 2 ) );
-		Host.Step( 10 );
+		Host.Step( frames );
 	}
 
-	private static void StepUntilScene( string scene )
+	// Returns the scenes passed through on the way.
+	private static List<string> StepUntilScene( string scene )
 	{
-		for ( int i = 0; i < 100 && Application.loadedLevelName != scene; i++ )
+		List<string> lk_Scenes = new List<string>();
+		do
 		{
 			Host.Step();
+			lk_Scenes.Add( Application.loadedLevelName );
 		}
+		while ( lk_Scenes.Count < 100 && Application.loadedLevelName != scene );
 		Assert.Equal( scene, Application.loadedLevelName );
+		return lk_Scenes;
+	}
+
+	// The tutorial movie, as the content download leaves it.
+	private static void DownloadMovie( string movie )
+	{
+		ManagerSingleton<LocalAssetPathManager>.Instance.GetLocalAssetPathInfo( movie ).FilePath = Path.Combine( Application.persistentDataPath, movie + ".mp4" );
 	}
 
 	private static string PopupTitle()
@@ -55,7 +75,8 @@ public class SelectionTests
 	[Fact]
 	public void ChoosingChaseThenAnOpenLevelStartsItAndALockedLevelShowsThePopup()
 	{
-		Launch( "GameSelection", p => p.MiniGamesUnlockDifficultyLevel[(int)GameManager.Minigame.ChaseBelnono] = 3 );
+		Launch( p => p.MiniGamesUnlockDifficultyLevel[(int)GameManager.Minigame.ChaseBelnono] = 3 );
+		Play();
 
 		TapCentre();
 		Assert.Equal( "LevelSelection", Application.loadedLevelName );
@@ -74,7 +95,7 @@ public class SelectionTests
 	[Fact]
 	public void BuyingACharacterUnlocksItForGoodAndTheNextTapSelectsIt()
 	{
-		Launch( "MainMenu", p => p.Coins = 700 );
+		Launch( p => p.Coins = 700 );
 		Click( "LittleCard" );
 		Assert.Equal( "CharacterSelect", Application.loadedLevelName );
 
@@ -108,7 +129,7 @@ public class SelectionTests
 			File.WriteAllText( Path.Combine( lz_Content, "BundleDictionary.json" ), "{ \"Entries\": [ { \"ID\": \"ScareCardThumbnail_HankKnapp\", \"Path\": \"ScareCardThumbnail_HankKnapp.tx2d\", \"Version\": 1 } ] }" );
 			File.WriteAllText( Path.Combine( lz_Content, "ScareCardThumbnail_HankKnapp.1.tx2d" ), "Texture2D HankKnapp\n" );
 			BundleConfig.Instance.BundleRemotePath = lz_Content;
-			Launch( "MainMenu", p => { p.UnlockedScareCards.Add( ScareCard.HankKnapp ); p.NewUnlockedScareCards.Add( ScareCard.HankKnapp ); } );
+			Launch( p => { p.UnlockedScareCards.Add( ScareCard.HankKnapp ); p.NewUnlockedScareCards.Add( ScareCard.HankKnapp ); } );
 			Click( "ScareCards" );
 
 			GameObject lo_Won = GameObject.Find( "HankKnapp" ), lo_Locked = GameObject.Find( "BettyStevenson" );
@@ -125,5 +146,88 @@ public class SelectionTests
 		{
 			BundleConfig.Instance.BundleRemotePath = lz_Shipped;
 		}
+	}
+
+	// A minigame whose tutorial is not done plays its tutorial movie if it has one, then the tutorial (level 0).
+	[Theory]
+	[InlineData( true )]
+	[InlineData( false )]
+	public void AMinigameNotYetPlayedStartsItsTutorialAfterItsMovie( bool movieDownloaded )
+	{
+		Launch();
+		Play();
+		if ( movieDownloaded )
+		{
+			DownloadMovie( "Video_Tutorial_CA" );
+		}
+
+		TapCentre( 0 );
+
+		Assert.Equal( movieDownloaded, StepUntilScene( "ChaseBelnono_GameplaySetup" ).Contains( "PreTutorialMovie" ) );
+		Assert.Equal( 0, GameManager.SelectedDifficulty );
+		Assert.Empty( Host.Exceptions );
+	}
+
+	// The intro watched from the level screen's info popup comes back to the level screen with the popup open.
+	[Fact]
+	public void TheIntroWatchedFromTheLevelScreenReturnsToItWithTheInfoPopupOpen()
+	{
+		Launch( p => p.MiniGamesUnlockDifficultyLevel[0] = 3 );
+		Play();
+		TapCentre();
+		DownloadMovie( "Video_Tutorial_CA" );
+		Click( "Info" );
+		Click( "WatchIntro", "OnClick", 0 );
+
+		Assert.Contains( "PreTutorialMovie", StepUntilScene( "LevelSelection" ) );
+		Host.Step( 10 );
+		Assert.True( GameObject.Find( "PopupInfoSingleton" ).activeInHierarchy );
+		Assert.Empty( Host.Exceptions );
+	}
+
+	// Toxicity Challenge, next to Chase Belnono, is in a scene bundle the device lacks: choosing it offers to
+	// download it with its movie, and then comes back.
+	[Fact]
+	public void AMinigameNotDownloadedIsOfferedForDownload()
+	{
+		Launch();
+		Play();
+		Host.Swipe( new Vector2( 800, 320 ), new Vector2( 300, 320 ), 5 );
+		Host.Step( 40 );
+		TapCentre();
+		Assert.Equal( Text( "ItemNotDownloadedTitle" ), PopupTitle() );
+
+		Click( "Yes" );
+
+		Assert.Equal( "DownloadScene", Application.loadedLevelName );
+		Assert.Equal( "GameSelection", DownloadingScreen.sNextSceneName );
+	}
+
+	[Fact]
+	public void ACharacterCostingMoreThanTheCoinsIsRefused()
+	{
+		Launch( p => p.Coins = 499 );
+		Click( "LittleCard" );
+
+		Click( "CharacterSulley", "OnSelectClicked" );
+
+		Assert.Equal( Text( "StoreNoEnoughCoinTitle" ), PopupTitle() );
+		Assert.Equal( 499, GameData.Instance.CurrentPlayerData.Coins );
+		Assert.False( GameData.Instance.CurrentPlayerData.CharacterLockStatus[(int)GameManager.Characters.Sulley] );
+		Click( "Ok" );
+	}
+
+	// The character screen's debug menu follows its own setting, not the level screen's.
+	[Theory]
+	[InlineData( true, false )]
+	[InlineData( false, true )]
+	public void TheCharacterScreenDebugMenuFollowsItsOwnSetting( bool characterDebug, bool levelDebug )
+	{
+		Launch();
+		BuildConfig_Data.Instance.CharacterSelectDebugMenu = characterDebug;
+		BuildConfig_Data.Instance.LevelSelectDebugMenu = levelDebug;
+		Click( "LittleCard" );
+
+		Assert.Equal( characterDebug, GameObject.Find( "CharacterSelection" ).transform.Find( "DebugMenuObject" ).gameObject.activeSelf );
 	}
 }
