@@ -138,6 +138,7 @@ public class SelectionTests
 			Assert.True( lo_Locked.GetComponent<UISprite>().enabled );
 			Assert.False( lo_Locked.GetComponent<BoxCollider>().enabled );
 
+			Click( "BettyStevenson" );
 			Click( "HankKnapp" );
 			Assert.Equal( "HankKnapp", GameObject.Find( "Picture" ).GetComponent<UITexture>().mainTexture.name );
 			Assert.Empty( Host.Exceptions );
@@ -172,7 +173,7 @@ public class SelectionTests
 	[Fact]
 	public void TheIntroWatchedFromTheLevelScreenReturnsToItWithTheInfoPopupOpen()
 	{
-		Launch( p => p.MiniGamesUnlockDifficultyLevel[0] = 3 );
+		Launch( p => p.MiniGamesUnlockDifficultyLevel[(int)GameManager.Minigame.ChaseBelnono] = 3 );
 		Play();
 		TapCentre();
 		DownloadMovie( "Video_Tutorial_CA" );
@@ -226,8 +227,14 @@ public class SelectionTests
 		Launch();
 		BuildConfig_Data.Instance.CharacterSelectDebugMenu = characterDebug;
 		BuildConfig_Data.Instance.LevelSelectDebugMenu = levelDebug;
-		Click( "LittleCard" );
-
-		Assert.Equal( characterDebug, GameObject.Find( "CharacterSelection" ).transform.Find( "DebugMenuObject" ).gameObject.activeSelf );
+		try
+		{
+			Click( "LittleCard" );
+			Assert.Equal( characterDebug, GameObject.Find( "CharacterSelection" ).transform.Find( "DebugMenuObject" ).gameObject.activeSelf );
+		}
+		finally
+		{
+			BuildConfig_Data.Instance.CharacterSelectDebugMenu = BuildConfig_Data.Instance.LevelSelectDebugMenu = false;
+		}
 	}
 }

@@ -1,6 +1,7 @@
 // NGUI stand-in (2.x API): buttons. A button is enabled while its collider is, and shows its colour
 // or its disabled colour on its target widget. A click (the OnClick message UICamera sends) goes
-// through UIButtonMessage to the target's function.
+// through UIButtonMessage to the target's function; the UI camera finds clicks by their colliders,
+// so a button whose collider is disabled gets none.
 using UnityEngine;
 
 public class UIButton : MonoBehaviour
@@ -52,7 +53,8 @@ public class UIButtonMessage : MonoBehaviour
 
 	private void OnClick()
 	{
-		if ( !string.IsNullOrEmpty( functionName ) )
+		Collider lo_Collider = GetComponent<Collider>();
+		if ( !string.IsNullOrEmpty( functionName ) && ( lo_Collider == null || lo_Collider.enabled ) )
 		{
 			( target != null ? target : gameObject ).SendMessage( functionName, gameObject );
 		}
