@@ -38,6 +38,7 @@ public static class Program
 		MenuScenes.Register();
 		ChaseScenes.Register();
 		StoreScenes.Register();
+		SelectionScenes.Register();
 	}
 
 	public static void Run( TextReader input, TextWriter output )
