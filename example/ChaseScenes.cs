@@ -1,10 +1,11 @@
 // The host's part: the Chase Belnono scene ("ChaseBelnono_GameplaySetup") and the prefabs it loads, in their
-// plainest shape. The scene holds the game manager, the window manager with plain windows (HUD, tally screen,
-// pause menu, end cut-scene), the input controller, the camera rig (camera manager, the normal lerp camera
-// between two anchors that follow the runner, the end camera) and Belnono with his states. The prefabs are a
-// runner per character (a body with its four hitboxes, a model with an animator and shadow snap points, sound
-// banks), the runner's control with its states, the human controller, a coin, the power-ups, the save-me popup
-// and the tutorial manager. The chase track's road blocks get a coin each, and CA_Road_03 a magnet instead.
+// plainest shape. The scene holds the game manager, the window manager with its windows (the HUD, the tally
+// screen with its level-up panel, the pause menu, the in-game settings, the end cut-scene), the input
+// controller, the camera rig (camera manager, the normal lerp camera between two anchors that follow the
+// runner, the end camera) and Belnono with his states. The prefabs are a runner per character (a body with its
+// four hitboxes, a model with an animator and shadow snap points, sound banks), the runner's control with its
+// states, the human controller, a coin, the power-ups, the save-me popup, the tally's buy popups and the
+// tutorial manager with its windows. The chase track's road blocks get a coin each, and CA_Road_03 a magnet.
 // The runner's hitboxes are on the Default layer, pickups and Belnono on c_Object (which the game keeps apart
 // from the environment and from each other).
 using System;
@@ -38,6 +39,8 @@ public static class ChaseScenes
 		Host.Prefabs["ChaseBelnono/BelnonoParticles"] = () => Particles( "RidingBelnono", "LandBelnono", "SpeedBoost" ).gameObject;
 		Host.Prefabs["UIWindow/PopupSaveMe"] = SaveMePopup;
 		Host.Prefabs["UIWindow/CA_TutorialManager"] = TutorialManager;
+		Host.Prefabs["UIWindow/PopupDialogBuy"] = () => BuyPopup<PopupDialogBuy>( "PopupDialogBuy" );
+		Host.Prefabs["UIWindow/PopupDialogBuyMonster"] = () => BuyPopup<PopupDialogBuyMonster>( "PopupDialogBuyMonster" );
 		Host.Scenes[kScene] = Scene;
 
 		// A pickup in the middle of each road block, on the runner's spline.
@@ -75,10 +78,15 @@ public static class ChaseScenes
 
 		GameObject lo_UIRoot = new GameObject( "UIRoot" );
 		lo_UIRoot.AddComponent<GameUIManager>();
-		foreach ( string lz_Window in new string[] { "HUD", "TallyScreen", "PauseMenu", "EndGameCutSceneLike" } )
-		{
-			Child<UIWindow>( lo_UIRoot, lz_Window ).gameObject.SetActive( false );
-		}
+		Hud( lo_UIRoot );
+		Tally( lo_UIRoot );
+		Under( lo_UIRoot, UIPrefabs.Window<PauseMenu>( "PauseMenu", "Resume:OnResumeClicked", "Restart:OnRestartClicked", "Settings:OnSettingsClicked", "Quit:OnQuitClicked" ) );
+		SettingsMenu lo_Settings = Under( lo_UIRoot, UIPrefabs.Window<SettingsMenu>( "SettingsMenu", "Back:OnBackClicked" ) ).GetComponent<SettingsMenu>();
+		Set( lo_Settings, "_isInGame", true );
+		lo_Settings.SliderDownSoundPath = lo_Settings.SliderUpSoundPath = lo_Settings.SliderSlideSoundPath = kBlankUISound;
+		CA_EndGameCutSceneLike lo_CutScene = Child<CA_EndGameCutSceneLike>( lo_UIRoot, "EndGameCutSceneLike" );
+		lo_CutScene._tweens.Add( Tween( lo_CutScene.gameObject, "Bars", 0.5f ) );
+		lo_CutScene.gameObject.SetActive( false );
 
 		BelnonoControl lo_Belnono = Belnono();
 		CameraRig( lo_Belnono.ControlledObject.transform );
@@ -101,6 +109,71 @@ public static class ChaseScenes
 		}
 		Set( lo_Manager, "mto_VictoryUITweens", new ChaseBelnonoGameManager.UITweenInfo[0] );
 		lo_Manager.BelnonoControl = lo_Belnono;
+	}
+
+	// The HUD, showing from the start: its labels, the two timer bars, the ride indicator with a colour for
+	// each of its three states, an indicator for each power-up, and the pause button.
+	private static void Hud( GameObject uiRoot )
+	{
+		CA_GameHUD lo_Hud = Child<CA_GameHUD>( uiRoot, "HUD" );
+		foreach ( string lz_Tween in new string[] { "_scoreTween", "_coinTween", "_clockTween", "_rideTimerTween" } )
+		{
+			Set( lo_Hud, lz_Tween, Tween( lo_Hud.gameObject, lz_Tween.TrimStart( '_' ), 0.3f ) );
+		}
+		UIRideIndicator lo_Indicator = Child<UIRideIndicator>( lo_Hud.gameObject, "rideIndicator" );
+		Set( lo_Indicator, "_indicatorStates", new Color[] { Color.green, Color.cyan, Color.red } );
+		UIPrefabs.FillReferences( lo_Indicator );
+		Set( lo_Hud, "_rideIndicator", lo_Indicator );
+		GameObject[] lk_Indicators = new GameObject[(int)PowerupType.Count];
+		for ( int i = 0; i < lk_Indicators.Length; i++ )
+		{
+			lk_Indicators[i] = Child<Transform>( lo_Hud.gameObject, "Powerup_" + (PowerupType)i ).gameObject;
+		}
+		Set( lo_Hud, "_PowerUpIndicators", lk_Indicators );
+		UIPrefabs.FillReferences( lo_Hud );
+		Button( lo_Hud.transform.Find( "pauseButton" ), lo_Hud, "Pause" );
+	}
+
+	// The tally screen: the score panel's labels, three stars, the XP and status bars, the level-up panel
+	// (the level-up screen) with three unlock lines, the post-game ads, and its buttons.
+	private static void Tally( GameObject uiRoot )
+	{
+		CA_TallyScreen lo_Tally = Child<CA_TallyScreen>( uiRoot, "TallyScreen" );
+		GameObject lo_Object = lo_Tally.gameObject;
+		Set( lo_Tally, "_xpBarTween", Tween( lo_Object, "xpBarTween", 0.3f ) );
+		Set( lo_Tally, "_statusBarTween", Tween( lo_Object, "statusBarTween", 0.3f ) );
+		Set( lo_Tally, "_stars", Children<UISprite>( lo_Object, "Star", 3 ) );
+		Set( lo_Tally, "_starsGrayed", Children<UISprite>( lo_Object, "StarGrayed", 3 ) );
+		Set( lo_Tally, "_starsParticle", Children<ParticleSystem>( lo_Object, "StarParticle", 3 ) );
+		List<UITweener> lk_StarTweens = new List<UITweener>();
+		for ( int i = 0; i < 3; i++ )
+		{
+			lk_StarTweens.Add( Tween( lo_Object, "StarTween" + i, 0.3f ) );
+		}
+		Set( lo_Tally, "_starsTweener", lk_StarTweens );
+
+		CA_LevelUpScreen lo_LevelUp = Child<CA_LevelUpScreen>( lo_Object, "levelUpPanel" );
+		UIPrefabs.FillReferences( lo_LevelUp );
+		Set( lo_Tally, "_levelUpPanel", lo_LevelUp.gameObject );
+		Set( lo_Tally, "_unlockTextLabels", Children<UILabel>( lo_LevelUp.gameObject, "UnlockText", 3 ) );
+		Set( lo_Tally, "_unlockIconSprites", Children<UISprite>( lo_LevelUp.gameObject, "UnlockIcon", 3 ) );
+		Button( Child<Transform>( lo_LevelUp.gameObject, "Back" ), lo_Tally, "FlipToScoreCounting" );
+
+		BurstlyInterstitial lo_Burstly = Child<BurstlyInterstitial>( lo_Object, "burstlyPostGameInterstitial" );
+		lo_Burstly.Zone = BurstlyIds.ZoneIdTypes.PostGame;
+		Set( lo_Tally, "_burstlyPostGameInterstitial", lo_Burstly );
+		ELVOFENPromoterInterstitial lo_Promoter = Child<ELVOFENPromoterInterstitial>( lo_Object, "elvofenPromoterPostGameInterstitial" );
+		lo_Promoter.Type = ELVOFENPromoterBinding.AdType.EndGameInterstitial;
+		Set( lo_Tally, "_elvofenPromoterPostGameInterstitial", lo_Promoter );
+		Set( lo_Tally, "_cyteraBanner", Child<UITexture>( lo_Object, "cyteraBanner" ).gameObject.AddComponent<CyteraBanner>() );
+		UIPrefabs.FillReferences( lo_Tally );
+		foreach ( string lz_Button in new string[] { "nextButton:PlayNext", "replayButton:Restart", "shareButton:Share", "homeIcon:Home",
+			"levelSelectIcon:LevelSelection", "flipToLevelUpButton:FlipToLevelUp", "Store:Store" } )
+		{
+			string[] lk_Parts = lz_Button.Split( ':' );
+			Button( lo_Object.transform.Find( lk_Parts[0] ) ?? Child<Transform>( lo_Object, lk_Parts[0] ), lo_Tally, lk_Parts[1] );
+		}
+		lo_Object.SetActive( false );
 	}
 
 	// Belnono's control (his states, the start one first) and, under it, Belnono: a body with his collider, his
@@ -308,15 +381,40 @@ public static class ChaseScenes
 		return lo_Popup.gameObject;
 	}
 
+	// The tutorial's windows and what each does as it opens and closes. The start hides the game clock;
+	// its OK sends Belnono back near the runner, which offers the tap to ride. Tap to ride lets Belnono run
+	// on as usual so that he can be caught (and so is offered once); once riding the game itself shows the
+	// taps that keep the balance, then riding, which lets the ride timer run. The end's OK completes the
+	// tutorial.
 	private static GameObject TutorialManager()
 	{
 		CA_TutorialManager lo_Manager = new GameObject( "CA_TutorialManager" ).AddComponent<CA_TutorialManager>();
-		foreach ( string lz_Window in new string[] { CA_TutorialManager.kStartWindow, CA_TutorialManager.kTapToRideWindow, CA_TutorialManager.kTapLeftWindow,
-			CA_TutorialManager.kTapRightWindow, CA_TutorialManager.kRidingWindow, CA_TutorialManager.kCompleteWindow } )
-		{
-			Child<UIWindow>( lo_Manager.gameObject, lz_Window ).gameObject.SetActive( false );
-		}
+		TutorialScreen( lo_Manager, CA_TutorialManager.kStartWindow, true, new[] { GameFlowCommand.HideGameTimeSlider },
+			new[] { GameFlowCommand.CancelMoveBelnonoOutScreen, GameFlowCommand.MoveBelnonoNearMC } );
+		TutorialScreen( lo_Manager, CA_TutorialManager.kTapToRideWindow, false, new[] { GameFlowCommand.CancelMoveBelnonoNearMC }, new GameFlowCommand[0] );
+		TutorialScreen( lo_Manager, CA_TutorialManager.kTapLeftWindow, false, new GameFlowCommand[0], new GameFlowCommand[0] );
+		TutorialScreen( lo_Manager, CA_TutorialManager.kTapRightWindow, false, new GameFlowCommand[0], new GameFlowCommand[0] );
+		TutorialScreen( lo_Manager, CA_TutorialManager.kRidingWindow, false, new[] { GameFlowCommand.ActivateRidingTime }, new GameFlowCommand[0] );
+		TutorialScreen( lo_Manager, CA_TutorialManager.kCompleteWindow, true, new GameFlowCommand[0], new[] { GameFlowCommand.TutorialComplete } );
 		return lo_Manager.gameObject;
+	}
+
+	private static void TutorialScreen( CA_TutorialManager manager, string name, bool ok, GameFlowCommand[] enter, GameFlowCommand[] exit )
+	{
+		CA_TutorialScreen lo_Screen = Child<CA_TutorialScreen>( manager.gameObject, name );
+		Set( lo_Screen, "_tutorialCommandsEnter", new List<GameFlowCommand>( enter ) );
+		Set( lo_Screen, "_tutorialCommandsExit", new List<GameFlowCommand>( exit ) );
+		if ( ok )
+		{
+			Button( Child<Transform>( lo_Screen.gameObject, "OK" ), manager, "HideAllWindow" );
+		}
+		lo_Screen.gameObject.SetActive( false );
+	}
+
+	// The popups the tally shows for an unlocked boost or character: a Yes/No pair and an OK.
+	private static GameObject BuyPopup<T>( string name ) where T : UIWindow
+	{
+		return UIPrefabs.Window<T>( name, "ButtonOk:ClickOnOk", "ButtonYes:ClickOnYes", "ButtonNo:ClickOnNo" );
 	}
 
 	// A particle dictionary prefab with a blank particle effect for each name.
@@ -351,6 +449,42 @@ public static class ChaseScenes
 	}
 
 	// ----- Helpers -----
+
+	// A sound the game has, blank like all of them, for the UI sounds the scene's windows name.
+	private const string kBlankUISound = "SFX.UI.Tally.NumberFlip";
+
+	private static GameObject Under( GameObject parent, GameObject child )
+	{
+		child.transform.parent = parent.transform;
+		child.SetActive( false );
+		return child;
+	}
+
+	private static UITweener Tween( GameObject parent, string name, float duration )
+	{
+		TweenPosition lo_Tween = Child<TweenPosition>( parent, name );
+		lo_Tween.duration = duration;
+		lo_Tween.enabled = false;
+		return lo_Tween;
+	}
+
+	private static List<T> Children<T>( GameObject parent, string name, int count ) where T : Component
+	{
+		List<T> lk_Children = new List<T>();
+		for ( int i = 0; i < count; i++ )
+		{
+			lk_Children.Add( Child<T>( parent, name + i ) );
+		}
+		return lk_Children;
+	}
+
+	// A click on the object sends the function to the script's object.
+	private static void Button( Transform button, MonoBehaviour script, string function )
+	{
+		UIButtonMessage lo_Message = button.gameObject.AddComponent<UIButtonMessage>();
+		lo_Message.target = script.gameObject;
+		lo_Message.functionName = function;
+	}
 
 	private static T Child<T>( GameObject parent, string name, Vector3 localPosition = default( Vector3 ) ) where T : Component
 	{

@@ -439,7 +439,7 @@ public class CA_GameHUD : UIWindow
 
     public void AudioDeviceUnplugged()
     {
-     
+        Pause();
     }
 
     public void LowBattery()

@@ -295,8 +295,9 @@ public class CA_TallyScreen : UIWindow
 		// _hasSaved is set.
 		SaveGameData();
 		
-		// The store opens on the boost unlocked in this run, or on None.
+		// The store opens on the boost unlocked in this run, at its level, or on None.
 		StoreMenu.StartBoostToShow = _newUnlocked;
+		StoreMenu.StartBoostToShowLevel = _newUnlockLevel;
 		
         ManagerSingleton<GameManager>.Instance.ReturnToStore();
     }
@@ -497,7 +498,7 @@ public class CA_TallyScreen : UIWindow
 
         _isBusy = true;
         SaveGameData();
-        StartCoroutine(StoreRoutine());
+        StartCoroutine(GoToStoreRoutine());
     }
 
     private IEnumerator StoreRoutine()
@@ -765,7 +766,7 @@ public class CA_TallyScreen : UIWindow
                 break;
             case State.LevelUp:
                 _scorePanel.gameObject.SetActive(false);
-                _levelUpPanel.gameObject.SetActive(true);
+                _levelUpPanel.GetComponent<CA_LevelUpScreen>().Open();
                 break;
             case State.Unlocks:
                 PowerupType newUnlock = PowerupType.None;
@@ -987,10 +988,10 @@ public class CA_TallyScreen : UIWindow
                             score = ToxicityChallengeGameManager.Instance.GetScoreForStar(i);    
                         }
 
-                        // A star lights once the counting total passes its threshold, but never
+                        // A star lights once the counting total reaches its threshold, but never
                         // beyond the star count awarded for the run, so the count-up cannot award
                         // more stars than were earned.
-                        bool shouldActivate = TotalScoreAnimation.CurrentValue > score && i < GameData.Instance.CurrentRunData.StarCount;
+                        bool shouldActivate = TotalScoreAnimation.CurrentValue >= score && i < GameData.Instance.CurrentRunData.StarCount;
                         // _starsActivated keeps each star's pop tween, particles and sound to a
                         // single play.
                         if (shouldActivate && _starsActivated[i] != shouldActivate)

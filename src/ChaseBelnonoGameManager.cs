@@ -625,6 +625,7 @@ public class ChaseBelnonoGameManager : GameManager
 		{
 			ManagerSingleton<CA_HUDData>.Instance.CurrentPowerup = _chaseBelnonoMCControl.ControlledObject.CachedCollector.ActivePowerupType;
 			ManagerSingleton<CA_HUDData>.Instance.PercentPowerupLeft = _chaseBelnonoMCControl.ControlledObject.CachedCollector.ActivePowerupTimer.GetPercentTimeLeft();
+			ManagerSingleton<CA_HUDData>.Instance.IsPowerupPaused = _chaseBelnonoMCControl.ControlledObject.CachedCollector.Paused;
 		}
 
 		switch (_state)

@@ -19,17 +19,24 @@ public class GameUIManager : UIManager
 	}
 
 	/// <summary>
-	/// Pauses the game behind the pause menu.
+	/// Pauses the game behind the pause menu, and tells the game manager.
 	/// </summary>
 	public void Pause()
 	{
 		GameFlowManager.SetPause( true );
+		ManagerSingleton<GameManager>.Instance.OnGamePause( true );
 		ShowWindow( "PauseMenu" );
 	}
 
+	/// <summary>
+	/// Back to the game from the pause menu, or from the end screens when the level restarts: the
+	/// HUD shows again.
+	/// </summary>
 	public void Resume()
 	{
 		HideWindow( "PauseMenu" );
+		ShowWindow( "HUD" );
 		GameFlowManager.SetPause( false );
+		ManagerSingleton<GameManager>.Instance.OnGamePause( false );
 	}
 }

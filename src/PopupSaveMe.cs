@@ -123,9 +123,9 @@ public class PopupSaveMe : UIWindow
 				LabelCoinPackContent.text = SellariaLocalization.Instance.GetValue("GotoStoreToBuyCoinPack");
 				LabelCoinQuantity.text = string.Format("{0}", SellariaLocalization.Instance.GetFormattedInt(_firstCoinPackData.CoinsQuantity));
 				// A placeholder price from the data, replaced by the store's formatted price when
-				// OnGetItemsSucceeded answers the GetItemInfo request.
+				// OnGetItemsSucceeded answers this request for the pack's info.
 				LabelCoinPrice.text = string.Format("${0}", _firstCoinPackData.DefaultPrice);
-				ManagerSingleton<InAppPurchasesManager>.Instance.GetItemInfo(_firstCoinPackData.StoreId);
+				ManagerSingleton<InAppPurchasesManager>.Instance.UpdateItemsInfo(new System.Collections.Generic.List<string> { _firstCoinPackData.StoreId });
 				break;
 		}
 

@@ -10,7 +10,7 @@ public class ChaseTests
 
 	// A new launch, then the stage started as the menus start it; returns once the scene is up. The tuning
 	// changes the stage's row of the game data first.
-	private static ChaseBelnonoGameManager StartRun( Action<DifficultyLevel> tuning = null, int stage = kStage )
+	internal static ChaseBelnonoGameManager StartRun( Action<DifficultyLevel> tuning = null, int stage = kStage )
 	{
 		Host.Reset();
 		Host.DataFolder = Path.Combine( Path.GetTempPath(), Guid.NewGuid().ToString() );
@@ -28,7 +28,7 @@ public class ChaseTests
 		return ChaseBelnonoGameManager.Instance;
 	}
 
-	private static void StepUntil( Func<bool> condition, int maxFrames )
+	internal static void StepUntil( Func<bool> condition, int maxFrames )
 	{
 		for ( int i = 0; i < maxFrames && !condition(); i++ )
 		{
@@ -37,7 +37,7 @@ public class ChaseTests
 		Assert.True( condition() );
 	}
 
-	private static ChaseBelnonoMCControl Control( ChaseBelnonoGameManager manager )
+	internal static ChaseBelnonoMCControl Control( ChaseBelnonoGameManager manager )
 	{
 		return manager.GetMainCharacterController().Control;
 	}
@@ -156,7 +156,7 @@ public class ChaseTests
 	}
 
 	// Plays the ride: taps the side opposite to the lean whenever it leaves the middle.
-	private static void Balance( ChaseBelnonoMCControl control, Func<bool> until, int maxFrames )
+	internal static void Balance( ChaseBelnonoMCControl control, Func<bool> until, int maxFrames )
 	{
 		ChaseBelnonoMCState_RideBelnono lo_Ride = control.GetComponent<ChaseBelnonoMCState_RideBelnono>();
 		for ( int i = 0; i < maxFrames && !until(); i++ )
@@ -170,7 +170,7 @@ public class ChaseTests
 		}
 	}
 
-	private static void PounceWhenInReach( ChaseBelnonoGameManager manager )
+	internal static void PounceWhenInReach( ChaseBelnonoGameManager manager )
 	{
 		ChaseBelnonoMCControl lo_Control = Control( manager );
 		StepUntil( lo_Control.CanPounce, 1500 );
