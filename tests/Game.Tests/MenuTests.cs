@@ -5,10 +5,11 @@ using Xunit;
 
 public class MenuTests
 {
-	private static void Launch()
+	// A new launch into the boot scene, in its own data folder unless one is given (a relaunch).
+	internal static void Launch( string dataFolder = null )
 	{
 		Host.Reset();
-		Host.DataFolder = Path.Combine( Path.GetTempPath(), Guid.NewGuid().ToString() );
+		Host.DataFolder = dataFolder ?? Path.Combine( Path.GetTempPath(), Guid.NewGuid().ToString() );
 		ProcessStatics.Reset();
 		Program.Register();
 		Host.LoadScene( Program.kFirstScene );

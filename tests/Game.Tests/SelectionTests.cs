@@ -10,11 +10,7 @@ public class SelectionTests
 	// A new launch in its own data folder with the save given, up to the main menu.
 	private static void Launch( Action<GameData.PlayerData> save = null )
 	{
-		Host.Reset();
-		Host.DataFolder = Path.Combine( Path.GetTempPath(), Guid.NewGuid().ToString() );
-		ProcessStatics.Reset();
-		Program.Register();
-		Host.LoadScene( Program.kFirstScene );
+		MenuTests.Launch();
 		Host.Step( 10 );
 		save?.Invoke( GameData.Instance.CurrentPlayerData );
 		GameFlowManager.LoadScene( "MainMenu", "LoadingScreen_Black" );

@@ -9,11 +9,7 @@ public class SettingsTests
 	// A launch in the given data folder, on to the settings screen.
 	private static SettingsMenu OpenSettings( string dataFolder )
 	{
-		Host.Reset();
-		Host.DataFolder = dataFolder;
-		ProcessStatics.Reset();
-		Program.Register();
-		Host.LoadScene( Program.kFirstScene );
+		MenuTests.Launch( dataFolder );
 		Host.Step( 10 );
 		EtceteraAndroidManager.PressAlertButton( "OK" );
 		Host.Step( 30 );

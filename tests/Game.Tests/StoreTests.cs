@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -12,11 +11,7 @@ public class StoreTests
 	// A new launch at the main menu; the player's data is set, then the store is opened from the menu.
 	private static void OpenStore( int coins, int level = 7, int magnetLevel = 0, bool debugMenu = false )
 	{
-		Host.Reset();
-		Host.DataFolder = Path.Combine( Path.GetTempPath(), Guid.NewGuid().ToString() );
-		ProcessStatics.Reset();
-		Program.Register();
-		Host.LoadScene( Program.kFirstScene );
+		MenuTests.Launch();
 		Host.Step( 10 );
 		GameData.Instance.CurrentPlayerData.Coins = coins;
 		GameData.Instance.GetCurrentCharacterLevelProgression().Level = level;
