@@ -81,9 +81,7 @@ public static class ChaseScenes
 		Hud( lo_UIRoot );
 		Tally( lo_UIRoot );
 		Under( lo_UIRoot, UIPrefabs.Window<PauseMenu>( "PauseMenu", "Resume:OnResumeClicked", "Restart:OnRestartClicked", "Settings:OnSettingsClicked", "Quit:OnQuitClicked" ) );
-		SettingsMenu lo_Settings = Under( lo_UIRoot, UIPrefabs.Window<SettingsMenu>( "SettingsMenu", "Back:OnBackClicked" ) ).GetComponent<SettingsMenu>();
-		Set( lo_Settings, "_isInGame", true );
-		lo_Settings.SliderDownSoundPath = lo_Settings.SliderUpSoundPath = lo_Settings.SliderSlideSoundPath = kBlankUISound;
+		Set( Under( lo_UIRoot, MenuScenes.SettingsWindow().gameObject ).GetComponent<SettingsMenu>(), "_isInGame", true );
 		CA_EndGameCutSceneLike lo_CutScene = Child<CA_EndGameCutSceneLike>( lo_UIRoot, "EndGameCutSceneLike" );
 		lo_CutScene._tweens.Add( Tween( lo_CutScene.gameObject, "Bars", 0.5f ) );
 		lo_CutScene.gameObject.SetActive( false );
@@ -131,7 +129,7 @@ public static class ChaseScenes
 		}
 		Set( lo_Hud, "_PowerUpIndicators", lk_Indicators );
 		UIPrefabs.FillReferences( lo_Hud );
-		Button( lo_Hud.transform.Find( "pauseButton" ), lo_Hud, "Pause" );
+		UIPrefabs.Buttons( lo_Hud.gameObject, "pauseButton:Pause" );
 	}
 
 	// The tally screen: the score panel's labels, three stars, the XP and status bars, the level-up panel
@@ -157,7 +155,7 @@ public static class ChaseScenes
 		Set( lo_Tally, "_levelUpPanel", lo_LevelUp.gameObject );
 		Set( lo_Tally, "_unlockTextLabels", Children<UILabel>( lo_LevelUp.gameObject, "UnlockText", 3 ) );
 		Set( lo_Tally, "_unlockIconSprites", Children<UISprite>( lo_LevelUp.gameObject, "UnlockIcon", 3 ) );
-		Button( Child<Transform>( lo_LevelUp.gameObject, "Back" ), lo_Tally, "FlipToScoreCounting" );
+		UIPrefabs.Buttons( lo_Object, "levelUpPanel/Back:FlipToScoreCounting" );
 
 		BurstlyInterstitial lo_Burstly = Child<BurstlyInterstitial>( lo_Object, "burstlyPostGameInterstitial" );
 		lo_Burstly.Zone = BurstlyIds.ZoneIdTypes.PostGame;
@@ -167,12 +165,8 @@ public static class ChaseScenes
 		Set( lo_Tally, "_elvofenPromoterPostGameInterstitial", lo_Promoter );
 		Set( lo_Tally, "_cyteraBanner", Child<UITexture>( lo_Object, "cyteraBanner" ).gameObject.AddComponent<CyteraBanner>() );
 		UIPrefabs.FillReferences( lo_Tally );
-		foreach ( string lz_Button in new string[] { "nextButton:PlayNext", "replayButton:Restart", "shareButton:Share", "homeIcon:Home",
-			"levelSelectIcon:LevelSelection", "flipToLevelUpButton:FlipToLevelUp", "Store:Store" } )
-		{
-			string[] lk_Parts = lz_Button.Split( ':' );
-			Button( lo_Object.transform.Find( lk_Parts[0] ) ?? Child<Transform>( lo_Object, lk_Parts[0] ), lo_Tally, lk_Parts[1] );
-		}
+		UIPrefabs.Buttons( lo_Object, "nextButton:PlayNext", "replayButton:Restart", "shareButton:Share", "homeIcon:Home",
+			"levelSelectIcon:LevelSelection", "flipToLevelUpButton:FlipToLevelUp", "Store:Store" );
 		lo_Object.SetActive( false );
 	}
 
@@ -406,7 +400,7 @@ public static class ChaseScenes
 		Set( lo_Screen, "_tutorialCommandsExit", new List<GameFlowCommand>( exit ) );
 		if ( ok )
 		{
-			Button( Child<Transform>( lo_Screen.gameObject, "OK" ), manager, "HideAllWindow" );
+			UIPrefabs.Buttons( manager.gameObject, name + "/OK:HideAllWindow" );
 		}
 		lo_Screen.gameObject.SetActive( false );
 	}
@@ -450,9 +444,6 @@ public static class ChaseScenes
 
 	// ----- Helpers -----
 
-	// A sound the game has, blank like all of them, for the UI sounds the scene's windows name.
-	private const string kBlankUISound = "SFX.UI.Tally.NumberFlip";
-
 	private static GameObject Under( GameObject parent, GameObject child )
 	{
 		child.transform.parent = parent.transform;
@@ -476,14 +467,6 @@ public static class ChaseScenes
 			lk_Children.Add( Child<T>( parent, name + i ) );
 		}
 		return lk_Children;
-	}
-
-	// A click on the object sends the function to the script's object.
-	private static void Button( Transform button, MonoBehaviour script, string function )
-	{
-		UIButtonMessage lo_Message = button.gameObject.AddComponent<UIButtonMessage>();
-		lo_Message.target = script.gameObject;
-		lo_Message.functionName = function;
 	}
 
 	private static T Child<T>( GameObject parent, string name, Vector3 localPosition = default( Vector3 ) ) where T : Component

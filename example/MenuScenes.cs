@@ -24,9 +24,7 @@ public static class MenuScenes
 				"GameCenter:OnClickGameCenter" );
 			lo_Menu.CyteraBanner.gameObject.AddComponent<UITexture>();
 			UIPrefabs.FillReferences( lo_Menu.LittleCard );
-			UIButtonMessage lo_Card = lo_Menu.LittleCard.gameObject.AddComponent<UIButtonMessage>();
-			lo_Card.target = lo_Menu.LittleCard.gameObject;
-			lo_Card.functionName = "OnCardClicked";
+			UIPrefabs.Buttons( lo_Menu.LittleCard.gameObject, ":OnCardClicked" );
 
 			GameObject lo_Models = new GameObject( "CharacterModels" );
 			lo_Models.SetActive( false );
@@ -38,30 +36,39 @@ public static class MenuScenes
 				lo_Menu.Characters.Add( new MainMenu.CharacterType { Character = le_Character, Animator = lo_Model.AddComponent<Animator>() } );
 			}
 		};
-		Host.Scenes["Settings"] = () =>
-		{
-			SettingsMenu lo_Menu = MenuWindow<SettingsMenu>( "SettingsMenu", "Back:OnBackClicked", "Reset:OnResetClicked", "Facebook:OnFacebookClick",
-				"Twitter:OnTwitterClick", "Info:OnInfoClicked", "Privacy:OnClickPrivavy", "TermsOfUse:OnClickTermsOfUse" );
-			lo_Menu.SliderDownSoundPath = "SFX.UI.Slider.Down";
-			lo_Menu.SliderUpSoundPath = "SFX.UI.Slider.Up";
-			lo_Menu.SliderSlideSoundPath = "SFX.UI.Slider.Slide";
-			Receive( lo_Menu.SliderMusic, "OnMusicSliderChanged" );
-			Receive( lo_Menu.SliderSound, "OnSoundSliderChanged" );
-			Receive( lo_Menu.SliderSubtitles, "OnSubSwithChanged" );
-			Receive( lo_Menu.SliderAccelerometerEnable, "OnAccSwitchChanged" );
-			Receive( lo_Menu.SliderAccelerometerSensitivity, "OnAccSliderChanged" );
-		};
+		Host.Scenes["Settings"] = () => UnderRoot( SettingsWindow() );
 		Host.Scenes["About"] = () => MenuWindow<AboutMenu>( "AboutMenu", "Back:OnBackClicked", "CustomerSupport:OnClickCustomerSupport", "VisitUs:OnClickVisitUs" );
+	}
+
+	// The settings window, with its sliders' sounds and receivers and its buttons; the menus' scene and the
+	// games' window manager hold it.
+	public static SettingsMenu SettingsWindow()
+	{
+		SettingsMenu lo_Menu = UIPrefabs.Window<SettingsMenu>( "SettingsMenu", "Back:OnBackClicked", "Reset:OnResetClicked", "Facebook:OnFacebookClick",
+			"Twitter:OnTwitterClick", "Info:OnInfoClicked", "Privacy:OnClickPrivavy", "TermsOfUse:OnClickTermsOfUse" ).GetComponent<SettingsMenu>();
+		lo_Menu.SliderDownSoundPath = "SFX.UI.Slider.Down";
+		lo_Menu.SliderUpSoundPath = "SFX.UI.Slider.Up";
+		lo_Menu.SliderSlideSoundPath = "SFX.UI.Slider.Slide";
+		Receive( lo_Menu.SliderMusic, "OnMusicSliderChanged" );
+		Receive( lo_Menu.SliderSound, "OnSoundSliderChanged" );
+		Receive( lo_Menu.SliderSubtitles, "OnSubSwithChanged" );
+		Receive( lo_Menu.SliderAccelerometerEnable, "OnAccSwitchChanged" );
+		Receive( lo_Menu.SliderAccelerometerSensitivity, "OnAccSliderChanged" );
+		return lo_Menu;
 	}
 
 	// A menu window under a UI root.
 	private static T MenuWindow<T>( string name, params string[] buttons ) where T : UIWindow
 	{
+		return UnderRoot( UIPrefabs.Window<T>( name, buttons ).GetComponent<T>() );
+	}
+
+	private static T UnderRoot<T>( T menu ) where T : UIWindow
+	{
 		GameObject lo_Root = new GameObject( "UIRoot" );
 		lo_Root.AddComponent<UIManager>();
-		T lo_Menu = UIPrefabs.Window<T>( name, buttons ).GetComponent<T>();
-		lo_Menu.transform.parent = lo_Root.transform;
-		return lo_Menu;
+		menu.transform.parent = lo_Root.transform;
+		return menu;
 	}
 
 	private static void Receive( UISlider slider, string function )

@@ -245,26 +245,6 @@ public static class SelectionScenes
 		lo_Zone.AddComponent<BoxCollider>().size = new Vector3( width, height, 1 );
 		return lo_Zone.AddComponent<InputControl>();
 	}
-
-	// Each button is "path:function": the object at that path (the object itself when empty; made if missing)
-	// sends the function to the object when clicked.
-	private static void Buttons( GameObject target, params string[] buttons )
-	{
-		foreach ( string lz_Button in buttons )
-		{
-			string[] lk_Parts = lz_Button.Split( ':' );
-			Transform lo_Button = lk_Parts[0] == "" ? target.transform : target.transform.Find( lk_Parts[0] );
-			if ( lo_Button == null )
-			{
-				int li_Slash = lk_Parts[0].LastIndexOf( '/' );
-				lo_Button = Child( li_Slash < 0 ? target.transform : target.transform.Find( lk_Parts[0].Substring( 0, li_Slash ) ),
-					lk_Parts[0].Substring( li_Slash + 1 ), Vector3.zero ).transform;
-			}
-			UIButtonMessage lo_Message = lo_Button.gameObject.AddComponent<UIButtonMessage>();
-			lo_Message.target = target;
-			lo_Message.functionName = lk_Parts[1];
-		}
-	}
 }
 
 // The host's own: names a level or character capsule after what it shows, once its screen has set it up, so that

@@ -63,10 +63,7 @@ public static class StoreScenes
 		lo_Background.parent = lo_Capsule.transform;
 		lo_Background.localScale = new Vector3( 300, 400, 1 );
 		UIPrefabs.FillReferences( lo_Capsule );
-		UIButtonMessage lo_Buy = new GameObject( "Buy" ).AddComponent<UIButtonMessage>();
-		lo_Buy.transform.parent = lo_Capsule.transform;
-		lo_Buy.target = lo_Capsule.gameObject;
-		lo_Buy.functionName = "OnBuyClicked";
+		UIPrefabs.Buttons( lo_Capsule.gameObject, "Buy:OnBuyClicked" );
 		return lo_Capsule.gameObject;
 	}
 }

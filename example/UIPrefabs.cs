@@ -19,27 +19,34 @@ public static class UIPrefabs
 		}
 	}
 
-	// Each button is "path:function": the object at that path under the window (made if missing)
-	// sends the function to the window when clicked.
+	// A window with its references filled and its buttons (see Buttons).
 	public static GameObject Window<T>( string name, params string[] buttons ) where T : UIWindow
 	{
 		T lo_Window = new GameObject( name ).AddComponent<T>();
 		FillReferences( lo_Window );
+		Buttons( lo_Window.gameObject, buttons );
+		return lo_Window.gameObject;
+	}
+
+	// Each button is "path:function": the object at that path under the target (the target itself when the path
+	// is empty; made if missing) sends the function to the target when clicked.
+	public static void Buttons( GameObject target, params string[] buttons )
+	{
 		foreach ( string lz_Button in buttons )
 		{
 			string[] lk_Parts = lz_Button.Split( ':' );
-			Transform lo_Button = lo_Window.transform.Find( lk_Parts[0] );
+			Transform lo_Button = lk_Parts[0] == "" ? target.transform : target.transform.Find( lk_Parts[0] );
 			if ( lo_Button == null )
 			{
 				int li_Slash = lk_Parts[0].LastIndexOf( '/' );
 				lo_Button = new GameObject( lk_Parts[0].Substring( li_Slash + 1 ) ).transform;
-				lo_Button.parent = li_Slash < 0 ? lo_Window.transform : lo_Window.transform.Find( lk_Parts[0].Substring( 0, li_Slash ) );
+				lo_Button.parent = li_Slash < 0 ? target.transform : target.transform.Find( lk_Parts[0].Substring( 0, li_Slash ) );
+				lo_Button.localPosition = Vector3.zero;
 			}
 			UIButtonMessage lo_Message = lo_Button.gameObject.AddComponent<UIButtonMessage>();
-			lo_Message.target = lo_Window.gameObject;
+			lo_Message.target = target;
 			lo_Message.functionName = lk_Parts[1];
 		}
-		return lo_Window.gameObject;
 	}
 
 	// Gives each unset serialized reference of the script (an object or a component) a blank child
