@@ -20,7 +20,7 @@ public static class ChaseScenes
 	public const string kCoinPrefab = "ChaseBelnono/Coin";
 	public const string kPowerupPrefab = "ChaseBelnono/Powerup_";
 
-	private static readonly int kObjectLayer = LayerMask.NameToLayer( "c_Object" );
+	internal static readonly int kObjectLayer = LayerMask.NameToLayer( "c_Object" );
 
 	public static void Register()
 	{
@@ -79,9 +79,7 @@ public static class ChaseScenes
 		GameObject lo_UIRoot = new GameObject( "UIRoot" );
 		lo_UIRoot.AddComponent<GameUIManager>();
 		Hud( lo_UIRoot );
-		Tally( lo_UIRoot );
-		Under( lo_UIRoot, UIPrefabs.Window<PauseMenu>( "PauseMenu", "Resume:OnResumeClicked", "Restart:OnRestartClicked", "Settings:OnSettingsClicked", "Quit:OnQuitClicked" ) );
-		Set( Under( lo_UIRoot, MenuScenes.SettingsWindow().gameObject ).GetComponent<SettingsMenu>(), "_isInGame", true );
+		GameWindows( lo_UIRoot );
 		CA_EndGameCutSceneLike lo_CutScene = Child<CA_EndGameCutSceneLike>( lo_UIRoot, "EndGameCutSceneLike" );
 		lo_CutScene._tweens.Add( Tween( lo_CutScene.gameObject, "Bars", 0.5f ) );
 		lo_CutScene.gameObject.SetActive( false );
@@ -130,6 +128,14 @@ public static class ChaseScenes
 		Set( lo_Hud, "_PowerUpIndicators", lk_Indicators );
 		UIPrefabs.FillReferences( lo_Hud );
 		UIPrefabs.Buttons( lo_Hud.gameObject, "pauseButton:Pause" );
+	}
+
+	// The windows both minigames share: the tally, the pause menu and the in-game settings.
+	internal static void GameWindows( GameObject uiRoot )
+	{
+		Tally( uiRoot );
+		Under( uiRoot, UIPrefabs.Window<PauseMenu>( "PauseMenu", "Resume:OnResumeClicked", "Restart:OnRestartClicked", "Settings:OnSettingsClicked", "Quit:OnQuitClicked" ) );
+		Set( Under( uiRoot, MenuScenes.SettingsWindow().gameObject ).GetComponent<SettingsMenu>(), "_isInGame", true );
 	}
 
 	// The tally screen: the score panel's labels, three stars, the XP and status bars, the level-up panel
@@ -262,16 +268,7 @@ public static class ChaseScenes
 		Set( lo_Character, "mo_ColliderSlide", Hitbox( lo_Root, "ColliderSlide", 0.8f, false ) );
 		Set( lo_Character, "mo_ColliderSlideTrigger", Hitbox( lo_Root, "ColliderSlideTrigger", 0.8f, true ) );
 
-		GameObject lo_Model = new GameObject( "Model" );
-		lo_Model.AddComponent<Animator>();
-		AnimatorControllerSelector lo_Selector = lo_Model.AddComponent<AnimatorControllerSelector>();
-		lo_Selector.Animators = new List<AnimatorControllerSelector.AnimatorInfo>();
-		foreach ( AnimatorControllerSelector.AnimatorType le_Type in Enum.GetValues( typeof( AnimatorControllerSelector.AnimatorType ) ) )
-		{
-			lo_Selector.Animators.Add( new AnimatorControllerSelector.AnimatorInfo { Type = le_Type } );
-		}
-		Child<Transform>( lo_Model, "ShadowSnap" );
-		Child<Transform>( lo_Model, "EndShadowSnap" );
+		GameObject lo_Model = Model();
 		Set( lo_Character, "mo_ModelAndAnimatorPrefab", lo_Model.GetComponent<Animator>() );
 		Set( lo_Character, "msz_ShadowSnapPointTransformName", "ShadowSnap" );
 		Set( lo_Character, "msz_EndGameShadowSnapPointTransformName", "EndShadowSnap" );
@@ -284,6 +281,22 @@ public static class ChaseScenes
 		Child<Transform>( lo_SnapPoints.gameObject, "Body", new Vector3( 0, 1, 0 ) );
 		Set( lo_Character, "mo_ParticleSnapPoints", lo_SnapPoints );
 		return lo_Root;
+	}
+
+	// A character's model: an animator with a controller for each game, and the points its shadows snap to.
+	internal static GameObject Model()
+	{
+		GameObject lo_Model = new GameObject( "Model" );
+		lo_Model.AddComponent<Animator>();
+		AnimatorControllerSelector lo_Selector = lo_Model.AddComponent<AnimatorControllerSelector>();
+		lo_Selector.Animators = new List<AnimatorControllerSelector.AnimatorInfo>();
+		foreach ( AnimatorControllerSelector.AnimatorType le_Type in Enum.GetValues( typeof( AnimatorControllerSelector.AnimatorType ) ) )
+		{
+			lo_Selector.Animators.Add( new AnimatorControllerSelector.AnimatorInfo { Type = le_Type } );
+		}
+		Child<Transform>( lo_Model, "ShadowSnap" );
+		Child<Transform>( lo_Model, "EndShadowSnap" );
+		return lo_Model;
 	}
 
 	private static Sellaria_Collider Hitbox( GameObject character, string name, float height, bool trigger )
@@ -321,7 +334,7 @@ public static class ChaseScenes
 		return lo_Root;
 	}
 
-	private static GameObject Coin()
+	internal static GameObject Coin()
 	{
 		GameObject lo_Root = Pickup( "Coin" );
 		Coin lo_Coin = lo_Root.AddComponent<Coin>();
@@ -331,7 +344,7 @@ public static class ChaseScenes
 		return lo_Root;
 	}
 
-	private static GameObject Powerup( PowerupType type )
+	internal static GameObject Powerup( PowerupType type )
 	{
 		GameObject lo_Root = Pickup( "Powerup_" + type );
 		Powerup lo_Powerup = type == PowerupType.BigCoin ? lo_Root.AddComponent<PowerupBigCap>()
@@ -343,7 +356,7 @@ public static class ChaseScenes
 	}
 
 	// A pickup: a trigger a metre wide on c_Object, with a model that goes away when it is collected.
-	private static GameObject Pickup( string name )
+	internal static GameObject Pickup( string name )
 	{
 		GameObject lo_Root = Layer( new GameObject( name ), kObjectLayer );
 		BoxCollider lo_Box = lo_Root.AddComponent<BoxCollider>();
@@ -353,7 +366,7 @@ public static class ChaseScenes
 	}
 
 	// The lists and arrays the inspector would give a collectable, and its type.
-	private static void Collectable( Collectable collectable, CollectableType type, GameObject model )
+	internal static void Collectable( Collectable collectable, CollectableType type, GameObject model )
 	{
 		Set( collectable, "_collectableType", type, typeof( Collectable ) );
 		Set( collectable, "_objectsToDeactivateOnCollect", new GameObject[] { model }, typeof( Collectable ) );
@@ -412,7 +425,7 @@ public static class ChaseScenes
 	}
 
 	// A particle dictionary prefab with a blank particle effect for each name.
-	private static ParticlePrefabDictionary Particles( params string[] names )
+	internal static ParticlePrefabDictionary Particles( params string[] names )
 	{
 		ParticlePrefabDictionary lo_Dictionary = new GameObject( "Particles" ).AddComponent<ParticlePrefabDictionary>();
 		List<ParticlePrefabDictionary.ParticlePrefabInfo> lk_Infos = new List<ParticlePrefabDictionary.ParticlePrefabInfo>();
@@ -425,7 +438,7 @@ public static class ChaseScenes
 	}
 
 	// A sound bank with a group for each name; the groups play nothing.
-	private static SoundBank Bank( GameObject parent, string name, params string[] groups )
+	internal static SoundBank Bank( GameObject parent, string name, params string[] groups )
 	{
 		GameObject lo_Object = new GameObject( name );
 		if ( parent != null )
@@ -444,14 +457,14 @@ public static class ChaseScenes
 
 	// ----- Helpers -----
 
-	private static GameObject Under( GameObject parent, GameObject child )
+	internal static GameObject Under( GameObject parent, GameObject child )
 	{
 		child.transform.parent = parent.transform;
 		child.SetActive( false );
 		return child;
 	}
 
-	private static UITweener Tween( GameObject parent, string name, float duration )
+	internal static UITweener Tween( GameObject parent, string name, float duration )
 	{
 		TweenPosition lo_Tween = Child<TweenPosition>( parent, name );
 		lo_Tween.duration = duration;
@@ -459,7 +472,7 @@ public static class ChaseScenes
 		return lo_Tween;
 	}
 
-	private static List<T> Children<T>( GameObject parent, string name, int count ) where T : Component
+	internal static List<T> Children<T>( GameObject parent, string name, int count ) where T : Component
 	{
 		List<T> lk_Children = new List<T>();
 		for ( int i = 0; i < count; i++ )
@@ -469,7 +482,7 @@ public static class ChaseScenes
 		return lk_Children;
 	}
 
-	private static T Child<T>( GameObject parent, string name, Vector3 localPosition = default( Vector3 ) ) where T : Component
+	internal static T Child<T>( GameObject parent, string name, Vector3 localPosition = default( Vector3 ) ) where T : Component
 	{
 		GameObject lo_Child = new GameObject( name );
 		lo_Child.transform.parent = parent.transform;
@@ -478,7 +491,7 @@ public static class ChaseScenes
 		return typeof( T ) == typeof( Transform ) ? lo_Child.GetComponent<T>() : lo_Child.AddComponent<T>();
 	}
 
-	private static GameObject Layer( GameObject gameObject, int layer )
+	internal static GameObject Layer( GameObject gameObject, int layer )
 	{
 		gameObject.layer = layer;
 		return gameObject;

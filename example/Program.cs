@@ -39,6 +39,7 @@ public static class Program
 		ChaseScenes.Register();
 		StoreScenes.Register();
 		SelectionScenes.Register();
+		ToxicityScenes.Register();
 	}
 
 	public static void Run( TextReader input, TextWriter output )

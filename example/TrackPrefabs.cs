@@ -16,7 +16,7 @@ public static class TrackPrefabs
 	public const float kBlockLength = 10.0f;
 	public const float kLaneWidth = 1.5f;
 	public const int kDifficultyCount = 31;
-	public const int kZoneCount = 4;
+	public const int kZoneCount = 3;
 
 	private const int kChaseSplines = (int)( SplineType.eMainCharacter | SplineType.eTarget | SplineType.eDynamicObject );
 
@@ -82,7 +82,7 @@ public static class TrackPrefabs
 		return lo_Generator.gameObject;
 	}
 
-	private static void Block( string name, int environmentIn, int environmentOut, bool chase )
+	internal static void Block( string name, int environmentIn, int environmentOut, bool chase )
 	{
 		Host.Prefabs[name] = () =>
 		{

@@ -419,6 +419,7 @@ public class ToxicityChallengeGameManager : GameManager
 		CA_TallyScreen.sLastTotalPoints = GameData.Instance.GetCurrentCharacterLevelProgression().CumulativeScore;
 		GameData.Instance.ResetMinigameData();
 		
+		_currentZoneIndex = 0;
 		if(isRestart )
 		{
 			TrackGenerator.Instance.InitLevel(TrackGenerator.Instance.EnvironnementIndexes[_currentZoneIndex], 0);
@@ -477,7 +478,6 @@ public class ToxicityChallengeGameManager : GameManager
 		_secondChancePopupHasAppeared = false ;
 		_hasUsedSecondChanceThisRun = false ;
 		
-		_currentZoneIndex = 0;
 		// Distance already covered on the start block is taken as the zero point for progress.
 		_initialDistanceOffset = _mainCharacter.SplineFollowerData.SplineDistance;
 		_distanceTravelled = 0;
@@ -503,7 +503,8 @@ public class ToxicityChallengeGameManager : GameManager
 	{
 		base.RestartLevel (mustReload);
 		
-		GameManager.StartGame();
+		if(mustReload)
+			GameManager.StartGame();
 	}
 	
 	IEnumerator PresortPatternLists()
@@ -603,7 +604,12 @@ public class ToxicityChallengeGameManager : GameManager
 				},
 				                                 (BundleInfo b, BundleInfo.ErrorCode errc, string err, object o) =>
 				                                 {
-					if (BundleConfig.Instance.IsVerbose)
+					// A path no bundle holds is a Resources path, loaded from there as the
+					// generator's blocks are.
+					GameObject resource = Resources.Load(itemResourcePrefabLoad.SpawnablePath) as GameObject;
+					if (resource != null)
+						_patterns.PatternItemsPrefabs[itemResourcePrefabLoad.SpawnablePath] = new TCPatterns.SpawnablePrefabPreload(resource.GetComponent<Spawnable>(), itemResourcePrefabLoad.NumberToPreload);
+					else if (BundleConfig.Instance.IsVerbose)
 						Debug.LogError("Couldn't load prefab");
 					
 					itemResourcePrefabLoadBool = true;

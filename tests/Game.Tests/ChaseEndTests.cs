@@ -48,7 +48,7 @@ public class ChaseEndTests
 	}
 
 	// Waits for the tally's final screen, answering OK to an unlock popup on the way.
-	private static void FinishTally()
+	internal static void FinishTally()
 	{
 		ChaseTests.StepUntil( () => PopupDialogBuy.PopupActive || Find( "TallyScreen", "homeIcon" ).gameObject.activeSelf, 900 );
 		if ( PopupDialogBuy.PopupActive )

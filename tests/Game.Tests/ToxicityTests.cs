@@ -1,0 +1,231 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Toxicity Challenge runs, started the way the level selection starts them and played through the host's scene.
+public class ToxicityTests
+{
+	private const int kStage = 2;
+
+	// A new launch, then the stage started as the menus start it; returns once the scene is up. The tuning
+	// changes the stage's row of the game data first.
+	internal static ToxicityChallengeGameManager StartRun( int stage = kStage, Action<TCLevelData> tuning = null )
+	{
+		Host.Reset();
+		Host.DataFolder = Path.Combine( Path.GetTempPath(), Guid.NewGuid().ToString() );
+		ProcessStatics.Reset();
+		ProcessStatics.Forget( typeof( AssetBundleJSONDataLoader<ToxicityGameManager_Data> ), "_instance" );
+		Program.Register();
+		if ( tuning != null )
+		{
+			tuning( AssetBundleJSONDataLoader<ToxicityGameManager_Data>.Instance.TCLevelDatas[stage] );
+		}
+		GameManager.CurrentMinigame = GameManager.Minigame.ToxicityChallenge;
+		GameManager.SelectedDifficulty = stage;
+		GameManager.StartGame();
+		ChaseTests.StepUntil( () => ToxicityChallengeGameManager.Instance != null, 60 );
+		return ToxicityChallengeGameManager.Instance;
+	}
+
+	private static ToxicityChallengeMCControl Control( ToxicityChallengeGameManager manager )
+	{
+		return manager.GetMainCharacterController().Control;
+	}
+
+	private static void Swipe( float dx, float dy )
+	{
+		Vector2 lv2_Start = new Vector2( Screen.width * 0.2f, Screen.height * 0.2f );
+		Host.Swipe( lv2_Start, lv2_Start + new Vector2( dx, dy ), 3 );
+		Host.Step( 4 );
+	}
+
+	private static GameObject Window( string name )
+	{
+		return GameUIManager.Instance.transform.Find( name ).gameObject;
+	}
+
+	[Fact]
+	public void ARunStartsAndTheRunnerChangesLaneOnSwipeJumpsAndSlides()
+	{
+		ToxicityChallengeGameManager lo_Manager = StartRun();
+		ChaseTests.StepUntil( lo_Manager.IsInPlayableGamePhase, 400 );
+		ToxicityChallengeMC lo_Runner = lo_Manager.GetMainCharacter();
+		float lf_Start = lo_Runner.GetPosition().z;
+
+		// Two lanes to the left, where the first zone's patterns put nothing.
+		Swipe( -200, 0 );
+		Host.Step( 10 );
+		Swipe( -200, 0 );
+		Host.Step( 10 );
+		Assert.Equal( ToxicityChallengeMCController.eLanes.ke_Lane1, Control( lo_Manager ).pe_CurrentLane );
+		Assert.Equal( -2 * TrackPrefabs.kLaneWidth, lo_Runner.GetPosition().x, 2 );
+
+		Swipe( 0, 200 );
+		Host.Step( 4 );
+		Assert.True( lo_Runner.Animator.GetBool( "Jump" ) );
+		Assert.True( lo_Runner.GetPosition().y > 1.0f );
+		Host.Step( 30 );
+		Assert.False( lo_Runner.Animator.GetBool( "Jump" ) );
+		Assert.Equal( 0.0f, lo_Runner.GetPosition().y, 3 );
+
+		Swipe( 0, -200 );
+		Assert.True( lo_Runner.Animator.GetBool( "Slide" ) );
+		Assert.Same( lo_Runner.ColliderSlide, lo_Runner.Collider );
+		Host.Step( 30 );
+		Assert.False( lo_Runner.Animator.GetBool( "Slide" ) );
+		Assert.Same( lo_Runner.ColliderNormal, lo_Runner.Collider );
+		Assert.True( lo_Runner.GetPosition().z - lf_Start > 10.0f );
+		Assert.Empty( Host.Exceptions );
+	}
+
+	// The player waits for urchins in the middle lane, where the first zone's patterns put them.
+	private static ToxicityChallengeMCControl WaitForTheThirdUrchin( ToxicityChallengeGameManager manager )
+	{
+		ChaseTests.StepUntil( manager.IsInPlayableGamePhase, 400 );
+		ToxicityChallengeMCControl lo_Control = Control( manager );
+		ChaseTests.StepUntil( () => PopupSaveMe.IsValid() && !PopupSaveMe.Instance.IsClosed, 3000 );
+		Assert.Equal( 3, lo_Control.TotalNumUrchins );
+		return lo_Control;
+	}
+
+	[Fact]
+	public void AnUrchinHurtsAndTheThirdOffersTheSecondChanceWhichDeclinedEndsTheRunFailed()
+	{
+		ToxicityChallengeGameManager lo_Manager = StartRun();
+		ChaseTests.StepUntil( lo_Manager.IsInPlayableGamePhase, 400 );
+		ToxicityChallengeMC lo_Runner = lo_Manager.GetMainCharacter();
+		ChaseTests.StepUntil( () => Control( lo_Manager ).TotalNumUrchins == 1, 900 );
+		Host.Step( 5 );
+		// It sticks on the runner, shows on the gauge and slows the runner, who limps.
+		Assert.True( lo_Runner.Urchins[0].gameObject.activeSelf );
+		Assert.True( Window( "HUD" ).transform.Find( "Urchin0" ).gameObject.activeSelf );
+		Assert.False( Window( "HUD" ).transform.Find( "Urchin1" ).gameObject.activeSelf );
+		Assert.True( lo_Runner.Animator.GetFloat( "Limp" ) > 0.0f );
+		Assert.True( lo_Runner.TargetRunSpeed < lo_Runner.TopSpeed );
+
+		WaitForTheThirdUrchin( lo_Manager );
+		PopupSaveMe.Instance.gameObject.SendMessage( "OnSaveMeClicked" );
+		PopupSaveMe.Instance.gameObject.SendMessage( "OnBuySecondChanceDeclineClicked" );
+		ChaseTests.StepUntil( () => GameData.Instance.CurrentRunData.Played, 300 );
+		Assert.False( GameData.Instance.CurrentRunData.Win );
+		Assert.Equal( 0, GameData.Instance.CurrentRunData.StarCount );
+		Assert.Equal( ToxicityChallengeCamera.CameraStates.FailCam, ToxicityChallengeCamera.Instance.CameraState );
+		Host.Step( 30 );
+		Assert.True( Window( "TallyScreen" ).activeSelf );
+		Assert.Empty( Host.Exceptions );
+	}
+
+	[Fact]
+	public void TheSecondChanceIsOfferedOnceARun()
+	{
+		ToxicityChallengeGameManager lo_Manager = StartRun();
+		GameData.Instance.CurrentPlayerData.SecondChanceCount = 1;
+		ToxicityChallengeMCControl lo_Control = WaitForTheThirdUrchin( lo_Manager );
+		PopupSaveMe.Instance.gameObject.SendMessage( "OnSaveMeClicked" );
+		Host.Step( 5 );
+		Assert.Equal( 0, GameData.Instance.CurrentPlayerData.SecondChanceCount );
+		Assert.Equal( 0, lo_Control.TotalNumUrchins );
+		Assert.False( lo_Manager.GetMainCharacter().Urchins[0].gameObject.activeSelf );
+		Assert.True( lo_Manager.IsInPlayableGamePhase() );
+
+		ChaseTests.StepUntil( () => GameData.Instance.CurrentRunData.Played, 3000 );
+		Assert.Equal( 3, lo_Control.TotalNumUrchins );
+		Assert.True( PopupSaveMe.Instance.IsClosed );
+		Assert.False( GameData.Instance.CurrentRunData.Win );
+		Assert.Empty( Host.Exceptions );
+	}
+
+	[Fact]
+	public void CoinsScareCardsAndPowerupsAreCollected()
+	{
+		// A first zone long enough for the power-ups' first cooldowns, free of urchins in that lane.
+		ToxicityChallengeGameManager lo_Manager = StartRun( kStage, d => d.DistanceToTravelPerZone = new float[] { 900, 300, 300 } );
+		GameData.Instance.CurrentPlayerData.BoostUnlockLevel[(int)PowerupType.Magnet] = 0;
+		ChaseTests.StepUntil( lo_Manager.IsInPlayableGamePhase, 400 );
+		// The lane of the collectable spot, and of the first zone's coins.
+		Swipe( -200, 0 );
+		Collector lo_Collector = lo_Manager.GetMainCharacter().CachedCollector;
+		ChaseTests.StepUntil( () => lo_Collector.ActivePowerupType == PowerupType.Magnet, 3000 );
+		Host.Step();
+
+		Assert.True( GameData.Instance.CurrentRunData.Coins > 0 );
+		Assert.Equal( GameData.Instance.CurrentRunData.Coins, GameData.Instance.CurrentPlayerData.Coins );
+		Assert.Single( GameData.Instance.CurrentPlayerData.UnlockedScareCards );
+		Assert.True( Window( "HUD" ).transform.Find( "Powerup_Magnet" ).gameObject.activeSelf );
+		Assert.Empty( Host.Exceptions );
+	}
+
+	[Fact]
+	public void TheZonesChangeTheEnvironmentAndTheGoalWinsWithTheScoreOnTheTally()
+	{
+		ToxicityChallengeGameManager lo_Manager = StartRun( kStage, d => d.DistanceToTravelPerZone = new float[] { 120, 60, 60 } );
+		lo_Manager.HackInvincibility = true;
+		ChaseTests.StepUntil( lo_Manager.IsInPlayableGamePhase, 400 );
+		List<int> lk_Environments = new List<int>();
+		ChaseTests.StepUntil( () =>
+		{
+			if ( !lk_Environments.Contains( TrackGenerator.Instance.CurrentEnvironment ) )
+			{
+				lk_Environments.Add( TrackGenerator.Instance.CurrentEnvironment );
+			}
+			return GameData.Instance.CurrentRunData.Played;
+		}, 3000 );
+		Assert.Equal( new[] { 1, 2, 4 }, lk_Environments );
+		Assert.True( GameData.Instance.CurrentRunData.Win );
+		Assert.Equal( kStage + 1, GameData.Instance.CurrentPlayerData.MiniGamesUnlockDifficultyLevel[(int)GameManager.Minigame.ToxicityChallenge] );
+
+		ChaseTests.StepUntil( () => Window( "TallyScreen" ).activeSelf, 300 );
+		ChaseEndTests.FinishTally();
+		Assert.Equal( SellariaLocalization.Instance.GetFormattedInt( GameData.Instance.CurrentRunData.TotalScore ),
+			Window( "TallyScreen" ).transform.Find( "totalScoreLabel" ).GetComponent<UILabel>().text );
+		Assert.Empty( Host.Exceptions );
+	}
+
+	// Replay restarts the stage in place, from the first zone's blocks.
+	[Fact]
+	public void ReplayFromTheTallyRestartsTheStageInTheFirstZone()
+	{
+		ToxicityChallengeGameManager lo_Manager = StartRun( kStage, d => d.DistanceToTravelPerZone = new float[] { 120, 60, 60 } );
+		lo_Manager.HackInvincibility = true;
+		ChaseTests.StepUntil( () => Window( "TallyScreen" ).activeSelf, 3000 );
+		ChaseEndTests.FinishTally();
+		Window( "TallyScreen" ).transform.Find( "replayButton" ).gameObject.SendMessage( "OnClick" );
+		ChaseTests.StepUntil( lo_Manager.IsInPlayableGamePhase, 900 );
+
+		Assert.Same( lo_Manager, ToxicityChallengeGameManager.Instance );
+		Assert.Equal( 1, TrackGenerator.Instance.CurrentEnvironment );
+		Assert.All( TrackGenerator.Instance.PathElementsObjects, p => Assert.Equal( 1, p.PathInInfo.EnvType ) );
+		Assert.False( GameData.Instance.CurrentRunData.Played );
+		Assert.False( Window( "TallyScreen" ).activeSelf );
+		Assert.Empty( Host.Exceptions );
+	}
+
+	[Fact]
+	public void TheTutorialRunCompletesAndOpensTheFirstStage()
+	{
+		ToxicityChallengeGameManager lo_Manager = StartRun( 0 );
+		ChaseTests.StepUntil( TC_TutorialManager.IsValid, 300 );
+		Transform lo_Tutorial = TC_TutorialManager.Instance.transform;
+		ChaseTests.StepUntil( () => lo_Tutorial.Find( "Tutorial_Start" ).gameObject.activeSelf, 60 );
+		Assert.True( lo_Manager.IsTutorialLevel );
+		Assert.True( lo_Manager.IsLockedInput );
+		lo_Tutorial.Find( "Tutorial_Start/OK" ).gameObject.SendMessage( "OnClick" );
+		Assert.False( lo_Manager.IsLockedInput );
+
+		ChaseTests.StepUntil( () => lo_Tutorial.Find( "Tutorial_Lanes" ).gameObject.activeSelf, 900 );
+		ChaseTests.StepUntil( () => lo_Tutorial.Find( "Tutorial_Complete" ).gameObject.activeSelf, 900 );
+		Assert.True( lo_Manager.IsGameEnd );
+		Assert.False( GameData.Instance.CurrentRunData.Played );
+		lo_Tutorial.Find( "Tutorial_Complete/OK" ).gameObject.SendMessage( "OnClick" );
+
+		ChaseTests.StepUntil( () => ToxicityChallengeGameManager.Instance != null && ToxicityChallengeGameManager.Instance != lo_Manager, 300 );
+		Assert.Equal( 1, GameManager.SelectedDifficulty );
+		Assert.False( ToxicityChallengeGameManager.Instance.IsTutorialLevel );
+		ProcessStatics.Forget( typeof( GameData ), "_sInstance" );
+		Assert.Equal( 1, GameData.Instance.CurrentPlayerData.MiniGamesUnlockDifficultyLevel[(int)GameManager.Minigame.ToxicityChallenge] );
+		Assert.Empty( Host.Exceptions );
+	}
+}
