@@ -5,8 +5,8 @@
 // tally, the pause menu and the in-game settings) and, on difficulty 0, the tutorial manager with its windows.
 // The prefabs are a runner per character (a body with its normal and slide capsules, a model with three urchin
 // anchors, the win and fail cameras on their pivots, sound banks), the runner's control with its states, the swipe
-// controller, the pattern items (each a pool spawnable: the urchins, among them the slingshot that falls from the
-// sky, the coin, the billboard, the power-ups and the scare card) and the urchin that sticks to the runner.
+// controller, the pattern items (each a pool spawnable: the urchins, the coin, the billboard, the power-ups and the
+// scare card) and the urchin that sticks to the runner.
 // Levels 1 to 30 run on zone blocks that fill three slots on each of the five lanes from a pattern of their zone's
 // types, with one collectable spot; the tutorial runs on its own blocks, each with a zone that shows a window.
 using System;
@@ -351,8 +351,8 @@ public static class ToxicityScenes
 		return lo_Root;
 	}
 
-	// The urchin a slingshot throws: its shadow moves in and it falls onto its spot, where it stays. It hits
-	// while falling and once landed.
+	// The urchin a slingshot throws: once activated its shadow moves in and it falls onto its spot, where it
+	// stays. It hits while falling and once landed. No zone of the host's forces it, so no pattern spawns it.
 	private static GameObject Slingshot()
 	{
 		GameObject lo_Root = Layer( new GameObject( "Slingshot" ), kObjectLayer );

@@ -12,20 +12,28 @@ public class ChaseTests
 	// changes the stage's row of the game data first.
 	internal static ChaseBelnonoGameManager StartRun( Action<DifficultyLevel> tuning = null, int stage = kStage )
 	{
+		Launch( GameManager.Minigame.ChaseBelnono, stage, () =>
+		{
+			if ( tuning != null )
+			{
+				tuning( AssetBundleJSONDataLoader<ChaseBelnonoGameManager_Data>.Instance.DifficultyLevels[stage] );
+			}
+		} );
+		StepUntil( () => ChaseBelnonoGameManager.Instance != null, 60 );
+		return ChaseBelnonoGameManager.Instance;
+	}
+
+	// A new launch, then the minigame's stage started as the menus start it, once the tuning has run.
+	internal static void Launch( GameManager.Minigame minigame, int stage, Action tuning )
+	{
 		Host.Reset();
 		Host.DataFolder = Path.Combine( Path.GetTempPath(), Guid.NewGuid().ToString() );
 		ProcessStatics.Reset();
-		ProcessStatics.Forget( typeof( AssetBundleJSONDataLoader<ChaseBelnonoGameManager_Data> ), "_instance" );
 		Program.Register();
-		if ( tuning != null )
-		{
-			tuning( AssetBundleJSONDataLoader<ChaseBelnonoGameManager_Data>.Instance.DifficultyLevels[stage] );
-		}
-		GameManager.CurrentMinigame = GameManager.Minigame.ChaseBelnono;
+		tuning();
+		GameManager.CurrentMinigame = minigame;
 		GameManager.SelectedDifficulty = stage;
 		GameManager.StartGame();
-		StepUntil( () => ChaseBelnonoGameManager.Instance != null, 60 );
-		return ChaseBelnonoGameManager.Instance;
 	}
 
 	internal static void StepUntil( Func<bool> condition, int maxFrames )

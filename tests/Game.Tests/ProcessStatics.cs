@@ -22,6 +22,8 @@ public static class ProcessStatics
 		Forget( typeof( UnityService<BundleLibrary> ), "_instance" );
 		Forget( typeof( UnityService<BundleDownloadManager> ), "_instance" );
 		Forget( typeof( AssetBundleJSONDataLoader<GameSettings_Data> ), "_instance" );
+		Forget( typeof( AssetBundleJSONDataLoader<ChaseBelnonoGameManager_Data> ), "_instance" );
+		Forget( typeof( AssetBundleJSONDataLoader<ToxicityGameManager_Data> ), "_instance" );
 		Forget( typeof( LocalAssetPathManager ), "_localAssetPathData", new LocalAssetPathDatas() );
 		Forget( typeof( GameData ), "_sInstance" );
 		Forget( typeof( BuildConfig_Data ), "_instance" );

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -12,20 +10,15 @@ public class ToxicityTests
 
 	// A new launch, then the stage started as the menus start it; returns once the scene is up. The tuning
 	// changes the stage's row of the game data first.
-	internal static ToxicityChallengeGameManager StartRun( int stage = kStage, Action<TCLevelData> tuning = null )
+	private static ToxicityChallengeGameManager StartRun( int stage = kStage, Action<TCLevelData> tuning = null )
 	{
-		Host.Reset();
-		Host.DataFolder = Path.Combine( Path.GetTempPath(), Guid.NewGuid().ToString() );
-		ProcessStatics.Reset();
-		ProcessStatics.Forget( typeof( AssetBundleJSONDataLoader<ToxicityGameManager_Data> ), "_instance" );
-		Program.Register();
-		if ( tuning != null )
+		ChaseTests.Launch( GameManager.Minigame.ToxicityChallenge, stage, () =>
 		{
-			tuning( AssetBundleJSONDataLoader<ToxicityGameManager_Data>.Instance.TCLevelDatas[stage] );
-		}
-		GameManager.CurrentMinigame = GameManager.Minigame.ToxicityChallenge;
-		GameManager.SelectedDifficulty = stage;
-		GameManager.StartGame();
+			if ( tuning != null )
+			{
+				tuning( AssetBundleJSONDataLoader<ToxicityGameManager_Data>.Instance.TCLevelDatas[stage] );
+			}
+		} );
 		ChaseTests.StepUntil( () => ToxicityChallengeGameManager.Instance != null, 60 );
 		return ToxicityChallengeGameManager.Instance;
 	}
@@ -212,6 +205,7 @@ public class ToxicityTests
 		ChaseTests.StepUntil( () => lo_Tutorial.Find( "Tutorial_Start" ).gameObject.activeSelf, 60 );
 		Assert.True( lo_Manager.IsTutorialLevel );
 		Assert.True( lo_Manager.IsLockedInput );
+		Assert.False( Window( "HUD" ).transform.Find( "pauseButton" ).gameObject.activeSelf );
 		lo_Tutorial.Find( "Tutorial_Start/OK" ).gameObject.SendMessage( "OnClick" );
 		Assert.False( lo_Manager.IsLockedInput );
 
@@ -226,6 +220,26 @@ public class ToxicityTests
 		Assert.False( ToxicityChallengeGameManager.Instance.IsTutorialLevel );
 		ProcessStatics.Forget( typeof( GameData ), "_sInstance" );
 		Assert.Equal( 1, GameData.Instance.CurrentPlayerData.MiniGamesUnlockDifficultyLevel[(int)GameManager.Minigame.ToxicityChallenge] );
+		Assert.Empty( Host.Exceptions );
+	}
+
+	// The clock running out offers the second chance too; taking it gives time back and the run goes on.
+	[Fact]
+	public void TheClockRunningOutOffersTheSecondChanceThatGivesTimeBack()
+	{
+		ToxicityChallengeGameManager lo_Manager = StartRun( kStage, d => d.GameTime = 2 );
+		GameData.Instance.CurrentPlayerData.SecondChanceCount = 1;
+		ChaseTests.StepUntil( () => PopupSaveMe.IsValid() && !PopupSaveMe.Instance.IsClosed, 600 );
+		Assert.True( lo_Manager.GetMainCharacter().StatusFlags.GetFlag( ToxicityChallengeMC.eStatusFlags.FailByClock ) );
+		Assert.Equal( 0.0f, TC_HUDData.Instance.GameTimerRatio );
+
+		// Half the clock's two seconds.
+		PopupSaveMe.Instance.gameObject.SendMessage( "OnSaveMeClicked" );
+		Host.Step( 10 );
+		Assert.True( lo_Manager.IsInPlayableGamePhase() );
+		Assert.True( TC_HUDData.Instance.GameTimerRatio > 0.0f );
+		Assert.True( lo_Manager.GetMainCharacter().RunSpeed > 0.0f );
+		Assert.False( GameData.Instance.CurrentRunData.Played );
 		Assert.Empty( Host.Exceptions );
 	}
 }
