@@ -457,14 +457,14 @@ public static class ChaseScenes
 
 	// ----- Helpers -----
 
-	internal static GameObject Under( GameObject parent, GameObject child )
+	private static GameObject Under( GameObject parent, GameObject child )
 	{
 		child.transform.parent = parent.transform;
 		child.SetActive( false );
 		return child;
 	}
 
-	internal static UITweener Tween( GameObject parent, string name, float duration )
+	private static UITweener Tween( GameObject parent, string name, float duration )
 	{
 		TweenPosition lo_Tween = Child<TweenPosition>( parent, name );
 		lo_Tween.duration = duration;

@@ -50,7 +50,7 @@ public class ChaseTests
 		return manager.GetMainCharacterController().Control;
 	}
 
-	private static void Swipe( float dx, float dy )
+	internal static void Swipe( float dx, float dy )
 	{
 		// From the lower left of the screen, away from Belnono, whose tap zone would take the touch.
 		Vector2 lv2_Start = new Vector2( Screen.width * 0.2f, Screen.height * 0.2f );

@@ -28,13 +28,6 @@ public class ToxicityTests
 		return manager.GetMainCharacterController().Control;
 	}
 
-	private static void Swipe( float dx, float dy )
-	{
-		Vector2 lv2_Start = new Vector2( Screen.width * 0.2f, Screen.height * 0.2f );
-		Host.Swipe( lv2_Start, lv2_Start + new Vector2( dx, dy ), 3 );
-		Host.Step( 4 );
-	}
-
 	private static GameObject Window( string name )
 	{
 		return GameUIManager.Instance.transform.Find( name ).gameObject;
@@ -49,14 +42,14 @@ public class ToxicityTests
 		float lf_Start = lo_Runner.GetPosition().z;
 
 		// Two lanes to the left, where the first zone's patterns put nothing.
-		Swipe( -200, 0 );
+		ChaseTests.Swipe( -200, 0 );
 		Host.Step( 10 );
-		Swipe( -200, 0 );
+		ChaseTests.Swipe( -200, 0 );
 		Host.Step( 10 );
 		Assert.Equal( ToxicityChallengeMCController.eLanes.ke_Lane1, Control( lo_Manager ).pe_CurrentLane );
 		Assert.Equal( -2 * TrackPrefabs.kLaneWidth, lo_Runner.GetPosition().x, 2 );
 
-		Swipe( 0, 200 );
+		ChaseTests.Swipe( 0, 200 );
 		Host.Step( 4 );
 		Assert.True( lo_Runner.Animator.GetBool( "Jump" ) );
 		Assert.True( lo_Runner.GetPosition().y > 1.0f );
@@ -64,13 +57,17 @@ public class ToxicityTests
 		Assert.False( lo_Runner.Animator.GetBool( "Jump" ) );
 		Assert.Equal( 0.0f, lo_Runner.GetPosition().y, 3 );
 
-		Swipe( 0, -200 );
+		ChaseTests.Swipe( 0, -200 );
 		Assert.True( lo_Runner.Animator.GetBool( "Slide" ) );
 		Assert.Same( lo_Runner.ColliderSlide, lo_Runner.Collider );
 		Host.Step( 30 );
 		Assert.False( lo_Runner.Animator.GetBool( "Slide" ) );
 		Assert.Same( lo_Runner.ColliderNormal, lo_Runner.Collider );
 		Assert.True( lo_Runner.GetPosition().z - lf_Start > 10.0f );
+		// The camera follows from behind.
+		Transform lo_Camera = ToxicityChallengeCamera.Instance.transform;
+		Assert.True( ToxicityChallengeCamera.Instance.Camera.enabled );
+		Assert.InRange( lo_Camera.position.z, lo_Runner.GetPosition().z - 40.0f, lo_Runner.GetPosition().z - 5.0f );
 		Assert.Empty( Host.Exceptions );
 	}
 
@@ -139,7 +136,7 @@ public class ToxicityTests
 		GameData.Instance.CurrentPlayerData.BoostUnlockLevel[(int)PowerupType.Magnet] = 0;
 		ChaseTests.StepUntil( lo_Manager.IsInPlayableGamePhase, 400 );
 		// The lane of the collectable spot, and of the first zone's coins.
-		Swipe( -200, 0 );
+		ChaseTests.Swipe( -200, 0 );
 		Collector lo_Collector = lo_Manager.GetMainCharacter().CachedCollector;
 		ChaseTests.StepUntil( () => lo_Collector.ActivePowerupType == PowerupType.Magnet, 3000 );
 		Host.Step();
@@ -168,6 +165,7 @@ public class ToxicityTests
 		}, 3000 );
 		Assert.Equal( new[] { 1, 2, 4 }, lk_Environments );
 		Assert.True( GameData.Instance.CurrentRunData.Win );
+		ChaseTests.StepUntil( () => ToxicityChallengeCamera.Instance.CameraState == ToxicityChallengeCamera.CameraStates.WinCam, 300 );
 		Assert.Equal( kStage + 1, GameData.Instance.CurrentPlayerData.MiniGamesUnlockDifficultyLevel[(int)GameManager.Minigame.ToxicityChallenge] );
 
 		ChaseTests.StepUntil( () => Window( "TallyScreen" ).activeSelf, 300 );
