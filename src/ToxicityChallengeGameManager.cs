@@ -413,6 +413,7 @@ public class ToxicityChallengeGameManager : GameManager
 		NeedToSpawnEndBlock = false;
 		
 		StopSpawningBlocks = false;
+		_win = false;
 		
 		// Keeps the score from before this run for the tally screen, before the minigame data is
 		// reset.

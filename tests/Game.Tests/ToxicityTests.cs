@@ -175,7 +175,7 @@ public class ToxicityTests
 		Assert.Empty( Host.Exceptions );
 	}
 
-	// Replay restarts the stage in place, from the first zone's blocks.
+	// Replay restarts the stage in place, from the first zone's blocks, as a new run.
 	[Fact]
 	public void ReplayFromTheTallyRestartsTheStageInTheFirstZone()
 	{
@@ -183,6 +183,7 @@ public class ToxicityTests
 		lo_Manager.HackInvincibility = true;
 		ChaseTests.StepUntil( () => Window( "TallyScreen" ).activeSelf, 3000 );
 		ChaseEndTests.FinishTally();
+		AssetBundleJSONDataLoader<ToxicityGameManager_Data>.Instance.TCLevelDatas[kStage].GameTime = 2;
 		Window( "TallyScreen" ).transform.Find( "replayButton" ).gameObject.SendMessage( "OnClick" );
 		ChaseTests.StepUntil( lo_Manager.IsInPlayableGamePhase, 900 );
 
@@ -191,6 +192,14 @@ public class ToxicityTests
 		Assert.All( TrackGenerator.Instance.PathElementsObjects, p => Assert.Equal( 1, p.PathInInfo.EnvType ) );
 		Assert.False( GameData.Instance.CurrentRunData.Played );
 		Assert.False( Window( "TallyScreen" ).activeSelf );
+
+		// This time the clock runs out and the second chance is declined: the fail jingle plays, not the win's.
+		ChaseTests.StepUntil( () => !PopupSaveMe.Instance.IsClosed, 300 );
+		PopupSaveMe.Instance.gameObject.SendMessage( "OnSaveMeClicked" );
+		PopupSaveMe.Instance.gameObject.SendMessage( "OnBuySecondChanceDeclineClicked" );
+		ChaseTests.StepUntil( () => Window( "TallyScreen" ).activeSelf, 300 );
+		Assert.True( ManagerSingleton<AudioManager>.Instance.GetAudioNode( "Music.Game.Lose.MU_MonsU_Fail_Jingle" ).IsPlaying() );
+		Assert.False( ManagerSingleton<AudioManager>.Instance.GetAudioNode( "Music.Game.Win.MU_MonsU_Victory_Jingle" ).IsPlaying() );
 		Assert.Empty( Host.Exceptions );
 	}
 
@@ -221,7 +230,8 @@ public class ToxicityTests
 		Assert.Empty( Host.Exceptions );
 	}
 
-	// The clock running out offers the second chance too; taking it gives time back and the run goes on.
+	// The clock running out offers the second chance too, with the pause off; taking it gives time back and the
+	// run goes on, and can be paused again.
 	[Fact]
 	public void TheClockRunningOutOffersTheSecondChanceThatGivesTimeBack()
 	{
@@ -231,6 +241,9 @@ public class ToxicityTests
 		Assert.True( lo_Manager.GetMainCharacter().StatusFlags.GetFlag( ToxicityChallengeMC.eStatusFlags.FailByClock ) );
 		Assert.Equal( 0.0f, TC_HUDData.Instance.GameTimerRatio );
 
+		GameObject lo_Pause = Window( "HUD" ).transform.Find( "pauseButton" ).gameObject;
+		Assert.False( lo_Pause.activeSelf );
+
 		// Half the clock's two seconds.
 		PopupSaveMe.Instance.gameObject.SendMessage( "OnSaveMeClicked" );
 		Host.Step( 10 );
@@ -238,6 +251,10 @@ public class ToxicityTests
 		Assert.True( TC_HUDData.Instance.GameTimerRatio > 0.0f );
 		Assert.True( lo_Manager.GetMainCharacter().RunSpeed > 0.0f );
 		Assert.False( GameData.Instance.CurrentRunData.Played );
+
+		lo_Pause.SendMessage( "OnClick" );
+		Assert.True( GameFlowManager.IsPaused() );
+		Assert.True( Window( "PauseMenu" ).activeSelf );
 		Assert.Empty( Host.Exceptions );
 	}
 }
