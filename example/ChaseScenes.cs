@@ -51,19 +51,12 @@ public static class ChaseScenes
 
 	private static void AddToBlock( string block, string pickup )
 	{
-		Func<UnityEngine.Object> lo_Builder;
-		if ( !Host.Prefabs.TryGetValue( block, out lo_Builder ) )
+		Extend( block, lo_Block =>
 		{
-			return;
-		}
-		Host.Prefabs[block] = () =>
-		{
-			GameObject lo_Block = (GameObject)lo_Builder();
 			GameObject lo_Pickup = (GameObject)UnityEngine.Object.Instantiate( Resources.Load( pickup ) );
 			lo_Pickup.transform.parent = lo_Block.transform;
 			lo_Pickup.transform.localPosition = new Vector3( 0, 0.5f, TrackPrefabs.kBlockLength * 0.5f );
-			return lo_Block;
-		};
+		} );
 	}
 
 	// ----- The scene -----
@@ -89,12 +82,7 @@ public static class ChaseScenes
 
 		GameObject lo_ManagerObject = new GameObject( "ChaseBelnonoGameManager" );
 		ChaseBelnonoGameManager lo_Manager = lo_ManagerObject.AddComponent<ChaseBelnonoGameManager>();
-		ChaseBelnonoMC[] lk_Characters = new ChaseBelnonoMC[(int)GameManager.Characters.Count];
-		for ( int i = 0; i < lk_Characters.Length; i++ )
-		{
-			lk_Characters[i] = ( (GameObject)Resources.Load( kMainCharacterPrefab + (GameManager.Characters)i ) ).GetComponent<ChaseBelnonoMC>();
-		}
-		Set( lo_Manager, "_chaseBelnonoMCPrefabs", lk_Characters );
+		Set( lo_Manager, "_chaseBelnonoMCPrefabs", Characters<ChaseBelnonoMC>( kMainCharacterPrefab ) );
 		Set( lo_Manager, "mo_ChaseBelnonoMCControlPrefab", ( (GameObject)Resources.Load( "ChaseBelnono/MainCharacterControl" ) ).GetComponent<ChaseBelnonoMCControl>() );
 		Set( lo_Manager, "mo_ChaseBelnonoMCControllerPrefab", ( (GameObject)Resources.Load( "ChaseBelnono/MainCharacterController" ) ).GetComponent<ChaseBelnonoMCController>() );
 		Set( lo_Manager, "_pathIndexToBelnonoStart", 2 );
@@ -120,14 +108,31 @@ public static class ChaseScenes
 		Set( lo_Indicator, "_indicatorStates", new Color[] { Color.green, Color.cyan, Color.red } );
 		UIPrefabs.FillReferences( lo_Indicator );
 		Set( lo_Hud, "_rideIndicator", lo_Indicator );
+		Set( lo_Hud, "_PowerUpIndicators", PowerupIndicators( lo_Hud.gameObject ) );
+		UIPrefabs.FillReferences( lo_Hud );
+		UIPrefabs.Buttons( lo_Hud.gameObject, "pauseButton:Pause" );
+	}
+
+	// A HUD's indicator for each power-up, in the order of PowerupType.
+	internal static GameObject[] PowerupIndicators( GameObject hud )
+	{
 		GameObject[] lk_Indicators = new GameObject[(int)PowerupType.Count];
 		for ( int i = 0; i < lk_Indicators.Length; i++ )
 		{
-			lk_Indicators[i] = Child<Transform>( lo_Hud.gameObject, "Powerup_" + (PowerupType)i ).gameObject;
+			lk_Indicators[i] = Child<Transform>( hud, "Powerup_" + (PowerupType)i ).gameObject;
 		}
-		Set( lo_Hud, "_PowerUpIndicators", lk_Indicators );
-		UIPrefabs.FillReferences( lo_Hud );
-		UIPrefabs.Buttons( lo_Hud.gameObject, "pauseButton:Pause" );
+		return lk_Indicators;
+	}
+
+	// The runner prefab of each character (the prefix followed by the character's name).
+	internal static T[] Characters<T>( string prefab ) where T : Component
+	{
+		T[] lk_Characters = new T[(int)GameManager.Characters.Count];
+		for ( int i = 0; i < lk_Characters.Length; i++ )
+		{
+			lk_Characters[i] = ( (GameObject)Resources.Load( prefab + (GameManager.Characters)i ) ).GetComponent<T>();
+		}
+		return lk_Characters;
 	}
 
 	// The windows both minigames share: the tally, the pause menu and the in-game settings.

@@ -73,11 +73,9 @@ public static class ToxicityScenes
 		}
 		for ( int li_Difficulty = 0; li_Difficulty < TrackPrefabs.kDifficultyCount; li_Difficulty++ )
 		{
-			Func<UnityEngine.Object> lo_Builder = Host.Prefabs["TrackGenerator/TC_TrackGenerator" + li_Difficulty];
 			bool lb_Tutorial = li_Difficulty == 0;
-			Host.Prefabs["TrackGenerator/TC_TrackGenerator" + li_Difficulty] = () =>
+			Extend( "TrackGenerator/TC_TrackGenerator" + li_Difficulty, lo_Generator =>
 			{
-				GameObject lo_Generator = (GameObject)lo_Builder();
 				if ( lb_Tutorial )
 				{
 					Set( lo_Generator.GetComponent<TrackGenerator>(), "_startingComponentPaths", new List<string>( lk_Tutorial ) );
@@ -87,8 +85,7 @@ public static class ToxicityScenes
 				{
 					Set( lo_Generator.GetComponent<TrackGenerator>(), "_pathComponentPaths", new List<string>( lk_Blocks ) );
 				}
-				return lo_Generator;
-			};
+			} );
 		}
 	}
 
@@ -125,12 +122,7 @@ public static class ToxicityScenes
 		}
 
 		ToxicityChallengeGameManager lo_Manager = lo_Object.AddComponent<ToxicityChallengeGameManager>();
-		ToxicityChallengeMC[] lk_Characters = new ToxicityChallengeMC[(int)GameManager.Characters.Count];
-		for ( int i = 0; i < lk_Characters.Length; i++ )
-		{
-			lk_Characters[i] = ( (GameObject)Resources.Load( kMainCharacterPrefab + (GameManager.Characters)i ) ).GetComponent<ToxicityChallengeMC>();
-		}
-		Set( lo_Manager, "_MCPrefabs", lk_Characters );
+		Set( lo_Manager, "_MCPrefabs", Characters<ToxicityChallengeMC>( kMainCharacterPrefab ) );
 		Set( lo_Manager, "_MCControlPrefab", ( (GameObject)Resources.Load( "ToxicityChallenge/MainCharacterControl" ) ).GetComponent<ToxicityChallengeMCControl>() );
 		Set( lo_Manager, "_MCControllerPrefab", ( (GameObject)Resources.Load( "ToxicityChallenge/MainCharacterController" ) ).GetComponent<ToxicityChallengeMCController>() );
 		Set( lo_Manager, "_toxicityChallengeCamera", lo_Camera );
@@ -155,12 +147,7 @@ public static class ToxicityScenes
 		GameUIManager lo_Manager = lo_Root.AddComponent<GameUIManager>();
 		TC_GameHUD lo_Hud = Child<TC_GameHUD>( lo_Root, "HUD" );
 		Set( lo_Hud, "_urchinIcons", Array.ConvertAll( Children<Transform>( lo_Hud.gameObject, "Urchin", 3 ).ToArray(), t => t.gameObject ) );
-		GameObject[] lk_Indicators = new GameObject[(int)PowerupType.Count];
-		for ( int i = 0; i < lk_Indicators.Length; i++ )
-		{
-			lk_Indicators[i] = Child<Transform>( lo_Hud.gameObject, "Powerup_" + (PowerupType)i ).gameObject;
-		}
-		Set( lo_Hud, "_powerUpIndicators", lk_Indicators );
+		Set( lo_Hud, "_powerUpIndicators", PowerupIndicators( lo_Hud.gameObject ) );
 		FillReferences( lo_Hud );
 		Buttons( lo_Hud.gameObject, "pauseButton:Pause" );
 		lo_Manager.StartWindow = lo_Hud;
@@ -201,10 +188,8 @@ public static class ToxicityScenes
 	{
 		string lz_Name = block + "_Pattern";
 		TrackPrefabs.Block( lz_Name, 1 << ( zone - 1 ), 1 << ( zone - 1 ), false );
-		Func<UnityEngine.Object> lo_Builder = Host.Prefabs[lz_Name];
-		Host.Prefabs[lz_Name] = () =>
+		Extend( lz_Name, lo_Block =>
 		{
-			GameObject lo_Block = (GameObject)lo_Builder();
 			for ( int li_Lane = 1; li_Lane <= (int)ToxicityChallengeMCController.eLanes.ke_Count; li_Lane++ )
 			{
 				for ( int li_Depth = 1; li_Depth <= kSlotsPerLane; li_Depth++ )
@@ -223,8 +208,7 @@ public static class ToxicityScenes
 				}
 			}
 			Set( lo_Block.AddComponent<TCPatternLoader>(), "_supportedPatternTypes", lk_Types.ToArray() );
-			return lo_Block;
-		};
+		} );
 		return lz_Name;
 	}
 
@@ -233,17 +217,14 @@ public static class ToxicityScenes
 	{
 		string lz_Name = "TC_" + window;
 		TrackPrefabs.Block( lz_Name, 1, 1, false );
-		Func<UnityEngine.Object> lo_Builder = Host.Prefabs[lz_Name];
-		Host.Prefabs[lz_Name] = () =>
+		Extend( lz_Name, lo_Block =>
 		{
-			GameObject lo_Block = (GameObject)lo_Builder();
 			TC_TutorialEvent lo_Event = Child<TC_TutorialEvent>( lo_Block, "TutorialEvent", LanePoint( 3, 0.5f ) );
 			lo_Event.StateName = window;
 			BoxCollider lo_Zone = lo_Event.gameObject.AddComponent<BoxCollider>();
 			lo_Zone.isTrigger = true;
 			lo_Zone.size = new Vector3( TrackPrefabs.kLaneWidth * 6, 4, TrackPrefabs.kBlockLength * 0.8f );
-			return lo_Block;
-		};
+		} );
 		return lz_Name;
 	}
 

@@ -69,6 +69,22 @@ public static class UIPrefabs
 		}
 	}
 
+	// Adds to what the prefab at that path is built with, when the host has one there.
+	public static void Extend( string path, Action<GameObject> addition )
+	{
+		Func<UnityEngine.Object> lo_Builder;
+		if ( !Host.Prefabs.TryGetValue( path, out lo_Builder ) )
+		{
+			return;
+		}
+		Host.Prefabs[path] = () =>
+		{
+			GameObject lo_Prefab = (GameObject)lo_Builder();
+			addition( lo_Prefab );
+			return lo_Prefab;
+		};
+	}
+
 	// Sets a serialized field the script keeps private, as the editor does (declared on declaringType when
 	// that is a base class of the script).
 	public static void Set( object script, string field, object value, Type declaringType = null )
