@@ -1,7 +1,8 @@
 // The host's part: builds the boot scene ("DevSplash": the splash with its two promoter ads, which then loads
 // "MainMenu") and the main menu ("MainMenu": the menu window under a UI root with a button for each of its click
 // handlers, the pre-game ad, the little card, and a blank animated model for each character), the settings
-// ("Settings": the window with its sliders, which tell the window when moved, and its buttons) and "About".
+// ("Settings": the window with its sliders, which tell the window when pressed, moved and let go, and its buttons)
+// and "About".
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -21,7 +22,7 @@ public static class MenuScenes
 		{
 			MainMenu lo_Menu = MenuWindow<MainMenu>( "MainMenu", "Play:Play", "Settings:OnSettingsClicked", "Store:OnClickShop",
 				"ScareCards:OnClickScareCards", "MoreMonsters:OnClickMoreMonsters", "MoreCytera:OnClickMoreCytera",
-				"GameCenter:OnClickGameCenter" );
+				"GameCenterButton:OnClickGameCenter" );
 			lo_Menu.CyteraBanner.gameObject.AddComponent<UITexture>();
 			UIPrefabs.FillReferences( lo_Menu.LittleCard );
 			UIPrefabs.Buttons( lo_Menu.LittleCard.gameObject, ":OnCardClicked" );
@@ -49,8 +50,8 @@ public static class MenuScenes
 		lo_Menu.SliderDownSoundPath = "SFX.UI.Slider.Down";
 		lo_Menu.SliderUpSoundPath = "SFX.UI.Slider.Up";
 		lo_Menu.SliderSlideSoundPath = "SFX.UI.Slider.Slide";
-		Receive( lo_Menu.SliderMusic, "OnMusicSliderChanged" );
-		Receive( lo_Menu.SliderSound, "OnSoundSliderChanged" );
+		Receive( lo_Menu.SliderMusic, "OnMusicSliderChanged", "OnMusicSlider" );
+		Receive( lo_Menu.SliderSound, "OnSoundSliderChanged", "OnSoundSlider" );
 		Receive( lo_Menu.SliderSubtitles, "OnSubSwithChanged" );
 		Receive( lo_Menu.SliderAccelerometerEnable, "OnAccSwitchChanged" );
 		Receive( lo_Menu.SliderAccelerometerSensitivity, "OnAccSliderChanged" );
@@ -71,10 +72,19 @@ public static class MenuScenes
 		return menu;
 	}
 
-	private static void Receive( UISlider slider, string function )
+	// The slider tells its window when it moves, and with a prefix when it is pressed ("<prefix>Pressed") and let
+	// go ("<prefix>Release").
+	private static void Receive( UISlider slider, string function, string prefix = null )
 	{
 		slider.eventReceiver = slider.transform.parent.gameObject;
 		slider.functionName = function;
+		if ( prefix != null )
+		{
+			UIPrefabs.Buttons( slider.eventReceiver, slider.name + ":" + prefix + "Pressed", slider.name + ":" + prefix + "Release" );
+			UIButtonMessage[] lk_Messages = slider.GetComponents<UIButtonMessage>();
+			lk_Messages[0].trigger = UIButtonMessage.Trigger.OnPress;
+			lk_Messages[1].trigger = UIButtonMessage.Trigger.OnRelease;
+		}
 	}
 
 	private static ELVOFENPromoterInterstitial PromoterAd( DevSplash splash, ELVOFENPromoterBinding.AdType type )

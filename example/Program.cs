@@ -11,19 +11,19 @@ public static class Program
 	// The boot scene the game starts in.
 	public const string kFirstScene = "DevSplash";
 
-	public static void Main()
+	// The one argument, when given, names the scene to start in instead of the boot scene.
+	public static void Main( string[] args )
 	{
-		Start();
+		Start( args.Length > 0 ? args[0] : kFirstScene );
 		Run( Console.In, Console.Out );
 	}
 
-	public static void Start()
+	public static void Start( string scene = kFirstScene )
 	{
 		Host.Reset();
 		Host.DataFolder = Application.persistentDataPath;
 		Register();
-		Host.LoadScene( kFirstScene );
-		Host.Step();
+		Host.LoadScene( scene );
 	}
 
 	// The scenes and prefabs the game loads.
@@ -82,16 +82,28 @@ public static class Program
 				}
 				break;
 			case "slide":
-				Find( words[1] ).GetComponent<UISlider>().sliderValue = Number( words[2] );
+				UISlider lo_Slider = Find( words[1] ).GetComponent<UISlider>();
+				lo_Slider.gameObject.SendMessage( "OnPress", true );
+				lo_Slider.sliderValue = Number( words[2] );
+				lo_Slider.gameObject.SendMessage( "OnPress", false );
 				break;
 			case "tap":
-				Host.Tap( new Vector2( Number( words[1] ), Number( words[2] ) ) );
+				Host.Tap( words.Length == 2 ? OnScreen( Find( words[1], true ) ) : new Vector2( Number( words[1] ), Number( words[2] ) ) );
 				break;
 			case "swipe":
 				Host.Swipe( new Vector2( Number( words[1] ), Number( words[2] ) ), new Vector2( Number( words[3] ), Number( words[4] ) ), words.Length > 5 ? int.Parse( words[5] ) : 5 );
 				break;
 			case "key":
-				Host.PressKey( (KeyCode)Enum.Parse( typeof( KeyCode ), words[1], true ) );
+				KeyCode le_Key = (KeyCode)Enum.Parse( typeof( KeyCode ), words[1], true );
+				// Android's back button backs out of a native alert before the game sees it.
+				if ( le_Key == KeyCode.Escape && EtceteraAndroid.ShownAlert != null )
+				{
+					EtceteraAndroidManager.CancelAlert();
+				}
+				else
+				{
+					Host.PressKey( le_Key );
+				}
 				break;
 			case "tilt":
 				Host.Tilt( new Vector3( Number( words[1] ), Number( words[2] ), Number( words[3] ) ) );
@@ -99,8 +111,23 @@ public static class Program
 			case "alert":
 				EtceteraAndroidManager.PressAlertButton( string.Join( " ", words.Skip( 1 ) ) );
 				break;
+			case "pause":
+			case "resume":
+				Host.Pause( words[0] == "pause" );
+				break;
+			case "offline":
+			case "online":
+				Host.SetOnline( words[0] == "online" );
+				break;
 			case "show":
-				Show( output );
+				if ( words.Length > 1 )
+				{
+					Place( Find( words[1] ).transform, output );
+				}
+				else
+				{
+					Show( output );
+				}
 				break;
 			case "quit":
 				Application.Quit();
@@ -111,7 +138,8 @@ public static class Program
 		}
 	}
 
-	// What is on screen: the scene, the time, and the active objects at the top of the scene.
+	// What is on screen: the scene, the time, the active objects at the top of the scene, the windows, the text of
+	// each active label and the value of each active slider.
 	private static void Show( TextWriter output )
 	{
 		output.WriteLine( "scene: " + Application.loadedLevelName );
@@ -122,20 +150,60 @@ public static class Program
 		{
 			output.WriteLine( "alert: " + string.Join( " | ", EtceteraAndroid.ShownAlert ) );
 		}
+		foreach ( UILabel lo_Label in UnityEngine.Object.FindObjectsOfType( typeof( UILabel ) ) )
+		{
+			output.WriteLine( "label " + PathOf( lo_Label.transform ) + ": " + lo_Label.text.Replace( "\n", " " ) );
+		}
+		foreach ( UISlider lo_Slider in UnityEngine.Object.FindObjectsOfType( typeof( UISlider ) ) )
+		{
+			output.WriteLine( "slider " + PathOf( lo_Slider.transform ) + ": " + lo_Slider.sliderValue.ToString( "0.00", CultureInfo.InvariantCulture ) );
+		}
+	}
+
+	// Where the object is, then where each of its active children is.
+	private static void Place( Transform target, TextWriter output )
+	{
+		output.WriteLine( PathOf( target ) + ": " + target.position );
+		foreach ( Transform lo_Child in target )
+		{
+			if ( lo_Child.gameObject.activeSelf )
+			{
+				output.WriteLine( "  " + lo_Child.name + ": " + lo_Child.position );
+			}
+		}
+	}
+
+	private static string PathOf( Transform transform )
+	{
+		return transform.parent == null ? transform.name : PathOf( transform.parent ) + "/" + transform.name;
+	}
+
+	// Where the camera that sees the object's collider sees it: the first camera, in the order the input
+	// controller asks them, that draws the collider's layer and has the collider's centre on screen.
+	private static Vector2 OnScreen( GameObject target )
+	{
+		Collider lo_Collider = target.GetComponentInChildren<Collider>();
+		foreach ( Camera lo_Camera in Camera.allCameras.Reverse() )
+		{
+			Vector3 lv3_Point = lo_Camera.WorldToScreenPoint( lo_Collider.bounds.center );
+			if ( ( lo_Camera.cullingMask & ( 1 << lo_Collider.gameObject.layer ) ) != 0 && lv3_Point.z > 0
+				&& lv3_Point.x >= 0 && lv3_Point.x <= Screen.width && lv3_Point.y >= 0 && lv3_Point.y <= Screen.height )
+			{
+				return lv3_Point;
+			}
+		}
+		throw new ArgumentException( target.name + " is on no camera's screen" );
 	}
 
 	// An active object by name or path, or with "name#n" the nth active object of that name (from 1), for
-	// one of a row of copies (the store's capsules).
-	private static GameObject Find( string name )
+	// one of a row of copies (the store's capsules); for a tap, only an object with a collider in it.
+	private static GameObject Find( string name, bool withCollider = false )
 	{
 		int li_Hash = name.LastIndexOf( '#' );
-		if ( li_Hash < 0 )
-		{
-			return GameObject.Find( name );
-		}
-		string lz_Name = name.Substring( 0, li_Hash );
-		return UnityEngine.Object.FindObjectsOfType( typeof( Transform ) ).Cast<Transform>().Where( t => t.name == lz_Name )
-			.Select( t => t.gameObject ).ElementAtOrDefault( int.Parse( name.Substring( li_Hash + 1 ) ) - 1 );
+		string lz_Name = li_Hash < 0 ? name : name.Substring( 0, li_Hash );
+		return UnityEngine.Object.FindObjectsOfType( typeof( Transform ) ).Cast<Transform>()
+			.Where( t => ( t.name == lz_Name || PathOf( t ) == lz_Name ) && ( !withCollider || t.GetComponentInChildren<Collider>() != null ) )
+			.Select( t => t.gameObject ).ElementAtOrDefault( li_Hash < 0 ? 0 : int.Parse( name.Substring( li_Hash + 1 ) ) - 1 );
 	}
 
 	private static float Number( string word )

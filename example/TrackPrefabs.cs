@@ -6,6 +6,7 @@
 // Toxicity: the six lanes, kLaneWidth apart with lane 3 in the middle, and the camera's two) and an empty spawner.
 // Every block is available in every level. Chase blocks are all of environment 1; Toxicity zone n (the
 // generator's environment index n) is environment bit n-1, and a junction block leads from one zone into the next.
+// The generator's own test scene ("TestPathCreation") is here too.
 using System;
 using System.Collections.Generic;
 using static UIPrefabs;
@@ -52,6 +53,13 @@ public static class TrackPrefabs
 			Host.Prefabs["CA_TrackGenerator/TrackGenerator" + li_Difficulty] = () => Generator( "CA_Start_01", lk_ChaseBlocks, "CA_End_01", 2, new List<int>() ).gameObject;
 			Host.Prefabs["TrackGenerator/TC_TrackGenerator" + li_Difficulty] = () => ToxicityGenerator( lk_ToxicityBlocks );
 		}
+
+		// The generator's own test scene: a Chase generator, and the follower its manager moves along the track.
+		Host.Scenes["TestPathCreation"] = () =>
+		{
+			GameObjectTools.InstanciateFromRessource<TrackGenerator>( "CA_TrackGenerator/TrackGenerator0" );
+			new GameObject( "TestPathCreationManager" ).AddComponent<TestPathCreationManager>().mo_ControlledObjectTransform = new GameObject( "Follower" ).transform;
+		};
 	}
 
 	private static TrackGenerator Generator( string start, List<string> blocks, string end, int repetitionWindow, List<int> environments )

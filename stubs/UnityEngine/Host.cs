@@ -137,11 +137,10 @@ namespace UnityEngine
 			Swipe( position, position, 1 );
 		}
 
-		// The key goes down on the next frame and up on the one after.
+		// The key goes down and comes back up before the next frame, as a quick press does.
 		public static void PressKey( KeyCode key )
 		{
-			s_Input.Enqueue( new InputFrame { Down = new KeyCode[] { key } } );
-			s_Input.Enqueue( new InputFrame { Up = new KeyCode[] { key } } );
+			s_Input.Enqueue( new InputFrame { Down = new KeyCode[] { key }, Up = new KeyCode[] { key } } );
 		}
 
 		public static void Tilt( Vector3 acceleration )
@@ -153,6 +152,12 @@ namespace UnityEngine
 		public static void Pause( bool paused )
 		{
 			SendToAll( "OnApplicationPause", paused, true );
+		}
+
+		// The device loses (false) or finds (true) its internet connection.
+		public static void SetOnline( bool online )
+		{
+			Application.s_InternetReachability = online ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
 		}
 
 		internal static void SendToAll( string message, object argument, bool hasArgument )

@@ -15,7 +15,7 @@ public class StartTests
 		Host.DataFolder = Path.Combine( Path.GetTempPath(), Guid.NewGuid().ToString() );
 		StringWriter lo_Output = new StringWriter();
 
-		Program.Run( new StringReader( "step 29\nshow\nquit\nstep 30\nshow\n" ), lo_Output );
+		Program.Run( new StringReader( "step 30\nshow\nquit\nstep 30\nshow\n" ), lo_Output );
 
 		Assert.Contains( "time: 1.00", lo_Output.ToString() );
 		Assert.DoesNotContain( "time: 2.00", lo_Output.ToString() );

@@ -160,12 +160,8 @@ public class TrackTests
 	public void TheTestPathCreationSceneRunsTheGeneratorOnItsOwn()
 	{
 		ResetHost();
-		GameObjectTools.InstanciateFromRessource<TrackGenerator>( kChaseGenerator );
-		Transform lo_Moved = new GameObject( "Moved" ).transform;
-		GameObject lo_Manager = new GameObject( "TestPathCreationManager" );
-		lo_Manager.SetActive( false );
-		lo_Manager.AddComponent<TestPathCreationManager>().mo_ControlledObjectTransform = lo_Moved;
-		lo_Manager.SetActive( true );
+		Host.LoadScene( "TestPathCreation" );
+		Transform lo_Moved = GameObject.Find( "Follower" ).transform;
 
 		Host.Step( 30 );
 

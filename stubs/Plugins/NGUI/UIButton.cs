@@ -1,7 +1,8 @@
 // NGUI stand-in (2.x API): buttons. A button is enabled while its collider is, and shows its colour
 // or its disabled colour on its target widget. A click (the OnClick message UICamera sends) goes
-// through UIButtonMessage to the target's function; the UI camera finds clicks by their colliders,
-// so a button whose collider is disabled gets none.
+// through UIButtonMessage to the target's function, or by its trigger the press or the release (the
+// OnPress message); the UI camera finds clicks by their colliders, so a button whose collider is
+// disabled gets none.
 using UnityEngine;
 
 public class UIButton : MonoBehaviour
@@ -48,10 +49,34 @@ public class UIButton : MonoBehaviour
 
 public class UIButtonMessage : MonoBehaviour
 {
+	public enum Trigger
+	{
+		OnClick,
+		OnPress,
+		OnRelease
+	}
+
 	public GameObject target;
 	public string functionName;
+	public Trigger trigger = Trigger.OnClick;
 
 	private void OnClick()
+	{
+		if ( trigger == Trigger.OnClick )
+		{
+			Send();
+		}
+	}
+
+	private void OnPress( bool isPressed )
+	{
+		if ( trigger == ( isPressed ? Trigger.OnPress : Trigger.OnRelease ) )
+		{
+			Send();
+		}
+	}
+
+	private void Send()
 	{
 		Collider lo_Collider = GetComponent<Collider>();
 		if ( !string.IsNullOrEmpty( functionName ) && ( lo_Collider == null || lo_Collider.enabled ) )
