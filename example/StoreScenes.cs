@@ -4,6 +4,10 @@
 // loading spinner (hidden), a back button and the debug menu's give-money button. The capsules and the
 // position dot are prefabs of the host's own ("Store/..."), in the order of the store's tab types: a background
 // as wide as a capsule, a blank child for each label or object the capsule refers to, and a buy button.
+// The billing service lists the store account's products: the coin packs of the store data, at placeholder prices
+// (their default prices).
+using System.Globalization;
+using LitJson;
 using UnityEngine;
 
 public static class StoreScenes
@@ -17,6 +21,10 @@ public static class StoreScenes
 		Host.Prefabs[kCapsules[2]] = Capsule<StoreIAPCapsule>;
 		Host.Prefabs["Store/SelectDot"] = () => new GameObject( "SelectDot", typeof( UISprite ), typeof( GameSelectionSelectDot ) );
 		Host.Scenes["Store"] = Scene;
+		foreach ( Store_Data.JSONTabIAP.JSONItem lo_Pack in JsonMapper.ToObject<Store_Data>( ( (TextAsset)Resources.Load( "AmpsData/StoreSettings" ) ).text ).TabIAP.Items )
+		{
+			GoogleIAB.AddProduct( lo_Pack.Google_StoreId, lo_Pack.DefaultPrice.ToString( CultureInfo.InvariantCulture ) );
+		}
 	}
 
 	private static void Scene()

@@ -51,14 +51,10 @@ public class AmpsWrapper : ManagerSingletonPlugins<AmpsWrapper>
 	/// </summary>
 	public bool Download( string[] packs )
 	{
-		if ( !AmpsBinding.download( BundleConfig.Instance.BundleRemotePath, packs, OnFileReceived, AmpsEventListener.OnDownloadFileFailed,
-			ratio => CurrentDownloadRatio = ratio, GlobalDownloadFinish ) )
-		{
-			return false;
-		}
 		IsDownloadFinished = false;
 		CurrentDownloadRatio = 0;
-		return true;
+		return AmpsBinding.download( BundleConfig.Instance.BundleRemotePath, packs, OnFileReceived, AmpsEventListener.OnDownloadFileFailed,
+			ratio => CurrentDownloadRatio = ratio, GlobalDownloadFinish );
 	}
 
 	/// <summary>

@@ -235,7 +235,6 @@ public class ChaseEndTests
 	public void ASecondChanceIsBoughtWithCoinsOrWithACoinPackFirst( int coins, bool pay, bool saved )
 	{
 		ChaseBelnonoGameManager lo_Manager = ChaseTests.StartRun( d => d.GameTime = 3 );
-		GoogleIAB.AddProductForTest( "coin_pack_1", "0.99" );
 		ChaseTests.StepUntil( () => PopupSaveMe.IsValid() && !PopupSaveMe.Instance.IsClosed, 600 );
 		GameData.Instance.CurrentPlayerData.Coins = coins;
 		GameObject lo_Popup = PopupSaveMe.Instance.gameObject;
@@ -250,7 +249,7 @@ public class ChaseEndTests
 			}
 			lo_Popup.SendMessage( "OnBuyCoinPackClicked" );
 		}
-		Host.Step( 2 );
+		Host.Step( 5 );
 
 		Assert.Equal( saved, lo_Manager.IsInPlayableGamePhase() );
 		Assert.Equal( saved ? coins + ( pay ? 2500 : 0 ) - 500 : coins, GameData.Instance.CurrentPlayerData.Coins );

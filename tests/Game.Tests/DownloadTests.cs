@@ -111,6 +111,11 @@ public class DownloadTests
 			Assert.Equal( "Download error", PopupMenu.Instance.transform.Find( "titleLabel" ).GetComponent<UILabel>().text );
 			Assert.Equal( "DownloadScene", Application.loadedLevelName );
 
+			// A retry while the server still lacks it fails again and offers the retry again.
+			PopupMenu.Instance.transform.Find( "twoButtonParent/Yes" ).gameObject.SendMessage( "OnClick" );
+			Host.Step( 40 );
+			Assert.False( PopupMenu.Instance.IsClosedOrClosing );
+
 			AddFile( lz_Content, "Toxicity/Image_Background_TC.1.tx2d", "Texture2D Image_Background_TC\n" );
 			PopupMenu.Instance.transform.Find( "twoButtonParent/Yes" ).gameObject.SendMessage( "OnClick" );
 			Host.Step( 40 );

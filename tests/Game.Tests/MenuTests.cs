@@ -66,6 +66,19 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void MoreGamesWithNothingToShowLeavesTheMenuMusicPlaying()
+	{
+		Launch();
+		Host.Step( 10 );
+		EtceteraAndroidManager.PressAlertButton( "OK" );
+
+		GameObject.Find( "MoreCytera" ).SendMessage( "OnClick" );
+		Host.Step( 30 );
+
+		Assert.False( ManagerSingleton<AudioManager>.Instance.IsPaused );
+	}
+
+	[Fact]
 	public void ThePushPromptAnswerIsSavedAndNotAskedAgain()
 	{
 		Launch();

@@ -30,5 +30,7 @@ public static class ProcessStatics
 		Forget( typeof( AssetBundleJSONDataLoader<AdManager_Data> ), "_instance" );
 		Forget( typeof( AdsManager ), "_sInstance" );
 		Forget( typeof( MainMenu ), "firstTimeUpdate", true );
+		Prime31.FacebookAndroid.logout();
+		TwitterAndroid.logout();
 	}
 }

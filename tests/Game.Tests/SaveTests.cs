@@ -142,7 +142,7 @@ public class SaveTests
 		GameCenterBinding.reportScore( 900, "CatchBelnonoScore" );
 		try
 		{
-			Host.Step( 3 );
+			Host.Step( 6 );
 
 			Assert.True( UnityService<GameCenterService>.Instance.IsLogged );
 			Assert.Equal( 50000, GameData.Instance.CurrentPlayerData.TotalCoins );
@@ -153,6 +153,7 @@ public class SaveTests
 			Action<List<GameCenterAchievement>> lo_Loaded = a => lk_Sent = a;
 			GameCenterManager.achievementsLoaded += lo_Loaded;
 			GameCenterBinding.getAchievements();
+			Host.Step();
 			GameCenterManager.achievementsLoaded -= lo_Loaded;
 			// Reported before sign-in and sent on it.
 			Assert.Equal( 100.0f, lk_Sent.Find( a => a.identifier == "BigBucks" ).percentComplete );

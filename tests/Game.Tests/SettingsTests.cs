@@ -44,4 +44,19 @@ public class SettingsTests
 		Assert.Equal( 1f, lo_Menu.SliderSound.sliderValue );
 		Assert.False( ManagerSingleton<SettingsManager>.Instance.GameSettings.EnableSubtitles );
 	}
+
+	[Fact]
+	public void ALogInTheServiceRefusesShowsItsAlertAndBackThenLeavesTheSettings()
+	{
+		OpenSettings( Path.Combine( Path.GetTempPath(), Guid.NewGuid().ToString() ) );
+		GameObject.Find( "UIRoot/SettingsMenu/Facebook" ).SendMessage( "OnClick" );
+		Host.Step( 5 );
+		Assert.Equal( "Not logged in", EtceteraAndroid.ShownAlert[1] );
+		EtceteraAndroidManager.PressAlertButton( "ok" );
+
+		GameObject.Find( "UIRoot/SettingsMenu/Back" ).SendMessage( "OnClick" );
+		Host.Step( 30 );
+
+		Assert.Equal( "MainMenu", Application.loadedLevelName );
+	}
 }

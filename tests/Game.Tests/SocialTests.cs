@@ -20,8 +20,6 @@ public class SocialTests
 		ServicesAssets.Register();
 		UIPrefabs.Register();
 		SocialPrefabs.Register();
-		FacebookAndroid.logout();
-		TwitterAndroid.logout();
 		GameManager.CurrentMinigame = GameManager.Minigame.ChaseBelnono;
 		GameManager.SelectedDifficulty = 1;
 		GameData.Instance.CurrentRunData.TotalScore = 1234;
@@ -55,6 +53,7 @@ public class SocialTests
 		int li_Dialogs = FacebookAndroid.Dialogs.Count;
 		OpenShare();
 		Click( SharePopup.Instance, "facebookButton" );
+		Host.Step( 5 );
 		Assert.True( SellariaFacebookWrapper.isSessionValid() );
 		Assert.Equal( li_Dialogs + 1, FacebookAndroid.Dialogs.Count );
 		Dictionary<string, string> lk_Post = FacebookAndroid.Dialogs[li_Dialogs].Value;

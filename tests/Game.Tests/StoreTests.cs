@@ -68,7 +68,6 @@ public class StoreTests
 	[Fact]
 	public void ACoinPackComesBackUnpaidUnlessTheBillingLetsItThroughThenItsCoinsAreSaved()
 	{
-		GoogleIAB.AddProductForTest( "coin_pack_1", "0.99" );
 		OpenStore( 100 );
 		Click( "TabBank" );
 		StoreIAPCapsule lo_Pack = Capsules<StoreIAPCapsule>().Single( c => c.Data.StoreId == "coin_pack_1" );

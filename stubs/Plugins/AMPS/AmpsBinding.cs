@@ -63,6 +63,8 @@ public class AmpsBinding : MonoBehaviour
 	private IEnumerator Download( string server, string[] packs, Action<string, string> received, Action<string> failed,
 		Action<float> progress, Action finished )
 	{
+		// The plug-in answers on a later frame, also when there is nothing to copy.
+		yield return null;
 		List<string> lk_Missing = new List<string>();
 		List<string> lk_Files = NewFiles( server, packs, lk_Missing );
 		foreach ( string lz_Pack in lk_Missing )

@@ -2,6 +2,7 @@
 // log-in dialog fails as "not logged in" unless a test's own call (AcceptLoginForTest) lets the next log-in through.
 // An open session stays open until logout; while it is open the publish permissions asked for are granted, the graph
 // answers "me" with the session's user id, and every dialog shown and message posted is kept (Dialogs, Messages).
+// Its answers come on the next frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -28,10 +29,10 @@ namespace Prime31
 		public static event Action<string> reauthorizationFailedEvent;
 		public static event Action reauthorizationCancelledEvent;
 
-		internal static void SessionOpened() { sessionOpenedEvent?.Invoke(); }
-		internal static void LoginFailed( string error ) { loginFailedEvent?.Invoke( error ); }
-		internal static void ReauthorizationSucceeded() { reauthorizationSucceededEvent?.Invoke(); }
-		internal static void ReauthorizationFailed( string error ) { reauthorizationFailedEvent?.Invoke( error ); }
+		internal static void SessionOpened() { PluginMessages.Send( () => sessionOpenedEvent?.Invoke() ); }
+		internal static void LoginFailed( string error ) { PluginMessages.Send( () => loginFailedEvent?.Invoke( error ) ); }
+		internal static void ReauthorizationSucceeded() { PluginMessages.Send( () => reauthorizationSucceededEvent?.Invoke() ); }
+		internal static void ReauthorizationFailed( string error ) { PluginMessages.Send( () => reauthorizationFailedEvent?.Invoke( error ) ); }
 	}
 
 	public static class FacebookAndroid
@@ -113,7 +114,7 @@ namespace Prime31
 		}
 	}
 
-	// The graph API. Answers come at once.
+	// The graph API. Answers come on a later frame.
 	public class Facebook
 	{
 		public static readonly Facebook instance = new Facebook();
@@ -123,24 +124,25 @@ namespace Prime31
 
 		public void getAppAccessToken( string appId, string appSecret, Action<string> completionHandler )
 		{
-			completionHandler( FacebookAndroid.isSessionValid() ? "token|" + appId : null );
+			string lz_Token = FacebookAndroid.isSessionValid() ? "token|" + appId : null;
+			PluginMessages.Send( () => completionHandler( lz_Token ) );
 		}
 
 		public void graphRequest( string graphPath, HTTPVerb httpMethod, Action<string, object> completionHandler )
 		{
 			if ( !FacebookAndroid.isSessionValid() )
 			{
-				completionHandler( FacebookAndroid.kNotLoggedIn, null );
+				PluginMessages.Send( () => completionHandler( FacebookAndroid.kNotLoggedIn, null ) );
 			}
 			else if ( graphPath == "me" )
 			{
 				Hashtable lo_Me = new Hashtable();
 				lo_Me["id"] = FacebookAndroid.s_UserId;
-				completionHandler( null, lo_Me );
+				PluginMessages.Send( () => completionHandler( null, lo_Me ) );
 			}
 			else
 			{
-				completionHandler( "Unknown path " + graphPath, null );
+				PluginMessages.Send( () => completionHandler( "Unknown path " + graphPath, null ) );
 			}
 		}
 
@@ -149,11 +151,11 @@ namespace Prime31
 			if ( FacebookAndroid.isSessionValid() )
 			{
 				Messages.Add( message );
-				completionHandler( null, message );
+				PluginMessages.Send( () => completionHandler( null, message ) );
 			}
 			else
 			{
-				completionHandler( FacebookAndroid.kNotLoggedIn, null );
+				PluginMessages.Send( () => completionHandler( FacebookAndroid.kNotLoggedIn, null ) );
 			}
 		}
 	}

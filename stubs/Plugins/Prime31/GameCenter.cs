@@ -1,6 +1,6 @@
 // Plug-in stand-in: Prime31's Game Center plug-in. Game Center is a sign-in service, so no player is signed in
 // unless a test's own call signs one in (SignInForTest). It keeps in memory the best progress and score each player
-// reported and answers the loads from that, raising GameCenterManager's events at once.
+// reported and answers the loads from that, raising GameCenterManager's events on a later frame.
 using System;
 using System.Collections.Generic;
 
@@ -36,11 +36,11 @@ public static class GameCenterManager
 	{
 		if ( !GameCenterBinding.isPlayerAuthenticated() )
 		{
-			failed?.Invoke( "not signed in" );
+			PluginMessages.Send( () => failed?.Invoke( "not signed in" ) );
 		}
 		else
 		{
-			loaded?.Invoke( answer );
+			PluginMessages.Send( () => loaded?.Invoke( answer ) );
 		}
 	}
 

@@ -1,6 +1,7 @@
 // Plug-in stand-in: Prime31's Google in-app billing plug-in. Billing is a service, so this one answers unpaid: every
 // purchase fails as cancelled unless a test's own call (SucceedNextPurchaseForTest) lets the next one through. It
-// lists the products a test gave it (AddProductForTest), and a bought product stays owned until it is consumed.
+// lists the store account's products that the host gave it (AddProduct), and a bought product stays owned until it
+// is consumed. Its answers come on a later frame.
 using System;
 using System.Collections.Generic;
 
@@ -36,12 +37,12 @@ public static class GoogleIABManager
 	public static event Action<List<GooglePurchase>, List<GoogleSkuInfo>> queryInventorySucceededEvent;
 	public static event Action<string> queryInventoryFailedEvent;
 
-	internal static void BillingSupported() { billingSupportedEvent?.Invoke(); }
-	internal static void PurchaseSucceeded( GooglePurchase purchase ) { purchaseSucceededEvent?.Invoke( purchase ); }
-	internal static void PurchaseFailed( string error ) { purchaseFailedEvent?.Invoke( error ); }
-	internal static void ConsumeSucceeded( GooglePurchase purchase ) { consumePurchaseSucceededEvent?.Invoke( purchase ); }
-	internal static void ConsumeFailed( string error ) { consumePurchaseFailedEvent?.Invoke( error ); }
-	internal static void InventoryLoaded( List<GooglePurchase> purchases, List<GoogleSkuInfo> skus ) { queryInventorySucceededEvent?.Invoke( purchases, skus ); }
+	internal static void BillingSupported() { PluginMessages.Send( () => billingSupportedEvent?.Invoke() ); }
+	internal static void PurchaseSucceeded( GooglePurchase purchase ) { PluginMessages.Send( () => purchaseSucceededEvent?.Invoke( purchase ) ); }
+	internal static void PurchaseFailed( string error ) { PluginMessages.Send( () => purchaseFailedEvent?.Invoke( error ) ); }
+	internal static void ConsumeSucceeded( GooglePurchase purchase ) { PluginMessages.Send( () => consumePurchaseSucceededEvent?.Invoke( purchase ) ); }
+	internal static void ConsumeFailed( string error ) { PluginMessages.Send( () => consumePurchaseFailedEvent?.Invoke( error ) ); }
+	internal static void InventoryLoaded( List<GooglePurchase> purchases, List<GoogleSkuInfo> skus ) { PluginMessages.Send( () => queryInventorySucceededEvent?.Invoke( purchases, skus ) ); }
 }
 
 public static class GoogleIAB
@@ -50,12 +51,13 @@ public static class GoogleIAB
 	private static readonly List<GooglePurchase> s_Owned = new List<GooglePurchase>();
 	private static bool s_SucceedNextPurchase;
 
-	// A test's own calls.
-	public static void AddProductForTest( string productId, string price )
+	// The store account's products, with their prices as the store shows them; the host names them.
+	public static void AddProduct( string productId, string price )
 	{
 		s_Prices[productId] = price;
 	}
 
+	// A test's own call.
 	public static void SucceedNextPurchaseForTest()
 	{
 		s_SucceedNextPurchase = true;

@@ -1,7 +1,7 @@
 // Plug-in stand-in: Prime31's Twitter plug-in for Android. Twitter is a sign-in service, so this one refuses: the
 // log-in dialog fails as "not logged in" unless a test's own call (AcceptLoginForTest) lets the next log-in through.
 // The user stays logged in until logout; while logged in every update posted is kept (PostedUpdates), otherwise
-// the request fails as "not logged in".
+// the request fails as "not logged in". Its answers come on the next frame.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -13,10 +13,10 @@ public static class TwitterAndroidManager
 	public static event Action<object> requestSucceededEvent;
 	public static event Action<string> requestFailedEvent;
 
-	internal static void LoginSucceeded( string username ) { loginDidSucceedEvent?.Invoke( username ); }
-	internal static void LoginFailed( string error ) { loginDidFailEvent?.Invoke( error ); }
-	internal static void RequestSucceeded( object result ) { requestSucceededEvent?.Invoke( result ); }
-	internal static void RequestFailed( string error ) { requestFailedEvent?.Invoke( error ); }
+	internal static void LoginSucceeded( string username ) { PluginMessages.Send( () => loginDidSucceedEvent?.Invoke( username ) ); }
+	internal static void LoginFailed( string error ) { PluginMessages.Send( () => loginDidFailEvent?.Invoke( error ) ); }
+	internal static void RequestSucceeded( object result ) { PluginMessages.Send( () => requestSucceededEvent?.Invoke( result ) ); }
+	internal static void RequestFailed( string error ) { PluginMessages.Send( () => requestFailedEvent?.Invoke( error ) ); }
 }
 
 public static class TwitterAndroid

@@ -1,5 +1,5 @@
-// SDK stand-in: the publisher's referral store ("more games"). There is no store to show: every request answers at
-// once that the window was not shown.
+// SDK stand-in: the publisher's referral store ("more games"). There is no store to show: every request answers on
+// the next frame that the window was not shown.
 using System;
 using UnityEngine;
 
@@ -8,6 +8,6 @@ public static class ReferralStore
 	public static void ShowMoreGames( Action<bool> onShown )
 	{
 		Debug.Log( "Referral store: nothing to show" );
-		onShown( false );
+		PluginMessages.Send( () => onShown( false ) );
 	}
 }

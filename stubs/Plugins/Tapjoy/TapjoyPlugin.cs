@@ -1,5 +1,5 @@
 // SDK stand-in: the Tapjoy offer-wall plug-in. It is an ad and reward service, so it reaches no server: the
-// connection fails, the offer wall and ads show nothing (the wall opens and closes at once), and no reward
+// connection fails, the offer wall and ads show nothing (the wall opens and closes on the next frame), and no reward
 // points are earned unless a test's own call (AwardTapPointsForTest) awards them. Points spent leave the balance.
 using System;
 using UnityEngine;
@@ -51,13 +51,13 @@ public class TapjoyPlugin : MonoBehaviour
 
 	public static void RequestTapjoyConnect( string appId, string secretKey )
 	{
-		connectCallFailed?.Invoke();
+		PluginMessages.Send( () => connectCallFailed?.Invoke() );
 	}
 
 	public static void ShowOffers()
 	{
-		viewOpened?.Invoke( TapjoyViewType.OFF_DEVICE_OFFERWALL );
-		viewClosed?.Invoke( TapjoyViewType.OFF_DEVICE_OFFERWALL );
+		PluginMessages.Send( () => viewOpened?.Invoke( TapjoyViewType.OFF_DEVICE_OFFERWALL ) );
+		PluginMessages.Send( () => viewClosed?.Invoke( TapjoyViewType.OFF_DEVICE_OFFERWALL ) );
 	}
 
 	public static void ShowDailyRewardAd()
@@ -77,10 +77,11 @@ public class TapjoyPlugin : MonoBehaviour
 	{
 		if ( points > s_Points )
 		{
-			spendTapPointsFailed?.Invoke();
+			PluginMessages.Send( () => spendTapPointsFailed?.Invoke() );
 			return;
 		}
 		s_Points -= points;
-		spendTapPointsSucceeded?.Invoke( s_Points );
+		int li_Points = s_Points;
+		PluginMessages.Send( () => spendTapPointsSucceeded?.Invoke( li_Points ) );
 	}
 }
