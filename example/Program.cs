@@ -139,7 +139,7 @@ public static class Program
 	}
 
 	// What is on screen: the scene, the time, the active objects at the top of the scene, the windows, the text of
-	// each active label and the value of each active slider.
+	// each active label, the value of each active slider and the picture of each shown texture.
 	private static void Show( TextWriter output )
 	{
 		output.WriteLine( "scene: " + Application.loadedLevelName );
@@ -157,6 +157,13 @@ public static class Program
 		foreach ( UISlider lo_Slider in UnityEngine.Object.FindObjectsOfType( typeof( UISlider ) ) )
 		{
 			output.WriteLine( "slider " + PathOf( lo_Slider.transform ) + ": " + lo_Slider.sliderValue.ToString( "0.00", CultureInfo.InvariantCulture ) );
+		}
+		foreach ( UITexture lo_Texture in UnityEngine.Object.FindObjectsOfType( typeof( UITexture ) ) )
+		{
+			if ( lo_Texture.enabled && lo_Texture.mainTexture != null )
+			{
+				output.WriteLine( "texture " + PathOf( lo_Texture.transform ) + ": " + lo_Texture.mainTexture.name );
+			}
 		}
 	}
 

@@ -59,7 +59,7 @@ public static class SelectionScenes
 			for ( GameManager.Minigame le_Game = 0; le_Game < GameManager.Minigame.Count; le_Game++ )
 			{
 				bool lb_Playable = le_Game <= GameManager.Minigame.ToxicityChallenge;
-				s.MinigameDataList.Add( new GameSelection.MiniGameData { BaseTexture = new Texture2D( 1, 1 ) { name = "GameSelection_" + le_Game },
+				s.MinigameDataList.Add( new GameSelection.MiniGameData { BaseTexture = new Texture2D( 1, 1 ) { name = "GameSelection" + le_Game + "_shipped" },
 					BundleID = le_Game == GameManager.Minigame.ToxicityChallenge ? "ToxicityChallenge_GameplaySetup" : "",
 					MiniGame = le_Game, HasTutorial = lb_Playable, Playable = lb_Playable } );
 			}
@@ -184,6 +184,10 @@ public static class SelectionScenes
 			GameObject lo_Card = Child( lo_Capsule.CardsTransform, le_Card.ToString(), new Vector3( ( i - 2 ) * 200, 0, 0 ) );
 			lo_Card.AddComponent<UISprite>();
 			lo_Card.AddComponent<BoxCollider>();
+			// The card's picture under its cover: a blank shipped one that the content server's replaces.
+			UITexture lo_Picture = Child( lo_Card.transform, "Thumbnail", Vector3.zero ).AddComponent<UITexture>();
+			lo_Picture.mainTexture = new Texture2D( 1, 1 ) { name = "ScareCardThumbnail_" + le_Card + "+shipped" };
+			lo_Picture.gameObject.AddComponent<CDNUITexture>();
 			lo_Capsule.NewBanners[(int)le_Card] = Child( lo_Card.transform, "New", Vector3.zero );
 		}
 		Buttons( lo_Capsule.gameObject, Array.ConvertAll( Array.FindAll( (ScareCard[])Enum.GetValues( typeof( ScareCard ) ),

@@ -605,12 +605,7 @@ public class ToxicityChallengeGameManager : GameManager
 				},
 				                                 (BundleInfo b, BundleInfo.ErrorCode errc, string err, object o) =>
 				                                 {
-					// A path no bundle holds is a Resources path, loaded from there as the
-					// generator's blocks are.
-					GameObject resource = Resources.Load(itemResourcePrefabLoad.SpawnablePath) as GameObject;
-					if (resource != null)
-						_patterns.PatternItemsPrefabs[itemResourcePrefabLoad.SpawnablePath] = new TCPatterns.SpawnablePrefabPreload(resource.GetComponent<Spawnable>(), itemResourcePrefabLoad.NumberToPreload);
-					else if (BundleConfig.Instance.IsVerbose)
+					if (BundleConfig.Instance.IsVerbose)
 						Debug.LogError("Couldn't load prefab");
 					
 					itemResourcePrefabLoadBool = true;

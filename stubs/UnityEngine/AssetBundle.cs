@@ -3,7 +3,9 @@
 // AssetBundle.CreateFromMemory finish one frame after they start.
 // A bundle here is a UTF-8 text file, one asset a line: "<Type> <name> [<Component> ...]", e.g.
 // "GameObject Atlas_MainMenu UIAtlas" or "Texture2D Image_Background_Loading". The first asset is
-// the main asset; each asset is a blank placeholder (a GameObject gets the listed components).
+// the main asset; each asset is a blank placeholder (a GameObject gets the listed components), but for
+// a GameObject named after a prefab of the host's (e.g. "GameObject ToxicityChallenge/Coin"), which is
+// that prefab, as the editor would have built it into the bundle.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -222,8 +224,17 @@ namespace UnityEngine
 					{
 						return null;
 					}
-					Object lo_Asset = lo_Type == typeof( GameObject ) ? new GameObject( lk_Words[1] ) : (Object)Activator.CreateInstance( lo_Type, true );
-					lo_Asset.name = lk_Words[1];
+					Func<Object> lo_Prefab;
+					Object lo_Asset;
+					if ( lo_Type == typeof( GameObject ) && Host.Prefabs.TryGetValue( lk_Words[1], out lo_Prefab ) )
+					{
+						lo_Asset = lo_Prefab();
+					}
+					else
+					{
+						lo_Asset = lo_Type == typeof( GameObject ) ? new GameObject( lk_Words[1] ) : (Object)Activator.CreateInstance( lo_Type, true );
+						lo_Asset.name = lk_Words[1];
+					}
 					for ( int i = 2; i < lk_Words.Length; i++ )
 					{
 						( (GameObject)lo_Asset ).AddComponent( FindType( lk_Words[i] ) );

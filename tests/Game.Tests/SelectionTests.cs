@@ -116,33 +116,22 @@ public class SelectionTests
 	[Fact]
 	public void TheScareCardGalleryShowsWonCardsAndHidesLockedOnes()
 	{
-		string lz_Shipped = BundleConfig.Instance.BundleRemotePath;
-		try
-		{
-			// The content server holds the thumbnail of the card won.
-			string lz_Content = Path.Combine( Path.GetTempPath(), Guid.NewGuid().ToString() );
-			Directory.CreateDirectory( lz_Content );
-			File.WriteAllText( Path.Combine( lz_Content, "BundleDictionary.json" ), "{ \"Entries\": [ { \"ID\": \"ScareCardThumbnail_HankKnapp\", \"Path\": \"ScareCardThumbnail_HankKnapp.tx2d\", \"Version\": 1 } ] }" );
-			File.WriteAllText( Path.Combine( lz_Content, "ScareCardThumbnail_HankKnapp.1.tx2d" ), "Texture2D HankKnapp\n" );
-			BundleConfig.Instance.BundleRemotePath = lz_Content;
-			Launch( p => { p.UnlockedScareCards.Add( ScareCard.HankKnapp ); p.NewUnlockedScareCards.Add( ScareCard.HankKnapp ); } );
-			Click( "ScareCards" );
+		// The shipped content server holds the cards' pictures.
+		Launch( p => { p.UnlockedScareCards.Add( ScareCard.HankKnapp ); p.NewUnlockedScareCards.Add( ScareCard.HankKnapp ); } );
+		Click( "ScareCards" );
 
-			GameObject lo_Won = GameObject.Find( "HankKnapp" ), lo_Locked = GameObject.Find( "BettyStevenson" );
-			Assert.False( lo_Won.GetComponent<UISprite>().enabled );
-			Assert.True( lo_Won.transform.Find( "New" ).gameObject.activeSelf );
-			Assert.True( lo_Locked.GetComponent<UISprite>().enabled );
-			Assert.False( lo_Locked.GetComponent<BoxCollider>().enabled );
+		GameObject lo_Won = GameObject.Find( "HankKnapp" ), lo_Locked = GameObject.Find( "BettyStevenson" );
+		Assert.False( lo_Won.GetComponent<UISprite>().enabled );
+		Assert.True( lo_Won.transform.Find( "New" ).gameObject.activeSelf );
+		Assert.True( lo_Locked.GetComponent<UISprite>().enabled );
+		Assert.False( lo_Locked.GetComponent<BoxCollider>().enabled );
 
-			Click( "BettyStevenson" );
-			Click( "HankKnapp" );
-			Assert.Equal( "HankKnapp", GameObject.Find( "Picture" ).GetComponent<UITexture>().mainTexture.name );
-			Assert.Empty( Host.Exceptions );
-		}
-		finally
-		{
-			BundleConfig.Instance.BundleRemotePath = lz_Shipped;
-		}
+		Click( "BettyStevenson" );
+		Click( "HankKnapp" );
+		Assert.Equal( "ScareCardThumbnail_HankKnapp", GameObject.Find( "UIRoot/ScareCardsSelection/CardTransform/Picture" ).GetComponent<UITexture>().mainTexture.name );
+		Click( "Close" );
+		Assert.Null( GameObject.Find( "UIRoot/ScareCardsSelection/CardTransform" ) );
+		Assert.Empty( Host.Exceptions );
 	}
 
 	// A minigame whose tutorial is not done plays its tutorial movie if it has one, then the tutorial (level 0).

@@ -64,5 +64,11 @@ public class UISprite : UIWidget
 
 public class UITexture : UIWidget
 {
-	public Texture mainTexture { get; set; }
+	[SerializeField] private Texture mTexture;
+
+	public Texture mainTexture
+	{
+		get { return mTexture; }
+		set { mTexture = value; }
+	}
 }
