@@ -1,6 +1,7 @@
 // The host's part: the audio prefab that AudioManager loads from Resources ("AudioManager"). Below its root,
 // one object per group of the dotted audio paths the game plays; each sample is an AudioDataSampleBehaviour
-// on its group's object, whose AudioSourceRef is a source with a blank clip, named after the sample.
+// on its group's object, whose AudioSourceRef is a source named after the sample, with a blank clip named after
+// its dotted path (what `show` lists while it plays).
 using UnityEngine;
 
 public static class AudioPrefabs
@@ -14,13 +15,29 @@ public static class AudioPrefabs
 		"Music.Game.Toxicity.MU_MonsU_Toxicity",
 		"Music.Game.Win.MU_MonsU_Victory_Jingle",
 		"Music.Game.Lose.MU_MonsU_Fail_Jingle",
+		"SFX.Game.Belnono.LandReaction",
 		"SFX.Game.Belnono.RidingBelnonoScoreEffect",
+		"SFX.Game.Belnono.SpeedBoost",
+		"SFX.Game.Coin.pickup",
 		"SFX.Game.Don.VO.Select.VO_Don_Select",
 		"SFX.Game.Mike.VO.Select.VO_Mike_Select",
+		"SFX.Game.Powerup.Pickup",
+		"SFX.Game.Runner.Impact",
+		"SFX.Game.Runner.Jump",
+		"SFX.Game.Runner.LimbRun",
+		"SFX.Game.Runner.LimbWalk",
+		"SFX.Game.Runner.pickup",
+		"SFX.Game.Runner.Run",
+		"SFX.Game.Runner.Slide",
+		"SFX.Game.Runner.VO.Intro",
+		"SFX.Game.Runner.VO.Ride",
+		"SFX.Game.ScareCard.Pickup",
 		"SFX.Game.Squishie.VO.Select.VO_Squishie_Select",
 		"SFX.Game.Sulley.VO.Select.VO_Sulley_Select",
 		"SFX.Game.Toxicity.Urchin.Explode.Explode_01",
 		"SFX.Game.Toxicity.Urchin.Inflate.Inflate_01",
+		"SFX.Game.Toxicity.Urchin.LandFall",
+		"SFX.Game.Toxicity.Urchin.SkyFall",
 		"SFX.Game.Toxicity.Urchin.Sting.Sting_01",
 		"SFX.Game.Voices.StartToxicity.VO_GVPL_08_Toxicity_Getset",
 		"SFX.UI.GameManager.GotHim",
@@ -65,7 +82,7 @@ public static class AudioPrefabs
 
 			// Music loops, but for the jingles.
 			AudioSource lo_Ref = new GameObject( lk_Names[lk_Names.Length - 1] ).AddComponent<AudioSource>();
-			lo_Ref.clip = new AudioClip( kClipLength );
+			lo_Ref.clip = new AudioClip( kClipLength ) { name = lz_Path };
 			lo_Ref.loop = lz_Path.StartsWith( "Music." ) && !lz_Path.EndsWith( "_Jingle" );
 			lo_Group.gameObject.AddComponent<AudioDataSampleBehaviour>().AudioSourceRef = lo_Ref;
 		}

@@ -5,7 +5,9 @@
 // runner, the end camera) and Belnono with his states. The prefabs are a runner per character (a body with its
 // four hitboxes, a model with an animator and shadow snap points, sound banks), the runner's control with its
 // states, the human controller, a coin, the power-ups, the save-me popup, the tally's buy popups and the
-// tutorial manager with its windows. The chase track's road blocks get a coin each, and CA_Road_03 a magnet.
+// tutorial manager with its windows. The chase track's road blocks get a coin each, and CA_Road_03 a magnet; each
+// has an obstacle spawner and a multi-collectable spawner, which chooses among the scene's collectable spawners
+// (under MultiCollectablePrefabs, one for each collectable).
 // The runner's hitboxes are on the Default layer, pickups and Belnono on c_Object (which the game keeps apart
 // from the environment and from each other).
 using System;
@@ -19,6 +21,8 @@ public static class ChaseScenes
 	public const string kMainCharacterPrefab = "ChaseBelnono/MainCharacter_";
 	public const string kCoinPrefab = "ChaseBelnono/Coin";
 	public const string kPowerupPrefab = "ChaseBelnono/Powerup_";
+	public const string kObstaclePrefab = "ChaseBelnono/Obstacle";
+	public const string kCollectablePrefab = "ChaseBelnono/Collectable_";
 
 	internal static readonly int kObjectLayer = LayerMask.NameToLayer( "c_Object" );
 
@@ -36,6 +40,13 @@ public static class ChaseScenes
 			PowerupType le_Type = (PowerupType)i;
 			Host.Prefabs[kPowerupPrefab + le_Type] = () => Powerup( le_Type );
 		}
+		Host.Prefabs[kObstaclePrefab] = () => Spawnable( new GameObject( "Obstacle" ), ItemType.Obstacle );
+		for ( int i = 0; i < (int)CollectableType.Count; i++ )
+		{
+			CollectableType le_Type = (CollectableType)i;
+			Host.Prefabs[kCollectablePrefab + le_Type] = () => le_Type == CollectableType.ScareCard ? Spawnable( ScareCard(), ItemType.Collectable )
+				: Spawnable( Powerup( (PowerupType)le_Type ), ItemType.Powerup );
+		}
 		Host.Prefabs["ChaseBelnono/BelnonoParticles"] = () => Particles( "RidingBelnono", "LandBelnono", "SpeedBoost" ).gameObject;
 		Host.Prefabs["UIWindow/PopupSaveMe"] = SaveMePopup;
 		Host.Prefabs["UIWindow/CA_TutorialManager"] = TutorialManager;
@@ -47,6 +58,26 @@ public static class ChaseScenes
 		AddToBlock( "CA_Road_01", kCoinPrefab );
 		AddToBlock( "CA_Road_02", kCoinPrefab );
 		AddToBlock( "CA_Road_03", kPowerupPrefab + PowerupType.Magnet );
+
+		// An obstacle a quarter along each road block, and three quarters along it the spot where a collectable
+		// the game chooses spawns.
+		foreach ( string lz_Block in new[] { "CA_Road_01", "CA_Road_02", "CA_Road_03" } )
+		{
+			Extend( lz_Block, lo_Block =>
+			{
+				lo_Block.GetComponent<PathComponent>().NumberOfObstacles = 1;
+				Child<SimpleObjectSpawner>( lo_Block, "ObstacleSpawner", new Vector3( 0, 0, TrackPrefabs.kBlockLength * 0.25f ) ).Prefab =
+					( (GameObject)Resources.Load( kObstaclePrefab ) ).GetComponent<SimpleObjectSpawnable>();
+				Child<MultiCollectableSpawner>( lo_Block, "MultiCollectableSpawner", new Vector3( 0, 0.5f, TrackPrefabs.kBlockLength * 0.75f ) );
+			} );
+		}
+		// The track generator's test scene lays these blocks too.
+		Action lo_TestScene = Host.Scenes["TestPathCreation"];
+		Host.Scenes["TestPathCreation"] = () =>
+		{
+			MultiCollectablePrefabs();
+			lo_TestScene();
+		};
 	}
 
 	private static void AddToBlock( string block, string pickup )
@@ -64,6 +95,7 @@ public static class ChaseScenes
 	private static void Scene()
 	{
 		Physics.gravity = new Vector3( 0, -60, 0 );
+		MultiCollectablePrefabs();
 
 		InputController lo_Input = new GameObject( "InputController" ).AddComponent<InputController>();
 		lo_Input.mte_ActiveControlModes = new InputControl.eControlMode[] { InputControl.eControlMode.ke_Normal };
@@ -93,6 +125,18 @@ public static class ChaseScenes
 		}
 		Set( lo_Manager, "mto_VictoryUITweens", new ChaseBelnonoGameManager.UITweenInfo[0] );
 		lo_Manager.BelnonoControl = lo_Belnono;
+	}
+
+	// The spawners a road block's multi-collectable spawner chooses from, one for each collectable.
+	private static void MultiCollectablePrefabs()
+	{
+		GameObject lo_Root = new GameObject( "MultiCollectablePrefabs" );
+		for ( int i = 0; i < (int)CollectableType.Count; i++ )
+		{
+			CollectableSpawner lo_Spawner = Child<CollectableSpawner>( lo_Root, ( (CollectableType)i ).ToString() );
+			lo_Spawner.CollectableSpawnerType = (CollectableType)i;
+			lo_Spawner.Prefab = ( (GameObject)Resources.Load( kCollectablePrefab + (CollectableType)i ) ).GetComponent<SimpleObjectSpawnable>();
+		}
 	}
 
 	// The HUD, showing from the start: its labels, the two timer bars, the ride indicator with a colour for
@@ -213,7 +257,7 @@ public static class ChaseScenes
 		Set( lo_Belnono, "mo_CharacterSnapPosition", Child<Transform>( lo_Object, "CharacterSnapPosition", new Vector3( 0, 2, 0 ) ) );
 		Set( lo_Belnono, "mo_Collider", lo_Collider );
 		Set( lo_Belnono, "mo_TapZone", lo_TapZone );
-		Set( lo_Belnono, "mo_BelnonoSoundBank", Bank( lo_Object, "SoundBank", "LandReaction", "SpeedBoost" ) );
+		Set( lo_Belnono, "mo_BelnonoSoundBank", Bank( lo_Object, "SoundBank", "SFX.Game.Belnono", "LandReaction", "SpeedBoost" ) );
 		Set( lo_Belnono, "mto_FX", new GameObject[0] );
 		UIPrefabs.FillReferences( lo_Belnono );
 		lo_Belnono.po_TiredParticles.SetActive( false );
@@ -279,9 +323,9 @@ public static class ChaseScenes
 		Set( lo_Character, "msz_EndGameShadowSnapPointTransformName", "EndShadowSnap" );
 		Set( lo_Character, "mo_ShadowPrefab", new GameObject( "Shadow" ) );
 		Set( lo_Character, "mo_LowresShadowPrefab", new GameObject( "LowresShadow" ) );
-		Set( lo_Character, "mo_SoundBankPrefab", Bank( null, "SoundBank", "Slide", "Jump", "Impact", "pickup" ) );
-		Set( lo_Character, "mo_VOSoundBankPrefab", Bank( null, "VOSoundBank", "Ride", "Intro" ) );
-		Set( lo_Character, "mo_RunSample", Child<AudioSample>( lo_Root, "RunSample" ) );
+		Set( lo_Character, "mo_SoundBankPrefab", Bank( null, "SoundBank", "SFX.Game.Runner", "Slide", "Jump", "Impact", "pickup" ) );
+		Set( lo_Character, "mo_VOSoundBankPrefab", Bank( null, "VOSoundBank", "SFX.Game.Runner.VO", "Ride", "Intro" ) );
+		Set( lo_Character, "mo_RunSample", Sound( lo_Root, "SFX.Game.Runner.Run" ) );
 		TransformDictionary lo_SnapPoints = Child<TransformDictionary>( lo_Root, "ParticleSnapPoints" );
 		Child<Transform>( lo_SnapPoints.gameObject, "Body", new Vector3( 0, 1, 0 ) );
 		Set( lo_Character, "mo_ParticleSnapPoints", lo_SnapPoints );
@@ -326,6 +370,8 @@ public static class ChaseScenes
 		}
 		ChaseBelnonoMCControl lo_Control = lo_Root.AddComponent<ChaseBelnonoMCControl>();
 		Set( lo_Control, "_particleDictionaryPrefab", Particles( "SpeedBoost", "CapMagnet", "Invulnerability" ) );
+		// A blank material asset, as the editor would give it.
+		Set( lo_Control, "mo_HurtMaterial", Activator.CreateInstance( typeof( Material ), true ) );
 
 		// A body of its own, so that what its reach touches goes to it and not to the runner's collector.
 		GameObject lo_Vacuum = new GameObject( "CoinVaccum" );
@@ -344,7 +390,7 @@ public static class ChaseScenes
 		GameObject lo_Root = Pickup( "Coin" );
 		Coin lo_Coin = lo_Root.AddComponent<Coin>();
 		Collectable( lo_Coin, CollectableType.Count, lo_Root.transform.Find( "ModelCoin" ).gameObject );
-		lo_Coin.SoundBank = Bank( lo_Root, "SoundBank", "pickup" );
+		lo_Coin.SoundBank = Bank( lo_Root, "SoundBank", "SFX.Game.Coin", "pickup" );
 		lo_Coin.ShadowTransform = Child<Transform>( lo_Root, "Shadow" );
 		return lo_Root;
 	}
@@ -357,7 +403,24 @@ public static class ChaseScenes
 			: lo_Root.AddComponent<Powerup>();
 		Set( lo_Powerup, "_type", type, typeof( Powerup ) );
 		Collectable( lo_Powerup, (CollectableType)(int)type, lo_Root.transform.Find( "ModelCoin" ).gameObject );
+		lo_Powerup.SoundToPlay = "SFX.Game.Powerup";
 		return lo_Root;
+	}
+
+	internal static GameObject ScareCard()
+	{
+		GameObject lo_Root = Pickup( "ScareCard" );
+		Collectable lo_Card = lo_Root.AddComponent<Collectable>();
+		Collectable( lo_Card, CollectableType.ScareCard, lo_Root.transform.Find( "ModelCoin" ).gameObject );
+		lo_Card.SoundToPlay = "SFX.Game.ScareCard";
+		return lo_Root;
+	}
+
+	// An item a spawner takes from the pool, of the kind the game's spawn rules ask about.
+	private static GameObject Spawnable( GameObject item, ItemType type )
+	{
+		Set( item.AddComponent<SimpleObjectSpawnable>(), "OwnItemType", type );
+		return item;
 	}
 
 	// A pickup: a trigger a metre wide on c_Object, with a model that goes away when it is collected.
@@ -442,8 +505,8 @@ public static class ChaseScenes
 		return lo_Dictionary;
 	}
 
-	// A sound bank with a group for each name; the groups play nothing.
-	internal static SoundBank Bank( GameObject parent, string name, params string[] groups )
+	// A sound bank with a group for each name, which plays the sound at path.name in the audio tree.
+	internal static SoundBank Bank( GameObject parent, string name, string path, params string[] groups )
 	{
 		GameObject lo_Object = new GameObject( name );
 		if ( parent != null )
@@ -453,11 +516,19 @@ public static class ChaseScenes
 		List<SoundBank.SoundGroup> lk_Groups = new List<SoundBank.SoundGroup>();
 		foreach ( string lz_Group in groups )
 		{
-			lk_Groups.Add( new SoundBank.SoundGroup { _name = lz_Group, _sounds = new AudioClip[0], _path = string.Empty } );
+			lk_Groups.Add( new SoundBank.SoundGroup { _name = lz_Group, _sounds = new AudioClip[0], _path = path + "." + lz_Group } );
 		}
 		SoundBank lo_Bank = lo_Object.AddComponent<SoundBank>();
 		Set( lo_Bank, "_soundGroups", lk_Groups.ToArray() );
 		return lo_Bank;
+	}
+
+	// An audio sample that plays the sound at that path in the audio tree.
+	internal static AudioSample Sound( GameObject parent, string path )
+	{
+		AudioSample lo_Sample = Child<AudioSample>( parent, path.Substring( path.LastIndexOf( '.' ) + 1 ) );
+		lo_Sample.Path = path;
+		return lo_Sample;
 	}
 
 	// ----- Helpers -----

@@ -139,7 +139,7 @@ public static class Program
 	}
 
 	// What is on screen: the scene, the time, the active objects at the top of the scene, the windows, the text of
-	// each active label, the value of each active slider and the picture of each shown texture.
+	// each active label, the value of each active slider, the sounds playing and the picture of each shown texture.
 	private static void Show( TextWriter output )
 	{
 		output.WriteLine( "scene: " + Application.loadedLevelName );
@@ -158,6 +158,8 @@ public static class Program
 		{
 			output.WriteLine( "slider " + PathOf( lo_Slider.transform ) + ": " + lo_Slider.sliderValue.ToString( "0.00", CultureInfo.InvariantCulture ) );
 		}
+		output.WriteLine( "sounds: " + string.Join( ", ", UnityEngine.Object.FindObjectsOfType( typeof( AudioSource ) ).Cast<AudioSource>()
+			.Where( s => s.isPlaying && s.clip != null ).Select( s => s.clip.name ).Distinct() ) );
 		foreach ( UITexture lo_Texture in UnityEngine.Object.FindObjectsOfType( typeof( UITexture ) ) )
 		{
 			if ( lo_Texture.enabled && lo_Texture.mainTexture != null )

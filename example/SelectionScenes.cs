@@ -87,7 +87,7 @@ public static class SelectionScenes
 
 	private static void CharacterSelectScene()
 	{
-		Screen<CharacterSelection>( "CharacterSelection", s =>
+		CharacterSelection lo_Screen = Screen<CharacterSelection>( "CharacterSelection", s =>
 		{
 			s.CapsulePrefab = (GameObject)Resources.Load( kCharacterCapsule );
 			s.SelectDotPrefab = (GameObject)Resources.Load( kSelectDot );
@@ -97,6 +97,10 @@ public static class SelectionScenes
 				s.CharacterDataList.Add( new CharacterSelection.CharacterData { Character = le_Character, SpriteName = "portrait_" + le_Character, BundleID = "", ModelBundleId = "" } );
 			}
 		}, "Back:OnBackClicked", "DebugMenuObject/UnlockAll:OnClickDebug" );
+		// The debug menu also raises and lowers the player's level, which unlocks the characters.
+		DebugMenu lo_Debug = lo_Screen.DebugMenuObject.AddComponent<DebugMenu>();
+		FillReferences( lo_Debug );
+		Buttons( lo_Debug.gameObject, "LevelUp:IncreasePlayerLevel", "LevelDown:DecreasePlayerLevel" );
 	}
 
 	private static void ScareCardsScene()
@@ -168,6 +172,11 @@ public static class SelectionScenes
 		lo_Capsule.ButtonObject.AddComponent<BoxCollider>();
 		lo_Capsule.ButtonObject.AddComponent<UIButton>();
 		Buttons( lo_Capsule.gameObject, "ButtonObject:OnSelectClicked" );
+		// The buttons show only while the character is unlocked.
+		foreach ( Transform lo_Button in new[] { lo_Capsule.ButtonObject.transform, lo_Capsule.SelectButton, lo_Capsule.SelectedButton } )
+		{
+			lo_Button.parent = lo_Capsule.UnlockObject.transform;
+		}
 		lo_Capsule.gameObject.AddComponent<CapsuleName>();
 		return lo_Capsule.gameObject;
 	}

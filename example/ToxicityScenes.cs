@@ -212,13 +212,20 @@ public static class ToxicityScenes
 		return lz_Name;
 	}
 
-	// A tutorial block: a zone over all the lanes that shows that window while the runner is in it.
+	// A tutorial block: a zone over all the lanes that shows that window while the runner is in it. What the jump
+	// and the slide teach comes after their window opens: an urchin on every lane to jump over, or hanging over
+	// every lane to slide under.
 	private static string TutorialBlock( string window )
 	{
 		string lz_Name = "TC_" + window;
 		TrackPrefabs.Block( lz_Name, 1, 1, false );
 		Extend( lz_Name, lo_Block =>
 		{
+			for ( int li_Lane = 1; ( window == "Tutorial_Jump" || window == "Tutorial_Slide" ) && li_Lane <= (int)ToxicityChallengeMCController.eLanes.ke_Count; li_Lane++ )
+			{
+				Child<SimpleObjectSpawner>( lo_Block, "Urchin" + li_Lane, LanePoint( li_Lane, 0.5f ) ).Prefab =
+					( (GameObject)Resources.Load( kUrchinPrefab + ( window == "Tutorial_Jump" ? UrchinType.Static : UrchinType.Hanging ) ) ).GetComponent<SimpleObjectSpawnable>();
+			}
 			TC_TutorialEvent lo_Event = Child<TC_TutorialEvent>( lo_Block, "TutorialEvent", LanePoint( 3, 0.5f ) );
 			lo_Event.StateName = window;
 			BoxCollider lo_Zone = lo_Event.gameObject.AddComponent<BoxCollider>();
@@ -263,11 +270,11 @@ public static class ToxicityScenes
 		lo_Character.FailCam = EndCamera( lo_Character.FailCamPivot, "FailCam" );
 		Set( lo_Character, "msz_ShadowSnapPointTransformName", "ShadowSnap" );
 		Set( lo_Character, "mo_ShadowPrefab", new GameObject( "Shadow" ) );
-		Set( lo_Character, "mo_SoundBankPrefab", Bank( null, "SoundBank", "Slide", "Jump", "Impact" ) );
-		Set( lo_Character, "mo_VOSoundBankPrefab", Bank( null, "VOSoundBank", "Intro" ) );
-		Set( lo_Character, "mo_RunSample", Child<AudioSample>( lo_Root, "RunSample" ) );
-		Set( lo_Character, "mo_LimbRunSample", Child<AudioSample>( lo_Root, "LimbRunSample" ) );
-		Set( lo_Character, "mo_LimbWalkSample", Child<AudioSample>( lo_Root, "LimbWalkSample" ) );
+		Set( lo_Character, "mo_SoundBankPrefab", Bank( null, "SoundBank", "SFX.Game.Runner", "Slide", "Jump", "Impact" ) );
+		Set( lo_Character, "mo_VOSoundBankPrefab", Bank( null, "VOSoundBank", "SFX.Game.Runner.VO", "Intro" ) );
+		Set( lo_Character, "mo_RunSample", Sound( lo_Root, "SFX.Game.Runner.Run" ) );
+		Set( lo_Character, "mo_LimbRunSample", Sound( lo_Root, "SFX.Game.Runner.LimbRun" ) );
+		Set( lo_Character, "mo_LimbWalkSample", Sound( lo_Root, "SFX.Game.Runner.LimbWalk" ) );
 		TransformDictionary lo_SnapPoints = Child<TransformDictionary>( lo_Root, "ParticleSnapPoints" );
 		Child<Transform>( lo_SnapPoints.gameObject, "Body", new Vector3( 0, 1, 0 ) );
 		Set( lo_Character, "mo_ParticleSnapPoints", lo_SnapPoints );
@@ -316,13 +323,6 @@ public static class ToxicityScenes
 		return lo_Urchin.gameObject;
 	}
 
-	private static AudioSample Sound( GameObject parent, string path )
-	{
-		AudioSample lo_Sample = Child<AudioSample>( parent, path.Substring( path.LastIndexOf( '.' ) + 1 ) );
-		lo_Sample.Path = path;
-		return lo_Sample;
-	}
-
 	// An urchin on the ground (at 0.5) to jump over, or hanging (at 1.5) to slide under.
 	private static GameObject Urchin( float height )
 	{
@@ -352,16 +352,9 @@ public static class ToxicityScenes
 		Set( lo_Urchin, "_urchinModelPositionAnimation", lo_Model );
 		Set( lo_Urchin, "_urchinShadowPositionAnimation", lo_Shadow );
 		Set( lo_Urchin, "_urchinExplosionFXInstance", Child<ParticleSystem>( lo_Root, "Explosion" ) );
-		lo_Urchin.SkyFallSound = Child<AudioSample>( lo_Root, "SkyFallSound" );
-		lo_Urchin.LandFallSound = Child<AudioSample>( lo_Root, "LandFallSound" );
+		lo_Urchin.SkyFallSound = Sound( lo_Root, "SFX.Game.Toxicity.Urchin.SkyFall" );
+		lo_Urchin.LandFallSound = Sound( lo_Root, "SFX.Game.Toxicity.Urchin.LandFall" );
 		Collectable( lo_Urchin, CollectableType.Count, lo_Model.gameObject );
-		return lo_Root;
-	}
-
-	private static GameObject ScareCard()
-	{
-		GameObject lo_Root = Pickup( "ScareCard" );
-		Collectable( lo_Root.AddComponent<Collectable>(), CollectableType.ScareCard, lo_Root.transform.Find( "ModelCoin" ).gameObject );
 		return lo_Root;
 	}
 

@@ -3,7 +3,8 @@
 // Challenge), and their blocks, found by their file name. A generator holds the two pools its blocks and their
 // objects come from. A block is a straight piece kBlockLength long along z, its In anchor at its origin and its
 // Out anchor at its far end, with splines from end to end (Chase: one for the runner, Belnono and the objects;
-// Toxicity: the six lanes, kLaneWidth apart with lane 3 in the middle, and the camera's two) and an empty spawner.
+// Toxicity: the six lanes, kLaneWidth apart with lane 3 in the middle, and the camera's two). A start block is
+// kStartBlockLength long, so that the runner, placed 13 ahead of its beginning, starts in it.
 // Every block is available in every level. Chase blocks are all of environment 1; Toxicity zone n (the
 // generator's environment index n) is environment bit n-1, and a junction block leads from one zone into the next.
 // The generator's own test scene ("TestPathCreation") is here too.
@@ -15,6 +16,7 @@ using UnityEngine;
 public static class TrackPrefabs
 {
 	public const float kBlockLength = 10.0f;
+	public const float kStartBlockLength = 20.0f;
 	public const float kLaneWidth = 1.5f;
 	public const int kDifficultyCount = 31;
 	public const int kZoneCount = 3;
@@ -45,7 +47,7 @@ public static class TrackPrefabs
 		}
 		Block( "CA_Start_01", 1, 1, true );
 		Block( "CA_End_01", 1, 1, true );
-		Block( "TC_Start_01", 1, 1, false );
+		Block( "TC_Start_01", 1, 1, false, kStartBlockLength );
 		Block( "TC_End_01", 1, 1, false );
 
 		for ( int li_Difficulty = 0; li_Difficulty < kDifficultyCount; li_Difficulty++ )
@@ -90,13 +92,13 @@ public static class TrackPrefabs
 		return lo_Generator.gameObject;
 	}
 
-	internal static void Block( string name, int environmentIn, int environmentOut, bool chase )
+	internal static void Block( string name, int environmentIn, int environmentOut, bool chase, float length = kBlockLength )
 	{
 		Host.Prefabs[name] = () =>
 		{
 			PathComponent lo_Block = new GameObject( name ).AddComponent<PathComponent>();
 			lo_Block.PathInInfo = new PathInOutInfo { EnvType = environmentIn };
-			lo_Block.PathOutInfo = new PathInOutInfo { EnvType = environmentOut, LocalPosition = new Vector3( 0, 0, kBlockLength ) };
+			lo_Block.PathOutInfo = new PathInOutInfo { EnvType = environmentOut, LocalPosition = new Vector3( 0, 0, length ) };
 			List<int> lk_Levels = new List<int>();
 			for ( int i = 0; i < kDifficultyCount; i++ )
 			{
@@ -106,31 +108,29 @@ public static class TrackPrefabs
 
 			if ( chase )
 			{
-				Spline( lo_Block, kChaseSplines, Vector3.zero );
+				Spline( lo_Block, kChaseSplines, Vector3.zero, length );
 			}
 			else
 			{
 				for ( int li_Lane = 1; li_Lane <= 6; li_Lane++ )
 				{
-					Spline( lo_Block, (int)SplineType.eToxicityChallengeLane_01 << ( li_Lane - 1 ), new Vector3( ( li_Lane - 3 ) * kLaneWidth, 0, 0 ) );
+					Spline( lo_Block, (int)SplineType.eToxicityChallengeLane_01 << ( li_Lane - 1 ), new Vector3( ( li_Lane - 3 ) * kLaneWidth, 0, 0 ), length );
 				}
-				Spline( lo_Block, (int)SplineType.eCameraSpline, new Vector3( 0, 3, 0 ) );
-				Spline( lo_Block, (int)SplineType.eCameraLookAtSpline, new Vector3( 0, 1, 0 ) );
+				Spline( lo_Block, (int)SplineType.eCameraSpline, new Vector3( 0, 3, 0 ), length );
+				Spline( lo_Block, (int)SplineType.eCameraLookAtSpline, new Vector3( 0, 1, 0 ), length );
 			}
-
-			new GameObject( "Spawner" ).AddComponent<SimpleObjectSpawner>().transform.parent = lo_Block.transform;
 			return lo_Block.gameObject;
 		};
 	}
 
 	// A straight spline along the block, at that offset from its axis.
-	private static void Spline( PathComponent block, int mask, Vector3 offset )
+	private static void Spline( PathComponent block, int mask, Vector3 offset, float length )
 	{
 		SplineFrom3DPoint lo_Spline = new GameObject( "Spline_" + mask ).AddComponent<SplineFrom3DPoint>();
 		lo_Spline.transform.parent = block.transform;
 		lo_Spline.SplineTypeMask = mask;
 		lo_Spline.StartPoint = offset;
-		lo_Spline.EndPoint = offset + new Vector3( 0, 0, kBlockLength );
+		lo_Spline.EndPoint = offset + new Vector3( 0, 0, length );
 		lo_Spline.UpdateSplineData();
 	}
 }

@@ -48,7 +48,7 @@ public class Spawner<T> : Spawnable where T : Spawnable
 	/// </summary>
 	public virtual void EnableSpawner(bool usePos = false, float x = float.MinValue, float y = float.MinValue, float z = float.MinValue)
     {
-        if (mo_SpawnedObject == null && MustSpawn() && GetPrefabToSpawn() != null)
+        if (mo_SpawnedObject == null && MustSpawn())
 		{
 			T SpawnPrefab = GetPrefabToSpawn();
 

@@ -31,6 +31,8 @@ namespace UnityEngine
 		private float m_StartTime;
 		// The position Play starts from while not playing (where Pause left it, or what time was set to).
 		private float m_Time;
+		// The game time at which the last one-shot ends.
+		private float m_OneShotEnd;
 
 		public float volume
 		{
@@ -58,7 +60,7 @@ namespace UnityEngine
 
 		public bool isPlaying
 		{
-			get { return m_Playing && m_Clip != null && ( m_Loop || Time.time - m_StartTime < m_Clip.length ); }
+			get { return ( m_Playing && m_Clip != null && ( m_Loop || Time.time - m_StartTime < m_Clip.length ) ) || Time.time < m_OneShotEnd; }
 		}
 
 		// The playback position in seconds; 0 once a clip has played to its end.
@@ -102,6 +104,7 @@ namespace UnityEngine
 		{
 			m_Playing = false;
 			m_Time = 0.0f;
+			m_OneShotEnd = 0.0f;
 		}
 
 		public void Pause()
@@ -114,9 +117,13 @@ namespace UnityEngine
 		}
 
 		// A one-shot plays over the source's clip at the source's volume times volumeScale; it is silent
-		// here and isPlaying does not count it.
+		// here, and the source counts as playing for the one-shot's length.
 		public void PlayOneShot( AudioClip clip, float volumeScale )
 		{
+			if ( clip != null )
+			{
+				m_OneShotEnd = Mathf.Max( m_OneShotEnd, Time.time + clip.length );
+			}
 		}
 	}
 }

@@ -124,13 +124,15 @@ public class ChaseTests
 	[Fact]
 	public void CoinsCountForTheRunAndTheWalletAndTheMagnetEndsOnTime()
 	{
+		// The first power-up may be picked up before the run is playable.
 		ChaseBelnonoGameManager lo_Manager = StartRun();
-		StepUntil( lo_Manager.IsInPlayableGamePhase, 400 );
+		StepUntil( () => lo_Manager.GetMainCharacterController() != null, 60 );
 		Collector lo_Collector = Control( lo_Manager ).ControlledObject.CachedCollector;
-		int li_Wallet = GameData.Instance.CurrentPlayerData.Coins;
-		int li_Run = GameData.Instance.CurrentRunData.Coins;
 		float lf_Started = -1.0f;
 		lo_Collector.OnPowerupStartDelegate += p => lf_Started = lf_Started < 0.0f ? Time.time : lf_Started;
+		StepUntil( lo_Manager.IsInPlayableGamePhase, 400 );
+		int li_Wallet = GameData.Instance.CurrentPlayerData.Coins;
+		int li_Run = GameData.Instance.CurrentRunData.Coins;
 
 		StepUntil( () => GameData.Instance.CurrentRunData.Coins > li_Run, 300 );
 		Assert.Equal( li_Run + 1, GameData.Instance.CurrentRunData.Coins );
@@ -142,6 +144,21 @@ public class ChaseTests
 		StepUntil( () => lo_Collector.ActivePowerupType == PowerupType.None, 600 );
 		Assert.Equal( Powerup.GetPowerupDuration( PowerupType.Magnet ), Time.time - lf_Started, 1 );
 		Assert.False( Control( lo_Manager )._coinVaccum.gameObject.activeSelf );
+		Assert.Empty( Host.Exceptions );
+	}
+
+	// The road blocks spawn obstacles, counted as dodged, and the collectables the game picks: a first card, then the
+	// power-ups the player has from the store.
+	[Fact]
+	public void ARunMeetsSpawnedObstaclesAScareCardAndPowerups()
+	{
+		StartRun();
+		GameData.Instance.CurrentPlayerData.BoostUnlockLevel[(int)PowerupType.SpeedBoost] = 0;
+		GameObject lo_Collectables = GameObject.Find( "MultiCollectablePrefabs" );
+		StepUntil( () => lo_Collectables.GetComponentsInChildren<Powerup>().Length > 0 && GameData.Instance.CurrentPlayerData.UnlockedScareCards.Count == 1, 1500 );
+
+		Assert.NotEmpty( UnityEngine.Object.FindObjectsOfType( typeof( SimpleObjectSpawnable ) ) );
+		Assert.True( GameData.Instance.CurrentPlayerData.TotalCatchBelnonoObstacleDodged > 0 );
 		Assert.Empty( Host.Exceptions );
 	}
 

@@ -25,6 +25,8 @@ public class SelectionTests
 		Host.Step( 10 );
 	}
 
+	private const string kSulleyButton = "UIRoot/CharacterSelection/CapsuleObject/CharacterSulley/UnlockObject/ButtonObject";
+
 	private static void Click( string button, string message = "OnClick", int frames = 10 )
 	{
 		GameObject.Find( button ).SendMessage( message );
@@ -92,10 +94,15 @@ public class SelectionTests
 	public void BuyingACharacterUnlocksItForGoodAndTheNextTapSelectsIt()
 	{
 		Launch( p => p.Coins = 700 );
+		// Below the character's unlock level there is no button to buy it.
 		Click( "LittleCard" );
 		Assert.Equal( "CharacterSelect", Application.loadedLevelName );
+		Assert.Null( GameObject.Find( kSulleyButton ) );
+		GameData.Instance.GetCurrentCharacterLevelProgression().Level = GameSettings_Data.GetUnlockedLevelOfCharacter( GameManager.Characters.Sulley );
+		Host.LoadScene( "CharacterSelect" );
+		Host.Step( 10 );
 
-		Click( "CharacterSulley", "OnSelectClicked" );
+		Click( kSulleyButton );
 		Assert.Equal( 200, GameData.Instance.CurrentPlayerData.Coins );
 		Assert.Equal( GameManager.Characters.Mike, GameManager.SelectedCharacter );
 
@@ -201,6 +208,26 @@ public class SelectionTests
 		Assert.Equal( 499, GameData.Instance.CurrentPlayerData.Coins );
 		Assert.False( GameData.Instance.CurrentPlayerData.CharacterLockStatus[(int)GameManager.Characters.Sulley] );
 		Click( "Ok" );
+	}
+
+	[Fact]
+	public void TheCharacterScreenDebugMenuRaisesAndLowersThePlayersLevel()
+	{
+		Launch();
+		BuildConfig_Data.Instance.CharacterSelectDebugMenu = true;
+		try
+		{
+			Click( "LittleCard" );
+			Click( "LevelUp" );
+			Assert.Equal( 1, GameData.Instance.PlayerLevel );
+			Assert.Equal( "2", GameObject.Find( "UIRoot/CharacterSelection/DebugMenuObject/labelLevel" ).GetComponent<UILabel>().text );
+			Click( "LevelDown" );
+			Assert.Equal( 0, GameData.Instance.PlayerLevel );
+		}
+		finally
+		{
+			BuildConfig_Data.Instance.CharacterSelectDebugMenu = false;
+		}
 	}
 
 	// The character screen's debug menu follows its own setting, not the level screen's.

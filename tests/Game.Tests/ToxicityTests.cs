@@ -210,14 +210,25 @@ public class ToxicityTests
 		ChaseTests.StepUntil( TC_TutorialManager.IsValid, 300 );
 		Transform lo_Tutorial = TC_TutorialManager.Instance.transform;
 		ChaseTests.StepUntil( () => lo_Tutorial.Find( "Tutorial_Start" ).gameObject.activeSelf, 60 );
+		Host.Step( 5 );
 		Assert.True( lo_Manager.IsTutorialLevel );
 		Assert.True( lo_Manager.IsLockedInput );
 		Assert.False( Window( "HUD" ).transform.Find( "pauseButton" ).gameObject.activeSelf );
+		Assert.False( lo_Tutorial.Find( "Tutorial_Lanes" ).gameObject.activeSelf );
 		lo_Tutorial.Find( "Tutorial_Start/OK" ).gameObject.SendMessage( "OnClick" );
 		Assert.False( lo_Manager.IsLockedInput );
 
+		// The jump and the slide clear the urchins their windows teach about.
 		ChaseTests.StepUntil( () => lo_Tutorial.Find( "Tutorial_Lanes" ).gameObject.activeSelf, 900 );
+		ToxicityChallengeMC lo_Runner = Control( lo_Manager ).ControlledObject;
+		foreach ( string lz_Block in new[] { "TC_Tutorial_Jump", "TC_Tutorial_Slide" } )
+		{
+			Transform lo_Urchin = TrackGenerator.Instance.PathElementsObjects.Find( p => p.Prefab.name == lz_Block ).transform.Find( "Urchin3" );
+			ChaseTests.StepUntil( () => lo_Runner.GetPosition().z > lo_Urchin.position.z - 1.8f, 900 );
+			ChaseTests.Swipe( 0, lz_Block == "TC_Tutorial_Jump" ? 200 : -200 );
+		}
 		ChaseTests.StepUntil( () => lo_Tutorial.Find( "Tutorial_Complete" ).gameObject.activeSelf, 900 );
+		Assert.Equal( 0, Control( lo_Manager ).TotalNumUrchins );
 		Assert.True( lo_Manager.IsGameEnd );
 		Assert.False( GameData.Instance.CurrentRunData.Played );
 		lo_Tutorial.Find( "Tutorial_Complete/OK" ).gameObject.SendMessage( "OnClick" );
