@@ -458,15 +458,16 @@ public static class ChaseScenes
 
 	// The tutorial's windows and what each does as it opens and closes. The start hides the game clock;
 	// its OK sends Belnono back near the runner, which offers the tap to ride. Tap to ride lets Belnono run
-	// on as usual so that he can be caught (and so is offered once); once riding the game itself shows the
-	// taps that keep the balance, then riding, which lets the ride timer run. The end's OK completes the
-	// tutorial.
+	// on as usual so that he can be caught (and so is offered once), also when the start's OK came before the
+	// game sent him off-screen; once riding the game itself shows the taps that keep the balance, then
+	// riding, which lets the ride timer run. The end's OK completes the tutorial.
 	private static GameObject TutorialManager()
 	{
 		CA_TutorialManager lo_Manager = new GameObject( "CA_TutorialManager" ).AddComponent<CA_TutorialManager>();
 		TutorialScreen( lo_Manager, CA_TutorialManager.kStartWindow, true, new[] { GameFlowCommand.HideGameTimeSlider },
 			new[] { GameFlowCommand.CancelMoveBelnonoOutScreen, GameFlowCommand.MoveBelnonoNearMC } );
-		TutorialScreen( lo_Manager, CA_TutorialManager.kTapToRideWindow, false, new[] { GameFlowCommand.CancelMoveBelnonoNearMC }, new GameFlowCommand[0] );
+		TutorialScreen( lo_Manager, CA_TutorialManager.kTapToRideWindow, false, new[] { GameFlowCommand.CancelMoveBelnonoNearMC, GameFlowCommand.CancelMoveBelnonoOutScreen },
+			new GameFlowCommand[0] );
 		TutorialScreen( lo_Manager, CA_TutorialManager.kTapLeftWindow, false, new GameFlowCommand[0], new GameFlowCommand[0] );
 		TutorialScreen( lo_Manager, CA_TutorialManager.kTapRightWindow, false, new GameFlowCommand[0], new GameFlowCommand[0] );
 		TutorialScreen( lo_Manager, CA_TutorialManager.kRidingWindow, false, new[] { GameFlowCommand.ActivateRidingTime }, new GameFlowCommand[0] );

@@ -168,8 +168,8 @@ public class GameCenterService : UnityService< GameCenterService >
 	void OnScoresLoadedCallback(List<GameCenterScore> scores)
 	{
 		GameCenterScore localMaxScore = null;
-		// The >= comparison means that among equal top scores the last one wins. With an empty
-		// list, null is added.
+		// The >= comparison means that among equal top scores the last one wins. An empty list
+		// adds nothing.
 		long maxScore = long.MinValue;
 		foreach( GameCenterScore score in scores)
 		{
@@ -181,7 +181,8 @@ public class GameCenterService : UnityService< GameCenterService >
 		}
 
 		// _scores is created when the leaderboards load.
-		_scores.Add(localMaxScore);
+		if (localMaxScore != null)
+			_scores.Add(localMaxScore);
 				
 		_askNextScore++;
 		

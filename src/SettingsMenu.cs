@@ -82,7 +82,8 @@ public class SettingsMenu : UIWindow
     {
         base.Start();
 
-        ManagerSingleton<AudioManager>.Instance.PlayMusic("Music.Menu.MU_MonsU_MainMenu", true, false);
+        if (!_isInGame)
+            ManagerSingleton<AudioManager>.Instance.PlayMusic("Music.Menu.MU_MonsU_MainMenu", true, false);
 
         ///Interstitial ad during the menus
         if ( AssetBundleJSONDataLoader<AdManager_Data>.Instance.IAdMenuBannerEnabled )

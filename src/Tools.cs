@@ -48,15 +48,16 @@ public static class Tools
 	}
 
 	/// <summary>
-	/// Moves current toward target by at most step, without overshooting.
+	/// Moves current toward target by at most the step's size, without overshooting.
 	/// </summary>
 	public static float MoveToTargetValue( this float af_Current, float af_Target, float af_Step )
 	{
-		if ( Mathf.Abs( af_Target - af_Current ) <= af_Step )
+		float lf_Step = Mathf.Abs( af_Step );
+		if ( Mathf.Abs( af_Target - af_Current ) <= lf_Step )
 		{
 			return af_Target;
 		}
-		return af_Current + Mathf.Sign( af_Target - af_Current ) * af_Step;
+		return af_Current + Mathf.Sign( af_Target - af_Current ) * lf_Step;
 	}
 
 	/// <summary>

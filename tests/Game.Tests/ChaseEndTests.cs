@@ -177,12 +177,16 @@ public class ChaseEndTests
 	[Fact]
 	public void TheTutorialRunCompletesAndUnlocksStage1()
 	{
+		// The start window's OK is pressed while the runners start, before the game sends Belnono off-screen.
 		ChaseBelnonoGameManager lo_Manager = ChaseTests.StartRun( d => { d.TimeToRideBelnono = 2; d.TimeToRideBelnonoVariation = 0; }, 0 );
-		ChaseTests.StepUntil( lo_Manager.IsInPlayableGamePhase, 400 );
+		ChaseTests.StepUntil( () => CA_TutorialManager.IsValid() && !CA_TutorialManager.Instance.transform.Find( CA_TutorialManager.kStartWindow ).GetComponent<UIWindow>().IsClosedOrClosing, 400 );
+		Host.Step( 50 );
 		CA_TutorialManager lo_Tutorial = CA_TutorialManager.Instance;
-		Assert.False( lo_Tutorial.transform.Find( CA_TutorialManager.kStartWindow ).GetComponent<UIWindow>().IsClosedOrClosing );
 
 		Click( lo_Tutorial.transform.Find( CA_TutorialManager.kStartWindow + "/OK" ) );
+		// The player taps a second after the tap to ride shows.
+		ChaseTests.StepUntil( () => !lo_Tutorial.transform.Find( CA_TutorialManager.kTapToRideWindow ).GetComponent<UIWindow>().IsClosedOrClosing, 900 );
+		Host.Step( 30 );
 		ChaseTests.PounceWhenInReach( lo_Manager );
 		ChaseTests.Balance( ChaseTests.Control( lo_Manager ), () => GameData.Instance.CurrentRunData.Played, 3000 );
 		Transform lo_Complete = lo_Tutorial.transform.Find( CA_TutorialManager.kCompleteWindow );
@@ -210,9 +214,10 @@ public class ChaseEndTests
 		Assert.True( GameFlowManager.IsPaused() );
 		Assert.Equal( lf_Score, GameData.Instance.CurrentRunData.DistanceScore );
 
-		// The settings, and back to the pause menu.
+		// The settings, which leave the game's music on, and back to the pause menu.
 		Click( Find( "PauseMenu", "Settings" ) );
 		Host.Step( 10 );
+		Assert.False( ManagerSingleton<AudioManager>.Instance.GetAudioNode( "Music.Menu.MU_MonsU_MainMenu" ).IsPlaying() );
 		Click( Find( "SettingsMenu", "Back" ) );
 		Host.Step( 10 );
 		Assert.False( Find( "SettingsMenu" ).gameObject.activeSelf );

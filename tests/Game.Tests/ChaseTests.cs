@@ -147,6 +147,31 @@ public class ChaseTests
 		Assert.Empty( Host.Exceptions );
 	}
 
+	// With the accelerometer on, the ride is balanced by tilting the device toward the side opposite the lean.
+	[Fact]
+	public void WithTheAccelerometerOnTiltingBalancesTheRide()
+	{
+		ChaseBelnonoGameManager lo_Manager = StartRun( d =>
+		{
+			d.GameTime = 20;
+			d.TimeToRideBelnono = 2;
+			d.TimeToRideBelnonoVariation = 0;
+			ManagerSingleton<SettingsManager>.Instance.GameSettings.UseAccelerometer = true;
+		} );
+		StepUntil( lo_Manager.IsInPlayableGamePhase, 400 );
+		PounceWhenInReach( lo_Manager );
+		ChaseBelnonoMCState_RideBelnono lo_Ride = Control( lo_Manager ).GetComponent<ChaseBelnonoMCState_RideBelnono>();
+		for ( int i = 0; i < 3000 && !GameData.Instance.CurrentRunData.Played; i++ )
+		{
+			Host.Tilt( new Vector3( 0, lo_Ride.mf_CurrentLean > 0.5f ? 1 : -1, 0 ) );
+			Host.Step();
+			Assert.InRange( lo_Ride.mf_CurrentLean, 0.0f, 1.0f );
+		}
+
+		Assert.True( GameData.Instance.CurrentRunData.Win );
+		Assert.Empty( Host.Exceptions );
+	}
+
 	// The road blocks spawn obstacles, counted as dodged, and the collectables the game picks: a first card, then the
 	// power-ups the player has from the store.
 	[Fact]

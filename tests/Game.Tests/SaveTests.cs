@@ -136,13 +136,15 @@ public class SaveTests
 		string lz_Player = Guid.NewGuid().ToString();
 		GameData.Instance.AddCoins( 2000, false );
 		UnityService<GameCenterService>.Instance.SendAchievementsAndScores();
-		// Progress kept on the server by another device.
+		// Progress kept on the server by another device; another player has a score on a board this one has none on.
+		GameCenterBinding.SignInForTest( Guid.NewGuid().ToString() );
+		GameCenterBinding.reportScore( 10, "ToxicityChallengeScore" );
 		GameCenterBinding.SignInForTest( lz_Player );
 		GameCenterBinding.reportAchievement( "Bazillionnaire", 50.0f );
 		GameCenterBinding.reportScore( 900, "CatchBelnonoScore" );
 		try
 		{
-			Host.Step( 6 );
+			Host.Step( 10 );
 
 			Assert.True( UnityService<GameCenterService>.Instance.IsLogged );
 			Assert.Equal( 50000, GameData.Instance.CurrentPlayerData.TotalCoins );

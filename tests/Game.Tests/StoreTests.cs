@@ -94,6 +94,8 @@ public class StoreTests
 	public void ABoostLevelIsNotSoldBelowItsPlayerLevelWithoutThePreviousLevelOrOnceOwned( int level, int magnetLevel, StoreBoostCapsule.LockStateType state )
 	{
 		OpenStore( 5000, level, magnetLevel );
+		// The store offers every level of the boost that its data holds.
+		Assert.Equal( AssetBundleJSONDataLoader<Store_Data>.Instance.TabBoosts.Items[kMagnet].Levels.Count, Capsules<StoreBoostCapsule>().Count( c => c.BoostType == PowerupType.Magnet ) );
 		StoreBoostCapsule lo_Capsule = Capsules<StoreBoostCapsule>().Where( c => c.BoostType == PowerupType.Magnet ).ElementAt( 1 );
 
 		Buy( lo_Capsule );

@@ -3,6 +3,7 @@
 // reported and answers the loads from that, raising GameCenterManager's events on a later frame.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 public class GameCenterAchievement
 {
@@ -107,11 +108,11 @@ public static class GameCenterBinding
 		GameCenterManager.AnswerAchievements( lk_Achievements );
 	}
 
-	// The leaderboards the player has a score on.
+	// The leaderboards the service knows: each one any player has a score on.
 	public static void loadLeaderboardTitles()
 	{
 		List<GameCenterLeaderboard> lk_Leaderboards = new List<GameCenterLeaderboard>();
-		foreach ( string lz_Id in Reports().Scores.Keys )
+		foreach ( string lz_Id in s_Reports.Values.SelectMany( r => r.Scores.Keys ).Distinct() )
 		{
 			lk_Leaderboards.Add( new GameCenterLeaderboard { leaderboardId = lz_Id } );
 		}
