@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Owns the game's audio: the tree of AudioNodes addressed by dotted paths ("Music.Menu.MU_MonsU_MainMenu"),
+/// Owns the game's audio: the tree of AudioNodes addressed by dotted paths ("Music.Group.Sample"),
 /// built from the audio prefab; the current music; the volume factors; the pause; and the fades of every
 /// registered AudioSamplePlayer, which it updates each frame.
 /// </summary>

@@ -2,9 +2,7 @@ using UnityEngine;
 using LitJson;
 
 /// <summary>
-/// One row of per-level difficulty, filled by position in the constructor. The chase's own values
-/// (game and ride times, speeds, obstacles, grab window) are the same on every row unless the data
-/// file sets them; the three-star score is as far above two stars as two stars are above one.
+/// One row of per-level difficulty, filled by position in the constructor.
 /// </summary>
 public class DifficultyLevel
 {
@@ -20,14 +18,14 @@ public class DifficultyLevel
 	public int ScoreForTwoStar;
 	public int ScoreForThreeStar;
 	public float BelnonoTopSpeedPercent;
-	public float ObstacleSpawnPercent = 0.5f;
-	public float GameTime = 90f;
-	public float TimeToRideBelnono = 8f;
-	public float TimeToRideBelnonoVariation = 2f;
-	public float MainCharacterTopSpeed = 20f;
-	public float BelnonoSpeedDifferenceFactor = 4f;
-	public float BelnonoRideDifficulty = 1f;
-	public float BelnonoGrabTimer = 3f;
+	public float ObstacleSpawnPercent;
+	public float GameTime;
+	public float TimeToRideBelnono;
+	public float TimeToRideBelnonoVariation;
+	public float MainCharacterTopSpeed;
+	public float BelnonoSpeedDifferenceFactor;
+	public float BelnonoRideDifficulty;
+	public float BelnonoGrabTimer;
 
 	public DifficultyLevel()
 	{
@@ -47,7 +45,6 @@ public class DifficultyLevel
 		ChancesToRecover 			= pChancesToRecover;
 		ScoreForOneStar 			= pScoreForOneStar;
 		ScoreForTwoStar 			= pScoreForTwoStars;
-		ScoreForThreeStar			= 2 * pScoreForTwoStars - pScoreForOneStar;
 		BelnonoTopSpeedPercent 		= pBelnonoTopSpeedPercent;
 	}
 }
@@ -128,7 +125,7 @@ public class ChaseBelnonoGameManager_Data : AssetBundleJSONDataLoader<ChaseBelno
 	public float 	CA_TimeBonusMultiplicationAfterSecondChance = 0.5f;
 	
 	/// <summary>
-	/// Levels are indexed by position: entry 0 is level 1 (stage 0), and there are 31 in all. Argument order
+	/// Levels are indexed by position: entry 0 is level 1, and there are 21 in all. Argument order
 	/// must follow the header comment below.
 	/// </summary>
 	public DifficultyLevel[] DifficultyLevels = new DifficultyLevel[] {
@@ -154,16 +151,6 @@ public class ChaseBelnonoGameManager_Data : AssetBundleJSONDataLoader<ChaseBelno
 		new DifficultyLevel(1, 180, 15, 0.5f, 14, 0.9f, 1f, 0, 205000, 230000, 0.992f),
 		new DifficultyLevel(1, 180, 15, 0.5f, 14, 0.9f, 1f, 0, 210000, 235000, 0.929f),
 		new DifficultyLevel(1, 180, 15, 0.5f, 14, 0.9f, 1f, 0, 215000, 240000, 0.866f),
-		new DifficultyLevel(1, 180, 15, 0.5f, 14, 0.9f, 1f, 0, 220000, 245000, 0.803f),
-		new DifficultyLevel(1, 210, 15, 0.5f, 14, 0.9f, 1f, 0, 225000, 250000, 0.74f),  // level 22
-		new DifficultyLevel(1, 210, 15, 0.5f, 14, 0.9f, 1f, 0, 230000, 255000, 0.677f),
-		new DifficultyLevel(1, 210, 15, 0.5f, 14, 0.9f, 1f, 0, 235000, 260000, 0.614f),
-		new DifficultyLevel(1, 210, 15, 0.5f, 14, 0.9f, 1f, 0, 240000, 265000, 0.551f),
-		new DifficultyLevel(1, 210, 15, 0.5f, 14, 0.9f, 1f, 0, 245000, 270000, 0.488f),
-		new DifficultyLevel(1, 240, 15, 0.5f, 14, 0.9f, 1f, 0, 250000, 275000, 0.425f),
-		new DifficultyLevel(1, 240, 15, 0.5f, 14, 0.9f, 1f, 0, 255000, 280000, 0.362f),
-		new DifficultyLevel(1, 240, 15, 0.5f, 14, 0.9f, 1f, 0, 260000, 285000, 0.299f),
-		new DifficultyLevel(1, 240, 15, 0.5f, 14, 0.9f, 1f, 0, 265000, 290000, 0.236f),
-		new DifficultyLevel(1, 240, 15, 0.5f, 14, 0.9f, 1f, 0, 270000, 295000, 0.173f)  // level 31
+		new DifficultyLevel(1, 180, 15, 0.5f, 14, 0.9f, 1f, 0, 220000, 245000, 0.803f) 
 	};
 }

@@ -57,7 +57,7 @@ public class GameManager : ManagerSingleton<GameManager>
 	public static int GetLevelByCumulativeScore(long cumulativeScore)
 	{
 		int result = 0;
-		while (cumulativeScore > 0 && result < ScoreToLevelUp.Length)
+		while (cumulativeScore > 0)
 		{
 			cumulativeScore -= ScoreToLevelUp[result];		
 			
@@ -73,7 +73,7 @@ public class GameManager : ManagerSingleton<GameManager>
     public static float GetPercentToNextLevelUp(long cumulativeScore)
     {
         int result = 0;        
-        while (result < ScoreToLevelUp.Length - 1 && cumulativeScore >= ScoreToLevelUp[result])
+        while (cumulativeScore >= ScoreToLevelUp[result])
         {
             cumulativeScore -= ScoreToLevelUp[result];
             result++;

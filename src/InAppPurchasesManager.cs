@@ -18,7 +18,6 @@ class InAppPurchasesManager : ManagerSingleton<InAppPurchasesManager>
 	#region Private members
 	
 	private Dictionary<string, StoreItem> _fetchedItems = new Dictionary<string, StoreItem>();
-	private string _purchasingItemId;
 	#endregion
 	
 	#region Initialization
@@ -51,7 +50,6 @@ class InAppPurchasesManager : ManagerSingleton<InAppPurchasesManager>
 	
 	public void PurchaseItem(string itemId)
 	{
-		_purchasingItemId = itemId;
 		GoogleIAB.purchaseProduct(itemId);
 	}	
 
@@ -165,7 +163,7 @@ class InAppPurchasesManager : ManagerSingleton<InAppPurchasesManager>
 		UnityEngine.Debug.Log("InAppPurchasesManager:purchaseFailedEvent:" + error);
 		
 		if(OnPurchaseFailed != null)
-			OnPurchaseFailed(_purchasingItemId);
+			OnPurchaseFailed(error);
 	}
 	
 	void consumePurchaseSucceededEvent( GooglePurchase purchase )

@@ -126,7 +126,7 @@ public class SharePopup : UIWindow
             // Facebook gets the link as a separate field, so the message itself is built with an
             // empty URL.
             string inUrl = "";
-            inUrl = AssetBundleJSONDataLoader<ChaseBelnonoGameManager_Data>.Instance.iOSAppUrlFacebook;
+            inUrl = AssetBundleJSONDataLoader<ChaseBelnonoGameManager_Data>.Instance.AndroidAppUrlFacebook;
 
             SellariaFacebookWrapper.FB_Command_PostScore.Link = inUrl;
 
@@ -141,7 +141,7 @@ public class SharePopup : UIWindow
             // validEmail is always true here, so only the composer branch runs.
             bool validEmail = false;
             string appUrl = "";
-            appUrl = AssetBundleJSONDataLoader<ChaseBelnonoGameManager_Data>.Instance.iOSAppUrlEmail;
+            appUrl = AssetBundleJSONDataLoader<ChaseBelnonoGameManager_Data>.Instance.AndroidAppUrlEmail;
             validEmail = true;
 
             if ( validEmail )
@@ -178,7 +178,7 @@ public class SharePopup : UIWindow
             _isBusy = true;
 			
             string twitterUrl = "";
-            twitterUrl = AssetBundleJSONDataLoader<ChaseBelnonoGameManager_Data>.Instance.iOSAppUrlTwitter;
+            twitterUrl = AssetBundleJSONDataLoader<ChaseBelnonoGameManager_Data>.Instance.AndroidAppUrlTwitter;
             // Without the native tweet sheet the message goes through EnterTextPopup, and
             // TwitterSendTextCallback posts the text it returns.
             if ( ManagerSingleton<SellariaTwitterWrapper>.Instance.CanUseTweetSheet() )

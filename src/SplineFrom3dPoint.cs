@@ -21,8 +21,8 @@ public class SplineFrom3DPoint : MonoBehaviour
 
 	public int SplineTypeMask
 	{
-		get { return _splineTypeMask; }
-		set { _splineTypeMask = value; }	
+		get { return mi_SplineTypeMask; }
+		set { mi_SplineTypeMask = value; }	
 	}
 
 	[SerializeField, SplineNode(-1)] 

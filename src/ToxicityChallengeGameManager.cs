@@ -413,14 +413,12 @@ public class ToxicityChallengeGameManager : GameManager
 		NeedToSpawnEndBlock = false;
 		
 		StopSpawningBlocks = false;
-		_win = false;
 		
 		// Keeps the score from before this run for the tally screen, before the minigame data is
 		// reset.
 		CA_TallyScreen.sLastTotalPoints = GameData.Instance.GetCurrentCharacterLevelProgression().CumulativeScore;
 		GameData.Instance.ResetMinigameData();
 		
-		_currentZoneIndex = 0;
 		if(isRestart )
 		{
 			TrackGenerator.Instance.InitLevel(TrackGenerator.Instance.EnvironnementIndexes[_currentZoneIndex], 0);
@@ -479,6 +477,7 @@ public class ToxicityChallengeGameManager : GameManager
 		_secondChancePopupHasAppeared = false ;
 		_hasUsedSecondChanceThisRun = false ;
 		
+		_currentZoneIndex = 0;
 		// Distance already covered on the start block is taken as the zero point for progress.
 		_initialDistanceOffset = _mainCharacter.SplineFollowerData.SplineDistance;
 		_distanceTravelled = 0;
@@ -504,8 +503,12 @@ public class ToxicityChallengeGameManager : GameManager
 	{
 		base.RestartLevel (mustReload);
 		
-		if(mustReload)
-			GameManager.StartGame();
+		GameManager.StartGame();
+	}
+	
+	// The scene reload that StartGame does begins the next run; until then the ended run stays ended.
+	protected override void Reload()
+	{
 	}
 	
 	IEnumerator PresortPatternLists()

@@ -49,7 +49,7 @@ public class ToxicityGameManager_Data : AssetBundleJSONDataLoader<ToxicityGameMa
 	};
 
 	/// <summary>
-	/// One entry per level, entry 0 is level 1 (stage 0), 31 levels here; the fourth and fifth values in every row keep the
+	/// One entry per level, 21 levels here; the fourth and fifth values in every row keep the
 	/// fourth below the fifth, e.g. 125000 and 150000.
 	/// </summary>
 	public TCLevelData[] TCLevelDatas =
@@ -74,17 +74,7 @@ public class ToxicityGameManager_Data : AssetBundleJSONDataLoader<ToxicityGameMa
 		new TCLevelData(180,15,0,205000,230000,new float[3]{300,300,300}),
 		new TCLevelData(180,15,0,210000,235000,new float[3]{300,300,300}),
 		new TCLevelData(180,15,0,215000,240000,new float[3]{300,300,300}),
-		new TCLevelData(180,15,0,220000,245000,new float[3]{300,300,300}),
-		new TCLevelData(210,15,0,225000,250000,new float[3]{300,300,300}),
-		new TCLevelData(210,15,0,230000,255000,new float[3]{300,300,300}),
-		new TCLevelData(210,15,0,235000,260000,new float[3]{300,300,300}),
-		new TCLevelData(210,15,0,240000,265000,new float[3]{300,300,300}),
-		new TCLevelData(210,15,0,245000,270000,new float[3]{300,300,300}),
-		new TCLevelData(240,15,0,250000,275000,new float[3]{300,300,300}),
-		new TCLevelData(240,15,0,255000,280000,new float[3]{300,300,300}),
-		new TCLevelData(240,15,0,260000,285000,new float[3]{300,300,300}),
-		new TCLevelData(240,15,0,265000,290000,new float[3]{300,300,300}),
-		new TCLevelData(240,15,0,270000,295000,new float[3]{300,300,300})
+		new TCLevelData(180,15,0,220000,245000,new float[3]{300,300,300})
 	};
 
 	protected override string ResourcesFileName

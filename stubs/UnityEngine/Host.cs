@@ -85,7 +85,8 @@ namespace UnityEngine
 			QuitRequested = false;
 			Time.Reset();
 			Input.Reset();
-			SetScreen( 1136, 640 );
+			Screen.s_Width = 1136;
+			Screen.s_Height = 640;
 			Random.Reset( 0 );
 			Physics.Reset();
 			PlayerPrefs.Reset();
@@ -101,12 +102,6 @@ namespace UnityEngine
 				Application.s_PersistentDataPath = value;
 				PlayerPrefs.Reset();
 			}
-		}
-
-		public static void SetScreen( int width, int height )
-		{
-			Screen.s_Width = width;
-			Screen.s_Height = height;
 		}
 
 		// Builds the named scene now, as Application.LoadLevel does at the end of a frame.
@@ -126,7 +121,7 @@ namespace UnityEngine
 			{
 				Vector2 lv2_Position = i == 0 ? from : Vector2.Lerp( from, to, (float)i / frames );
 				TouchPhase le_Phase = i == 0 ? TouchPhase.Began : i == frames ? TouchPhase.Ended : lv2_Position == lv2_Last ? TouchPhase.Stationary : TouchPhase.Moved;
-				Touch lo_Touch = new Touch( 0, lv2_Position, lv2_Position - lv2_Last, le_Phase, TimeStep );
+				Touch lo_Touch = new Touch( 0, lv2_Position, le_Phase, TimeStep );
 				s_Input.Enqueue( new InputFrame { Touches = new Touch[] { lo_Touch } } );
 				lv2_Last = lv2_Position;
 			}

@@ -27,15 +27,13 @@ namespace UnityEngine
 	{
 		private int m_FingerId;
 		private Vector2 m_Position;
-		private Vector2 m_DeltaPosition;
 		private TouchPhase m_Phase;
 		private float m_DeltaTime;
 
-		public Touch( int fingerId, Vector2 position, Vector2 deltaPosition, TouchPhase phase, float deltaTime )
+		public Touch( int fingerId, Vector2 position, TouchPhase phase, float deltaTime )
 		{
 			m_FingerId = fingerId;
 			m_Position = position;
-			m_DeltaPosition = deltaPosition;
 			m_Phase = phase;
 			m_DeltaTime = deltaTime;
 		}
@@ -48,11 +46,6 @@ namespace UnityEngine
 		public Vector2 position
 		{
 			get { return m_Position; }
-		}
-
-		public Vector2 deltaPosition
-		{
-			get { return m_DeltaPosition; }
 		}
 
 		public TouchPhase phase

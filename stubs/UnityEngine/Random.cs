@@ -6,19 +6,11 @@ namespace UnityEngine
 		private const int DefaultSeed = 0;
 		private const int ValueSteps = 1 << 24;
 
-		private static int s_Seed = DefaultSeed;
 		private static System.Random s_Generator = new System.Random(DefaultSeed);
 
 		internal static void Reset(int seed)
 		{
-			s_Seed = seed;
 			s_Generator = new System.Random(seed);
-		}
-
-		public static int seed
-		{
-			get { return s_Seed; }
-			set { Reset(value); }
 		}
 
 		public static float value

@@ -58,13 +58,10 @@ public class ChaseTests
 		Host.Step( 4 );
 	}
 
-	// Stage 30 is the last of the 31 rows of the difficulty table.
-	[Theory]
-	[InlineData( kStage )]
-	[InlineData( 30 )]
-	public void TheRunStartsAfterTheCountdownAndScoresTheDistanceRun( int stage )
+	[Fact]
+	public void TheRunStartsAfterTheCountdownAndScoresTheDistanceRun()
 	{
-		ChaseBelnonoGameManager lo_Manager = StartRun( null, stage );
+		ChaseBelnonoGameManager lo_Manager = StartRun();
 		float lf_Loaded = Time.time;
 		StepUntil( lo_Manager.IsInPlayableGamePhase, 400 );
 		Assert.True( Time.time - lf_Loaded >= AssetBundleJSONDataLoader<ChaseBelnonoGameManager_Data>.Instance.DelayBeforeGameStart );

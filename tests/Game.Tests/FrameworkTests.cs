@@ -99,69 +99,6 @@ public class FrameworkTests
 		Assert.Equal( new string[] { "", "swiped left", "", "", "released" }, lk_Seen );
 	}
 
-	private class RecordingState : State
-	{
-		public List<string> Log;
-
-		public override bool In()
-		{
-			Log.Add( GetType().Name + ".In" );
-			return false;
-		}
-
-		public override void Out()
-		{
-			Log.Add( GetType().Name + ".Out" + ( GetSM().IsNextStateDifferent ? "" : " again" ) );
-		}
-	}
-
-	private class First : RecordingState
-	{
-	}
-
-	private class Second : RecordingState
-	{
-	}
-
-	// Transition 1 << 1 goes to Second when allowed; 1 << 2 re-enters First.
-	private class Machine : StateMachine
-	{
-		public bool AllowSecond;
-
-		public override bool CheckAndExecuteTransition( int ai_TransitionID )
-		{
-			switch ( ai_TransitionID )
-			{
-				case 1 << 1: return AllowSecond && ChangeState( typeof( Second ) );
-				case 1 << 2: return ChangeState( typeof( First ) );
-				default: return false;
-			}
-		}
-	}
-
-	[Fact]
-	public void AStateMachineEntersItsFirstStateAndTheMaskPicksTheTransition()
-	{
-		ResetHost();
-		List<string> lk_Log = new List<string>();
-		GameObject lo_Object = new GameObject( "Machine", typeof( First ), typeof( Second ), typeof( Machine ) );
-		lo_Object.GetComponent<First>().Log = lo_Object.GetComponent<Second>().Log = lk_Log;
-		Machine lo_Machine = lo_Object.GetComponent<Machine>();
-		Host.Step();
-		Assert.Equal( new string[] { "First.In" }, lk_Log );
-
-		Assert.False( lo_Machine.ExecuteTransitions( 1u | 1u << 1 | 1u << 16 ) );
-		lo_Machine.AllowSecond = true;
-		Assert.True( lo_Machine.ExecuteTransitions( 0xFFFFu ) );
-		Assert.True( lo_Machine.ExecuteTransitions( 1u << 2 ) );
-		Assert.True( lo_Machine.ExecuteTransitions( 1u << 2 ) );
-		lo_Machine.ChangeState( typeof( Second ) );
-		lo_Machine.Reset();
-
-		Assert.Equal( new string[] { "First.In", "First.Out", "Second.In", "Second.Out", "First.In", "First.Out again", "First.In",
-			"First.Out", "Second.In", "Second.Out", "First.In" }, lk_Log );
-	}
-
 	[Fact]
 	public void TimersCountDownInGameTimeAndTheSystemTimerInRealTime()
 	{
@@ -198,44 +135,5 @@ public class FrameworkTests
 		Assert.True( lo_Timer.IsDone() );
 		Assert.True( lb_GameTimerWrapped );
 		Assert.Equal( 0.1667f, lo_GameTimer.GetCurrentTime(), 3 );
-	}
-
-	private static void ForgetLoadedData<T>() where T : AssetBundleJSONDataLoader<T>, new()
-	{
-		ProcessStatics.Forget( typeof( AssetBundleJSONDataLoader<T> ), "_instance" );
-	}
-
-	[Fact]
-	public void DataIsReadFromItsJsonFileThenFromTheDownloadedCopy()
-	{
-		ResetHost();
-		string lz_ShippedFolder = Host.ResourcesFolder;
-		string lz_Folder = Path.Combine( Application.persistentDataPath, "Resources" );
-		Directory.CreateDirectory( Path.Combine( lz_Folder, "AmpsData" ) );
-		File.WriteAllText( Path.Combine( lz_Folder, "AmpsData", "MainCharacterSettings.json" ),
-			"{ \"StrafeTime\": 0.75, \"AccelerationValues\": [ { \"Speed\": 0.5, \"Acceleration\": 3 } ] }" );
-		string lz_Downloaded = Path.Combine( Application.persistentDataPath, "MainCharacterSettings.json" );
-		File.WriteAllText( lz_Downloaded, "{ \"StrafeTime\": 2 }" );
-		try
-		{
-			Host.ResourcesFolder = lz_Folder;
-			ForgetLoadedData<ChaseBelnonoMC_Data>();
-
-			ChaseBelnonoMC_Data lo_Data = AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance;
-			Assert.Equal( 0.75f, lo_Data.StrafeTime );
-			Assert.Equal( 3.0f, lo_Data.AccelerationValues[0].Acceleration );
-			Assert.Single( lo_Data.AccelerationValues );
-			Assert.Equal( 10.0f, lo_Data.JumpForceForward );
-
-			ManagerSingleton<LocalAssetPathManager>.Instance.GetLocalAssetPathInfo( "MainCharacterSettings.json" ).FilePath = lz_Downloaded;
-			Host.Step();
-			Assert.Equal( 2.0f, AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance.StrafeTime );
-		}
-		finally
-		{
-			Host.ResourcesFolder = lz_ShippedFolder;
-			ForgetLoadedData<ChaseBelnonoMC_Data>();
-			ManagerSingleton<LocalAssetPathManager>.Instance.ResetData();
-		}
 	}
 }

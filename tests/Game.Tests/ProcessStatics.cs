@@ -1,6 +1,10 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using Xunit;
+
+// The host is one engine for the whole process: tests run one at a time.
+[assembly: CollectionBehavior( DisableTestParallelization = true )]
 
 // The statics the game and its stand-ins keep for as long as the process lives. A test that plays a
 // new launch of the game puts them back where a new process starts them.

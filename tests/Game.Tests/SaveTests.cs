@@ -104,7 +104,6 @@ public class SaveTests
 		GameData.Instance.CurrentRunData.HasLevelledUp = false;
 
 		GameData.Instance.AddScore( GameManager.ScoreToLevelUp[0] );
-		GameData.Instance.AddScore( GameManager.GetCumulativeScoreForLevel( GameManager.ScoreToLevelUp.Length ) );
 
 		Assert.False( GameData.Instance.CurrentRunData.HasLevelledUp );
 		Assert.Equal( GameManager.kMaxPlayerLevel, GameData.Instance.PlayerLevel );

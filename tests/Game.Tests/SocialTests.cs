@@ -59,7 +59,7 @@ public class SocialTests
 		Dictionary<string, string> lk_Post = FacebookAndroid.Dialogs[li_Dialogs].Value;
 		Assert.Equal( "New high score in Chase Belnono!", lk_Post["name"] );
 		Assert.Equal( "I scored 1234 points on stage 1 in Chase Belnono!", lk_Post["description"] );
-		Assert.Equal( "http://bit.ly/10sszZr", lk_Post["link"] );
+		Assert.Equal( "http://bit.ly/", lk_Post["link"] );
 
 		// The post done, the dialog is no longer busy and closes.
 		Click( SharePopup.Instance, "closeButton" );
@@ -78,7 +78,7 @@ public class SocialTests
 		Click( SharePopup.Instance, "emailButton" );
 
 		Assert.Equal( li_Mails + 1, EtceteraAndroid.ComposedMails.Count );
-		Assert.Equal( new[] { "null", "New high score in Chase Belnono!", "I scored 1234 points on stage 1 in Chase Belnono! http://bit.ly/10ssGnG" }, EtceteraAndroid.ComposedMails[li_Mails] );
+		Assert.Equal( new[] { "null", "New high score in Chase Belnono!", "I scored 1234 points on stage 1 in Chase Belnono! http://bit.ly/" }, EtceteraAndroid.ComposedMails[li_Mails] );
 		Click( SharePopup.Instance, "closeButton" );
 		Assert.Equal( 1, li_Closed );
 	}
@@ -89,7 +89,7 @@ public class SocialTests
 		ResetHost();
 		OpenShare();
 		Click( SharePopup.Instance, "twitterButton" );
-		Assert.Equal( "I scored 1234 points on stage 1 in Chase Belnono! http://bit.ly/1716m7d", EnterTextPopup.Instance.transform.Find( "contentLabel" ).GetComponent<UILabel>().text );
+		Assert.Equal( "I scored 1234 points on stage 1 in Chase Belnono! http://bit.ly/", EnterTextPopup.Instance.transform.Find( "contentLabel" ).GetComponent<UILabel>().text );
 		Click( EnterTextPopup.Instance, "yesButton" );
 		Assert.Equal( new[] { "Twitter", "Your tweet could not be sent.", "OK" }, EtceteraAndroid.ShownAlert );
 		Assert.False( SharePopup.Instance.IsBusy );

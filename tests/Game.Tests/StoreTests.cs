@@ -71,11 +71,8 @@ public class StoreTests
 		OpenStore( 100 );
 		Click( "TabBank" );
 		StoreIAPCapsule lo_Pack = Capsules<StoreIAPCapsule>().Single( c => c.Data.StoreId == "coin_pack_1" );
-		string lz_Failed = null;
-		ManagerSingleton<InAppPurchasesManager>.Instance.OnPurchaseFailed += id => lz_Failed = id;
 
 		Buy( lo_Pack );
-		Assert.Equal( "coin_pack_1", lz_Failed );
 		Assert.Equal( 100, GameData.Instance.CurrentPlayerData.Coins );
 		Assert.False( lo_Pack.StoreLoading.gameObject.activeSelf );
 

@@ -175,7 +175,7 @@ public class ToxicityTests
 		Assert.Empty( Host.Exceptions );
 	}
 
-	// Replay restarts the stage in place, from the first zone's blocks, as a new run.
+	// Replay restarts the stage, from the first zone's blocks, as a new run.
 	[Fact]
 	public void ReplayFromTheTallyRestartsTheStageInTheFirstZone()
 	{
@@ -185,9 +185,9 @@ public class ToxicityTests
 		ChaseEndTests.FinishTally();
 		AssetBundleJSONDataLoader<ToxicityGameManager_Data>.Instance.TCLevelDatas[kStage].GameTime = 2;
 		Window( "TallyScreen" ).transform.Find( "replayButton" ).gameObject.SendMessage( "OnClick" );
-		ChaseTests.StepUntil( lo_Manager.IsInPlayableGamePhase, 900 );
+		ChaseTests.StepUntil( () => ToxicityChallengeGameManager.Instance != null && ToxicityChallengeGameManager.Instance != lo_Manager
+			&& ToxicityChallengeGameManager.Instance.IsInPlayableGamePhase(), 900 );
 
-		Assert.Same( lo_Manager, ToxicityChallengeGameManager.Instance );
 		Assert.Equal( 1, TrackGenerator.Instance.CurrentEnvironment );
 		Assert.All( TrackGenerator.Instance.PathElementsObjects, p => Assert.Equal( 1, p.PathInInfo.EnvType ) );
 		Assert.False( GameData.Instance.CurrentRunData.Played );
@@ -235,6 +235,8 @@ public class ToxicityTests
 
 		ChaseTests.StepUntil( () => ToxicityChallengeGameManager.Instance != null && ToxicityChallengeGameManager.Instance != lo_Manager, 300 );
 		Assert.Equal( 1, GameManager.SelectedDifficulty );
+		// The tutorial's end counts as one game, and no stage-1 end is counted while the next scene loads.
+		Assert.Equal( 1, GameData.Instance.CurrentPlayerData.NumberOfGamesSinceLastCard );
 		Assert.False( ToxicityChallengeGameManager.Instance.IsTutorialLevel );
 		ProcessStatics.Forget( typeof( GameData ), "_sInstance" );
 		Assert.Equal( 1, GameData.Instance.CurrentPlayerData.MiniGamesUnlockDifficultyLevel[(int)GameManager.Minigame.ToxicityChallenge] );

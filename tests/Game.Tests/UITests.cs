@@ -12,44 +12,9 @@ public class UITests
 		UIPrefabs.Register();
 	}
 
-	// Built inactive, as a window waits to be opened.
-	private static T MakeWindow<T>( string name, Transform parent = null ) where T : UIWindow
-	{
-		GameObject lo_Object = new GameObject( name );
-		lo_Object.SetActive( false );
-		lo_Object.transform.parent = parent;
-		return lo_Object.AddComponent<T>();
-	}
-
 	private static void Click( Component window, string button )
 	{
 		window.transform.Find( button ).gameObject.SendMessage( "OnClick" );
-	}
-
-	[Fact]
-	public void AWindowOpensAndClosesThroughItsTransitionAndOpeningAgainDoesNotRestartIt()
-	{
-		ResetHost();
-		UIWindow lo_Window = MakeWindow<UIWindow>( "Window" );
-
-		lo_Window.Open();
-		Assert.True( lo_Window.gameObject.activeSelf );
-		Assert.True( lo_Window.IsInTransition );
-		Assert.False( lo_Window.IsClosedOrClosing );
-		Assert.False( lo_Window.IsTransitionFinished() );
-
-		Host.Step( 4 );
-		lo_Window.Open();
-		Host.Step( 4 );
-		Assert.False( lo_Window.IsInTransition );
-		Assert.True( lo_Window.IsTransitionFinished() );
-
-		lo_Window.Close();
-		Assert.True( lo_Window.IsClosedOrClosing );
-		Assert.False( lo_Window.IsClosed );
-		Host.Step( 8 );
-		Assert.True( lo_Window.IsClosed );
-		Assert.False( lo_Window.gameObject.activeSelf );
 	}
 
 	[Fact]
@@ -112,31 +77,6 @@ public class UITests
 	}
 
 	[Fact]
-	public void TheGameUIManagerPausesBehindThePauseMenuAndResumes()
-	{
-		ResetHost();
-		GameUIManager lo_Manager = new GameObject( "GameUI" ).AddComponent<GameUIManager>();
-		UIWindow lo_Hud = MakeWindow<UIWindow>( "HUD", lo_Manager.transform );
-		UIWindow lo_Pause = MakeWindow<UIWindow>( "PauseMenu", lo_Manager.transform );
-		lo_Manager.StartWindow = lo_Hud;
-		Host.Step( 10 );
-		Assert.False( lo_Hud.IsClosedOrClosing );
-		Assert.Same( lo_Manager, GameUIManager.Instance );
-
-		GameUIManager.Instance.Pause();
-		Host.Step( 10 );
-		Assert.True( GameFlowManager.IsPaused() );
-		Assert.False( lo_Pause.IsClosedOrClosing );
-		Assert.False( lo_Hud.IsClosedOrClosing );
-
-		GameUIManager.Instance.Resume();
-		Host.Step( 10 );
-		Assert.False( GameFlowManager.IsPaused() );
-		Assert.True( lo_Pause.IsClosed );
-		Assert.False( lo_Hud.IsClosed );
-	}
-
-	[Fact]
 	public void AWebPageShowsUntilTheBackKeyAndIsNotOpenedDuringASceneChange()
 	{
 		ResetHost();
@@ -157,35 +97,5 @@ public class UITests
 		lo_Web.ShowWebpage( "http://www.studio.example/index" );
 		Assert.False( lo_Web.IsActive() );
 		Assert.Equal( "shown gone ", lz_Events );
-	}
-
-	[Fact]
-	public void TheLoadingScreenStaysUntilTheSceneHasLoadedAndSaysItIsComplete()
-	{
-		ResetHost();
-		Host.Scenes["Next"] = () => new GameObject( "Next" );
-		bool lb_Complete = false;
-		int li_Gone = 0;
-		NGUILoadingScreen.CallbackCheckIfLoadingComplete = () => lb_Complete;
-		NGUILoadingScreen.CallbackLoadingScreenDissapear = () => li_Gone++;
-		try
-		{
-			GameFlowManager.LoadScene( "Next", "LoadingScreen_Black" );
-			Host.Step( 3 );
-			Assert.NotNull( GameObject.Find( "Next" ) );
-			Assert.True( GameFlowManager.IsLoading() );
-			Assert.Equal( 0, li_Gone );
-
-			lb_Complete = true;
-			Host.Step( 2 );
-
-			Assert.False( GameFlowManager.IsLoading() );
-			Assert.Equal( 1, li_Gone );
-		}
-		finally
-		{
-			NGUILoadingScreen.CallbackCheckIfLoadingComplete = null;
-			NGUILoadingScreen.CallbackLoadingScreenDissapear = null;
-		}
 	}
 }

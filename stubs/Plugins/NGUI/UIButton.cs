@@ -1,5 +1,5 @@
 // NGUI stand-in (2.x API): buttons. A button is enabled while its collider is, and shows its colour
-// or its disabled colour on its target widget. A click (the OnClick message UICamera sends) goes
+// or a grey disabled colour on its widget. A click (the OnClick message UICamera sends) goes
 // through UIButtonMessage to the target's function, or by its trigger the press or the release (the
 // OnPress message); the UI camera finds clicks by their colliders, so a button whose collider is
 // disabled gets none.
@@ -7,8 +7,7 @@ using UnityEngine;
 
 public class UIButton : MonoBehaviour
 {
-	public GameObject tweenTarget;
-	public Color disabledColor = new Color( 0.5f, 0.5f, 0.5f, 1f );
+	private static readonly Color kDisabledColor = new Color( 0.5f, 0.5f, 0.5f, 1f );
 
 	private UIWidget mWidget;
 	private Color mDefaultColor;
@@ -36,14 +35,14 @@ public class UIButton : MonoBehaviour
 	{
 		if ( mWidget == null )
 		{
-			mWidget = ( tweenTarget != null ? tweenTarget : gameObject ).GetComponentInChildren<UIWidget>();
+			mWidget = GetComponentInChildren<UIWidget>();
 			if ( mWidget == null )
 			{
 				return;
 			}
 			mDefaultColor = mWidget.color;
 		}
-		mWidget.color = shouldBeEnabled ? mDefaultColor : disabledColor;
+		mWidget.color = shouldBeEnabled ? mDefaultColor : kDisabledColor;
 	}
 }
 

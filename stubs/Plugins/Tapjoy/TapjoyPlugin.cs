@@ -1,6 +1,6 @@
 // SDK stand-in: the Tapjoy offer-wall plug-in. It is an ad and reward service, so it reaches no server: the
 // connection fails, the offer wall and ads show nothing (the wall opens and closes on the next frame), and no reward
-// points are earned unless a test's own call (AwardTapPointsForTest) awards them. Points spent leave the balance.
+// points are earned. Points spent leave the balance.
 using System;
 using UnityEngine;
 
@@ -37,13 +37,6 @@ public class TapjoyPlugin : MonoBehaviour
 	private static int s_Points;
 
 	public static TapjoyPlugin Instance { get; set; }
-
-	// A test's own call: the player earned these points on the wall.
-	public static void AwardTapPointsForTest( int points )
-	{
-		s_Points += points;
-		tapPointsEarned?.Invoke( points );
-	}
 
 	public static void EnableLogging( bool enable )
 	{
