@@ -44,8 +44,7 @@ public static class ChaseScenes
 		for ( int i = 0; i < (int)CollectableType.Count; i++ )
 		{
 			CollectableType le_Type = (CollectableType)i;
-			Host.Prefabs[kCollectablePrefab + le_Type] = () => le_Type == CollectableType.ScareCard ? Spawnable( ScareCard(), ItemType.Collectable )
-				: Spawnable( Powerup( (PowerupType)le_Type ), ItemType.Powerup );
+			Host.Prefabs[kCollectablePrefab + le_Type] = () => SpawnableCollectable( le_Type );
 		}
 		Host.Prefabs["ChaseBelnono/BelnonoParticles"] = () => Particles( "RidingBelnono", "LandBelnono", "SpeedBoost" ).gameObject;
 		Host.Prefabs["UIWindow/PopupSaveMe"] = SaveMePopup;
@@ -66,8 +65,7 @@ public static class ChaseScenes
 			Extend( lz_Block, lo_Block =>
 			{
 				lo_Block.GetComponent<PathComponent>().NumberOfObstacles = 1;
-				Child<SimpleObjectSpawner>( lo_Block, "ObstacleSpawner", new Vector3( 0, 0, TrackPrefabs.kBlockLength * 0.25f ) ).Prefab =
-					( (GameObject)Resources.Load( kObstaclePrefab ) ).GetComponent<SimpleObjectSpawnable>();
+				Spawner<SimpleObjectSpawner>( lo_Block, "ObstacleSpawner", new Vector3( 0, 0, TrackPrefabs.kBlockLength * 0.25f ), kObstaclePrefab );
 				Child<MultiCollectableSpawner>( lo_Block, "MultiCollectableSpawner", new Vector3( 0, 0.5f, TrackPrefabs.kBlockLength * 0.75f ) );
 			} );
 		}
@@ -133,9 +131,8 @@ public static class ChaseScenes
 		GameObject lo_Root = new GameObject( "MultiCollectablePrefabs" );
 		for ( int i = 0; i < (int)CollectableType.Count; i++ )
 		{
-			CollectableSpawner lo_Spawner = Child<CollectableSpawner>( lo_Root, ( (CollectableType)i ).ToString() );
-			lo_Spawner.CollectableSpawnerType = (CollectableType)i;
-			lo_Spawner.Prefab = ( (GameObject)Resources.Load( kCollectablePrefab + (CollectableType)i ) ).GetComponent<SimpleObjectSpawnable>();
+			CollectableType le_Type = (CollectableType)i;
+			Spawner<CollectableSpawner>( lo_Root, le_Type.ToString(), Vector3.zero, kCollectablePrefab + le_Type ).CollectableSpawnerType = le_Type;
 		}
 	}
 
@@ -417,10 +414,24 @@ public static class ChaseScenes
 	}
 
 	// An item a spawner takes from the pool, of the kind the game's spawn rules ask about.
-	private static GameObject Spawnable( GameObject item, ItemType type )
+	internal static GameObject Spawnable( GameObject item, ItemType type )
 	{
 		Set( item.AddComponent<SimpleObjectSpawnable>(), "OwnItemType", type );
 		return item;
+	}
+
+	// A power-up or the scare card, as a spawner takes it from the pool.
+	internal static GameObject SpawnableCollectable( CollectableType type )
+	{
+		return type == CollectableType.ScareCard ? Spawnable( ScareCard(), ItemType.Collectable ) : Spawnable( Powerup( (PowerupType)type ), ItemType.Powerup );
+	}
+
+	// A spawner at that place under its parent, of the prefab at that Resources path.
+	internal static T Spawner<T>( GameObject parent, string name, Vector3 localPosition, string prefab ) where T : SimpleObjectSpawner
+	{
+		T lo_Spawner = Child<T>( parent, name, localPosition );
+		lo_Spawner.Prefab = ( (GameObject)Resources.Load( prefab ) ).GetComponent<SimpleObjectSpawnable>();
+		return lo_Spawner;
 	}
 
 	// A pickup: a trigger a metre wide on c_Object, with a model that goes away when it is collected.

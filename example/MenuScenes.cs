@@ -80,11 +80,17 @@ public static class MenuScenes
 		slider.functionName = function;
 		if ( prefix != null )
 		{
-			UIPrefabs.Buttons( slider.eventReceiver, slider.name + ":" + prefix + "Pressed", slider.name + ":" + prefix + "Release" );
-			UIButtonMessage[] lk_Messages = slider.GetComponents<UIButtonMessage>();
-			lk_Messages[0].trigger = UIButtonMessage.Trigger.OnPress;
-			lk_Messages[1].trigger = UIButtonMessage.Trigger.OnRelease;
+			Message( slider, UIButtonMessage.Trigger.OnPress, prefix + "Pressed" );
+			Message( slider, UIButtonMessage.Trigger.OnRelease, prefix + "Release" );
 		}
+	}
+
+	private static void Message( UISlider slider, UIButtonMessage.Trigger trigger, string function )
+	{
+		UIButtonMessage lo_Message = slider.gameObject.AddComponent<UIButtonMessage>();
+		lo_Message.target = slider.eventReceiver;
+		lo_Message.trigger = trigger;
+		lo_Message.functionName = function;
 	}
 
 	private static ELVOFENPromoterInterstitial PromoterAd( DevSplash splash, ELVOFENPromoterBinding.AdType type )

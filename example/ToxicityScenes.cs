@@ -37,17 +37,17 @@ public static class ToxicityScenes
 		Host.Prefabs["ToxicityChallenge/MainCharacterControl"] = MainCharacterControl;
 		Host.Prefabs["ToxicityChallenge/MainCharacterController"] = () => new GameObject( "MainCharacterController", typeof( ToxicityChallengeMCController ) );
 		Host.Prefabs["ToxicityChallenge/UrchinOnMC"] = UrchinOnMC;
-		Host.Prefabs[kCoinPrefab] = () => Spawnable( Coin() );
-		Host.Prefabs[kBillboardPrefab] = () => Spawnable( new GameObject( "Billboard" ) );
+		Host.Prefabs[kCoinPrefab] = () => Spawnable( Coin(), ItemType.Coin );
+		Host.Prefabs[kBillboardPrefab] = () => Spawnable( new GameObject( "Billboard" ), ItemType.Obstacle );
 		for ( int i = 0; i < (int)UrchinType.Count; i++ )
 		{
 			UrchinType le_Type = (UrchinType)i;
-			Host.Prefabs[kUrchinPrefab + le_Type] = () => Spawnable( le_Type == UrchinType.Thrown ? Slingshot() : Urchin( le_Type == UrchinType.Hanging ? 1.5f : 0.5f ) );
+			Host.Prefabs[kUrchinPrefab + le_Type] = () => Spawnable( le_Type == UrchinType.Thrown ? Slingshot() : Urchin( le_Type == UrchinType.Hanging ? 1.5f : 0.5f ), ItemType.Obstacle );
 		}
 		for ( int i = 0; i < (int)CollectableType.Count; i++ )
 		{
 			CollectableType le_Type = (CollectableType)i;
-			Host.Prefabs[kCollectablePrefab + le_Type] = () => Spawnable( le_Type == CollectableType.ScareCard ? ScareCard() : Powerup( (PowerupType)le_Type ) );
+			Host.Prefabs[kCollectablePrefab + le_Type] = () => SpawnableCollectable( le_Type );
 		}
 		Host.Prefabs["UIWindow/TC_GameUI"] = GameUI;
 		Host.Prefabs["UIWindow/TC_TutorialManager"] = TutorialManager;
@@ -223,8 +223,7 @@ public static class ToxicityScenes
 		{
 			for ( int li_Lane = 1; ( window == "Tutorial_Jump" || window == "Tutorial_Slide" ) && li_Lane <= (int)ToxicityChallengeMCController.eLanes.ke_Count; li_Lane++ )
 			{
-				Child<SimpleObjectSpawner>( lo_Block, "Urchin" + li_Lane, LanePoint( li_Lane, 0.5f ) ).Prefab =
-					( (GameObject)Resources.Load( kUrchinPrefab + ( window == "Tutorial_Jump" ? UrchinType.Static : UrchinType.Hanging ) ) ).GetComponent<SimpleObjectSpawnable>();
+				Spawner<SimpleObjectSpawner>( lo_Block, "Urchin" + li_Lane, LanePoint( li_Lane, 0.5f ), kUrchinPrefab + ( window == "Tutorial_Jump" ? UrchinType.Static : UrchinType.Hanging ) );
 			}
 			TC_TutorialEvent lo_Event = Child<TC_TutorialEvent>( lo_Block, "TutorialEvent", LanePoint( 3, 0.5f ) );
 			lo_Event.StateName = window;
@@ -356,12 +355,5 @@ public static class ToxicityScenes
 		lo_Urchin.LandFallSound = Sound( lo_Root, "SFX.Game.Toxicity.Urchin.LandFall" );
 		Collectable( lo_Urchin, CollectableType.Count, lo_Model.gameObject );
 		return lo_Root;
-	}
-
-	// A pattern item: what the pool spawns into a slot.
-	private static GameObject Spawnable( GameObject item )
-	{
-		item.AddComponent<SimpleObjectSpawnable>();
-		return item;
 	}
 }
