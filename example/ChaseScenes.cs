@@ -5,8 +5,8 @@
 // runner, the end camera) and Belnono with his states. The prefabs are a runner per character (a body with its
 // four hitboxes, a model with an animator and shadow snap points, sound banks), the runner's control with its
 // states, the human controller, a coin, the power-ups, the save-me popup, the tally's buy popups and the
-// tutorial manager with its windows. The chase track's road blocks get a coin each, and CA_Road_03 a magnet; each
-// has an obstacle spawner and a multi-collectable spawner, which chooses among the scene's collectable spawners
+// tutorial manager with its windows. The chase track's road blocks each have an obstacle spawner, a coin spawner
+// and a multi-collectable spawner, which chooses among the scene's collectable spawners
 // (under MultiCollectablePrefabs, one for each collectable).
 // The runner's hitboxes are on the Default layer, pickups and Belnono on c_Object (which the game keeps apart
 // from the environment and from each other).
@@ -34,7 +34,7 @@ public static class ChaseScenes
 		}
 		Host.Prefabs["ChaseBelnono/MainCharacterControl"] = MainCharacterControl;
 		Host.Prefabs["ChaseBelnono/MainCharacterController"] = () => new GameObject( "MainCharacterController", typeof( ChaseBelnonoMCController_Human ) );
-		Host.Prefabs[kCoinPrefab] = Coin;
+		Host.Prefabs[kCoinPrefab] = () => Spawnable( Coin(), ItemType.Coin );
 		for ( int i = 0; i < (int)PowerupType.Count; i++ )
 		{
 			PowerupType le_Type = (PowerupType)i;
@@ -53,19 +53,15 @@ public static class ChaseScenes
 		Host.Prefabs["UIWindow/PopupDialogBuyMonster"] = () => BuyPopup<PopupDialogBuyMonster>( "PopupDialogBuyMonster" );
 		Host.Scenes[kScene] = Scene;
 
-		// A pickup in the middle of each road block, on the runner's spline.
-		AddToBlock( "CA_Road_01", kCoinPrefab );
-		AddToBlock( "CA_Road_02", kCoinPrefab );
-		AddToBlock( "CA_Road_03", kPowerupPrefab + PowerupType.Magnet );
-
-		// An obstacle a quarter along each road block, and three quarters along it the spot where a collectable
-		// the game chooses spawns.
+		// An obstacle a quarter along each road block, a coin in its middle, on the runner's spline, and three
+		// quarters along it the spot where a collectable the game chooses spawns.
 		foreach ( string lz_Block in new[] { "CA_Road_01", "CA_Road_02", "CA_Road_03" } )
 		{
 			Extend( lz_Block, lo_Block =>
 			{
 				lo_Block.GetComponent<PathComponent>().NumberOfObstacles = 1;
 				Spawner<SimpleObjectSpawner>( lo_Block, "ObstacleSpawner", new Vector3( 0, 0, TrackPrefabs.kBlockLength * 0.25f ), kObstaclePrefab );
+				Spawner<SimpleObjectSpawner>( lo_Block, "CoinSpawner", new Vector3( 0, 0.5f, TrackPrefabs.kBlockLength * 0.5f ), kCoinPrefab );
 				Child<MultiCollectableSpawner>( lo_Block, "MultiCollectableSpawner", new Vector3( 0, 0.5f, TrackPrefabs.kBlockLength * 0.75f ) );
 			} );
 		}
@@ -76,16 +72,6 @@ public static class ChaseScenes
 			MultiCollectablePrefabs();
 			lo_TestScene();
 		};
-	}
-
-	private static void AddToBlock( string block, string pickup )
-	{
-		Extend( block, lo_Block =>
-		{
-			GameObject lo_Pickup = (GameObject)UnityEngine.Object.Instantiate( Resources.Load( pickup ) );
-			lo_Pickup.transform.parent = lo_Block.transform;
-			lo_Pickup.transform.localPosition = new Vector3( 0, 0.5f, TrackPrefabs.kBlockLength * 0.5f );
-		} );
 	}
 
 	// ----- The scene -----
@@ -215,7 +201,7 @@ public static class ChaseScenes
 		ELVOFENPromoterInterstitial lo_Promoter = Child<ELVOFENPromoterInterstitial>( lo_Object, "elvofenPromoterPostGameInterstitial" );
 		lo_Promoter.Type = ELVOFENPromoterBinding.AdType.EndGameInterstitial;
 		Set( lo_Tally, "_elvofenPromoterPostGameInterstitial", lo_Promoter );
-		Set( lo_Tally, "_cyteraBanner", Child<UITexture>( lo_Object, "cyteraBanner" ).gameObject.AddComponent<CyteraBanner>() );
+		Set( lo_Tally, "_cyteraBanner", BannerButton( Child<UITexture>( lo_Object, "cyteraBanner" ).gameObject.AddComponent<CyteraBanner>() ) );
 		UIPrefabs.FillReferences( lo_Tally );
 		UIPrefabs.Buttons( lo_Object, "nextButton:PlayNext", "replayButton:Restart", "shareButton:Share", "homeIcon:Home",
 			"levelSelectIcon:LevelSelection", "flipToLevelUpButton:FlipToLevelUp", "Store:Store" );
@@ -432,6 +418,13 @@ public static class ChaseScenes
 		T lo_Spawner = Child<T>( parent, name, localPosition );
 		lo_Spawner.Prefab = ( (GameObject)Resources.Load( prefab ) ).GetComponent<SimpleObjectSpawnable>();
 		return lo_Spawner;
+	}
+
+	// The banner's button, which opens its link.
+	internal static CyteraBanner BannerButton( CyteraBanner banner )
+	{
+		Child<CyteraBannerButton>( banner.gameObject, "CyteraBannerButton" ).gameObject.AddComponent<BoxCollider>();
+		return banner;
 	}
 
 	// A pickup: a trigger a metre wide on c_Object, with a model that goes away when it is collected.

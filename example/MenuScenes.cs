@@ -1,8 +1,8 @@
 // The host's part: builds the boot scene ("DevSplash": the splash with its two promoter ads, which then loads
 // "MainMenu") and the main menu ("MainMenu": the menu window under a UI root with a button for each of its click
-// handlers, the pre-game ad, the little card, and a blank animated model for each character), the settings
-// ("Settings": the window with its sliders, which tell the window when pressed, moved and let go, and its buttons)
-// and "About".
+// handlers, the banner with its button, the pre-game ad, the little card, and a blank animated model for each
+// character), the settings ("Settings": the window with its sliders, which tell the window when pressed, moved and
+// let go, and its buttons) and "About".
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -24,6 +24,7 @@ public static class MenuScenes
 				"ScareCards:OnClickScareCards", "MoreMonsters:OnClickMoreMonsters", "MoreCytera:OnClickMoreCytera",
 				"GameCenterButton:OnClickGameCenter" );
 			lo_Menu.CyteraBanner.gameObject.AddComponent<UITexture>();
+			ChaseScenes.BannerButton( lo_Menu.CyteraBanner );
 			UIPrefabs.FillReferences( lo_Menu.LittleCard );
 			UIPrefabs.Buttons( lo_Menu.LittleCard.gameObject, ":OnCardClicked" );
 

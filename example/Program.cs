@@ -169,17 +169,23 @@ public static class Program
 		}
 	}
 
-	// Where the object is, then where each of its active children is.
+	// Where the object is and how it is turned (its z angle), then the same for each of its active children.
 	private static void Place( Transform target, TextWriter output )
 	{
-		output.WriteLine( PathOf( target ) + ": " + target.position );
+		output.WriteLine( PathOf( target ) + ": " + Pose( target ) );
 		foreach ( Transform lo_Child in target )
 		{
 			if ( lo_Child.gameObject.activeSelf )
 			{
-				output.WriteLine( "  " + lo_Child.name + ": " + lo_Child.position );
+				output.WriteLine( "  " + lo_Child.name + ": " + Pose( lo_Child ) );
 			}
 		}
+	}
+
+	private static string Pose( Transform transform )
+	{
+		float lf_Angle = transform.eulerAngles.z;
+		return transform.position + ", z angle " + ( lf_Angle > 180 ? lf_Angle - 360 : lf_Angle ).ToString( "0", CultureInfo.InvariantCulture );
 	}
 
 	private static string PathOf( Transform transform )

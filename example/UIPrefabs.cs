@@ -1,7 +1,7 @@
 // The host's part: builds the UI prefabs the game loads from Resources ("UIWindow/..." and the loading
-// screens, blank but for their NGUILoadingScreen). Each window is the window's component on a root
-// object, a blank child object for each label or object it refers to, and a button (UIButtonMessage)
-// for each of its click handlers.
+// screens, blank but for their NGUILoadingScreen and the minigames' loading background). Each window is the
+// window's component on a root object, a blank child object for each label or object it refers to, and a button
+// (UIButtonMessage) for each of its click handlers.
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -16,6 +16,18 @@ public static class UIPrefabs
 		foreach ( string lz_LoadingScreen in new string[] { "LoadingScreen_Black", "LoadingScreen_ChaseBelnono", "LoadingScreen_ToxicityChallenge", "LoadingScreen_AvoidTheParent" } )
 		{
 			Host.Prefabs[lz_LoadingScreen] = () => new GameObject( lz_LoadingScreen, typeof( NGUILoadingScreen ) );
+		}
+		// The minigames' loading screens show the loading background, a blank shipped one until the content server's
+		// replaces it.
+		foreach ( string lz_LoadingScreen in new string[] { "LoadingScreen_ChaseBelnono", "LoadingScreen_ToxicityChallenge" } )
+		{
+			Extend( lz_LoadingScreen, lo_Screen =>
+			{
+				GameObject lo_Background = new GameObject( "Background" );
+				lo_Background.transform.parent = lo_Screen.transform;
+				lo_Background.AddComponent<UITexture>().mainTexture = new Texture2D( 1, 1 ) { name = "Image_Background_Loading+shipped" };
+				lo_Background.AddComponent<CDNUITexture>();
+			} );
 		}
 	}
 

@@ -121,8 +121,9 @@ public class ChaseTests
 	[Fact]
 	public void CoinsCountForTheRunAndTheWalletAndTheMagnetEndsOnTime()
 	{
-		// The first power-up may be picked up before the run is playable.
+		// The player has the magnet from the store; the first power-up may be picked up before the run is playable.
 		ChaseBelnonoGameManager lo_Manager = StartRun();
+		GameData.Instance.CurrentPlayerData.BoostUnlockLevel[(int)PowerupType.Magnet] = 0;
 		StepUntil( () => lo_Manager.GetMainCharacterController() != null, 60 );
 		Collector lo_Collector = Control( lo_Manager ).ControlledObject.CachedCollector;
 		float lf_Started = -1.0f;

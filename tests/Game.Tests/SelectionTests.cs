@@ -123,7 +123,7 @@ public class SelectionTests
 	[Fact]
 	public void TheScareCardGalleryShowsWonCardsAndHidesLockedOnes()
 	{
-		// The shipped content server holds the cards' pictures.
+		// The shipped content server holds the cards' thumbnails, and the app their full views.
 		Launch( p => { p.UnlockedScareCards.Add( ScareCard.HankKnapp ); p.NewUnlockedScareCards.Add( ScareCard.HankKnapp ); } );
 		Click( "ScareCards" );
 
@@ -135,7 +135,7 @@ public class SelectionTests
 
 		Click( "BettyStevenson" );
 		Click( "HankKnapp" );
-		Assert.Equal( "ScareCardThumbnail_HankKnapp", GameObject.Find( "UIRoot/ScareCardsSelection/CardTransform/Picture" ).GetComponent<UITexture>().mainTexture.name );
+		Assert.Equal( "ScareCard_HankKnapp", GameObject.Find( "UIRoot/ScareCardsSelection/CardTransform/Picture" ).GetComponent<UITexture>().mainTexture.name );
 		Click( "Close" );
 		Assert.Null( GameObject.Find( "UIRoot/ScareCardsSelection/CardTransform" ) );
 		Assert.Empty( Host.Exceptions );
