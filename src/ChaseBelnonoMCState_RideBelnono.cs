@@ -576,7 +576,7 @@ public class ChaseBelnonoMCState_RideBelnono : State
 			float lf_BelnonoTargetLeanSpeed = mf_CharacterTargetLean * mf_BelnonoLeanSpeed * 2.0f;
 
 			mf_CurrentLean = mf_CurrentLean.MoveToTargetValue(mf_CharacterTargetLean, lf_BelnonoTargetLeanSpeed * Time.deltaTime);
-			mf_CurrentLean += mf_BelnonoLeanSpeed * Time.deltaTime;
+			mf_CurrentLean = Mathf.Clamp01(mf_CurrentLean + mf_BelnonoLeanSpeed * Time.deltaTime);
 			mo_ControlledObject.po_Animator.SetFloat("RideLean", mf_CurrentLean);
 		}
 		else

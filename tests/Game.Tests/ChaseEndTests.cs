@@ -174,20 +174,32 @@ public class ChaseEndTests
 		Assert.Empty( Host.Exceptions );
 	}
 
-	[Fact]
-	public void TheTutorialRunCompletesAndUnlocksStage1()
+	// The tutorial run up to the ride. The start window's OK is pressed while the runners start, before the game
+	// sends Belnono off-screen, and the player taps a second after the tap to ride shows.
+	private static ChaseBelnonoGameManager RideInTheTutorial( bool tilt = false )
 	{
-		// The start window's OK is pressed while the runners start, before the game sends Belnono off-screen.
-		ChaseBelnonoGameManager lo_Manager = ChaseTests.StartRun( d => { d.TimeToRideBelnono = 2; d.TimeToRideBelnonoVariation = 0; }, 0 );
+		ChaseBelnonoGameManager lo_Manager = ChaseTests.StartRun( d =>
+		{
+			d.TimeToRideBelnono = 2;
+			d.TimeToRideBelnonoVariation = 0;
+			ManagerSingleton<SettingsManager>.Instance.GameSettings.UseAccelerometer = tilt;
+		}, 0 );
 		ChaseTests.StepUntil( () => CA_TutorialManager.IsValid() && !CA_TutorialManager.Instance.transform.Find( CA_TutorialManager.kStartWindow ).GetComponent<UIWindow>().IsClosedOrClosing, 400 );
 		Host.Step( 50 );
 		CA_TutorialManager lo_Tutorial = CA_TutorialManager.Instance;
 
 		Click( lo_Tutorial.transform.Find( CA_TutorialManager.kStartWindow + "/OK" ) );
-		// The player taps a second after the tap to ride shows.
 		ChaseTests.StepUntil( () => !lo_Tutorial.transform.Find( CA_TutorialManager.kTapToRideWindow ).GetComponent<UIWindow>().IsClosedOrClosing, 900 );
 		Host.Step( 30 );
 		ChaseTests.PounceWhenInReach( lo_Manager );
+		return lo_Manager;
+	}
+
+	[Fact]
+	public void TheTutorialRunCompletesAndUnlocksStage1()
+	{
+		ChaseBelnonoGameManager lo_Manager = RideInTheTutorial();
+		CA_TutorialManager lo_Tutorial = CA_TutorialManager.Instance;
 		ChaseTests.Balance( ChaseTests.Control( lo_Manager ), () => GameData.Instance.CurrentRunData.Played, 3000 );
 		Transform lo_Complete = lo_Tutorial.transform.Find( CA_TutorialManager.kCompleteWindow );
 		ChaseTests.StepUntil( () => lo_Complete.gameObject.activeSelf, 300 );
@@ -198,6 +210,18 @@ public class ChaseEndTests
 		Assert.False( ChaseBelnonoGameManager.Instance.IsTutorialLevel );
 		ProcessStatics.Forget( typeof( GameData ), "_sInstance" );
 		Assert.Equal( 1, GameData.Instance.CurrentPlayerData.MiniGamesUnlockDifficultyLevel[0] );
+		Assert.Empty( Host.Exceptions );
+	}
+
+	// With the tilt on, Belnono's lean stays within the ride indicator's range while the ride's start waits.
+	[Fact]
+	public void ATiltedTutorialRideReachesTheTapLeftWindow()
+	{
+		RideInTheTutorial( true );
+		Transform lo_TapLeft = CA_TutorialManager.Instance.transform.Find( CA_TutorialManager.kTapLeftWindow );
+		ChaseTests.StepUntil( () => lo_TapLeft.gameObject.activeSelf, 300 );
+
+		Assert.True( lo_TapLeft.gameObject.activeSelf );
 		Assert.Empty( Host.Exceptions );
 	}
 
