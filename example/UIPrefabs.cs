@@ -23,10 +23,9 @@ public static class UIPrefabs
 		{
 			Extend( lz_LoadingScreen, lo_Screen =>
 			{
-				GameObject lo_Background = new GameObject( "Background" );
-				lo_Background.transform.parent = lo_Screen.transform;
-				lo_Background.AddComponent<UITexture>().mainTexture = new Texture2D( 1, 1 ) { name = "Image_Background_Loading+shipped" };
-				lo_Background.AddComponent<CDNUITexture>();
+				UITexture lo_Background = ChaseScenes.Child<UITexture>( lo_Screen, "Background" );
+				lo_Background.mainTexture = new Texture2D( 1, 1 ) { name = "Image_Background_Loading+shipped" };
+				lo_Background.gameObject.AddComponent<CDNUITexture>();
 			} );
 		}
 	}
