@@ -315,6 +315,11 @@ public class GameData
     public static void ResetSave()
     {
         // Replaces only the in-memory instance. The file on disk stays until the next Save.
+        if (_sInstance != null)
+        {
+            UnityService<GameCenterService>.Instance.OnAchievementsLoaded -= _sInstance.OnAchievementsLoaded;
+            UnityService<GameCenterService>.Instance.OnScoresLoaded -= _sInstance.OnScoresLoaded;
+        }
         _sInstance = new GameData();
         _sInstance.Init();
     }
@@ -328,11 +333,17 @@ public class GameData
 		try
 		{
 			XmlSerializer serializer = new XmlSerializer(typeof(GameData));
-			// FileMode.Create truncates an existing file. If serializing throws, the file can be
-			// left partial and the stream is not closed.
-			FileStream stream = new FileStream(path, FileMode.Create);
-			serializer.Serialize(stream, _sInstance);
-			stream.Close();	
+			// The save is written beside the old file, which is replaced only once the new one is
+			// whole, so a failed write leaves the old save on disk.
+			using (FileStream stream = new FileStream(path + ".tmp", FileMode.Create))
+			{
+				serializer.Serialize(stream, _sInstance);
+			}
+			if (File.Exists(path))
+			{
+				File.Delete(path);
+			}
+			File.Move(path + ".tmp", path);
 		}
 		catch (Exception e)
 		{
@@ -348,10 +359,11 @@ public class GameData
 			if (File.Exists(path))
 			{
 				XmlSerializer serializer = new XmlSerializer(typeof(GameData));
-				FileStream stream = new FileStream(Application.persistentDataPath + "/" + kSaveName, FileMode.Open);
-				// A failed cast gives null, and Instance then falls back to a fresh GameData.
-				_sInstance = serializer.Deserialize(stream) as GameData;
-				stream.Close();			
+				using (FileStream stream = new FileStream(Application.persistentDataPath + "/" + kSaveName, FileMode.Open))
+				{
+					// A failed cast gives null, and Instance then falls back to a fresh GameData.
+					_sInstance = serializer.Deserialize(stream) as GameData;
+				}
 			}
 		}
 		catch (Exception e)

@@ -62,17 +62,19 @@ class GameDataManager
 
         try
         {
-            // The old file is deleted before writing. If serialization then fails, no save remains
-            // on disk.
+            // The save is written beside the old file, which is replaced only once the new one is
+            // whole, so a failed write leaves the old save on disk.
+            XmlSerializer serializer = new XmlSerializer(typeof(GameData));
+            using (TextWriter writer = new StreamWriter(path + ".tmp"))
+            {
+                serializer.Serialize(writer, _gameData);
+            }
+
             if (File.Exists(path))
             {
                 File.Delete(path);
             }
-
-            XmlSerializer serializer = new XmlSerializer(typeof(GameData));
-            TextWriter writer = new StreamWriter(path);
-            serializer.Serialize(writer, _gameData);
-            writer.Close();
+            File.Move(path + ".tmp", path);
             return true;
         }
         catch (Exception e)
@@ -92,9 +94,10 @@ class GameDataManager
             if (File.Exists(path))
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(GameData));
-                TextReader reader = new StreamReader(path);
-                _gameData = (GameData)serializer.Deserialize(reader);
-                reader.Close();
+                using (TextReader reader = new StreamReader(path))
+                {
+                    _gameData = (GameData)serializer.Deserialize(reader);
+                }
                 return true;
             }
         }

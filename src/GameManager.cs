@@ -251,7 +251,11 @@ public class GameManager : ManagerSingleton<GameManager>
                null);
                 break;
 			case Minigame.AvoidTheParent:
+                _isAlreadyLoading = false;
                 GameFlowManager.LoadScene("AvoidTheParent", "LoadingScreen_AvoidTheParent");
+                break;
+            default:
+                _isAlreadyLoading = false;
                 break;
 			
 		}        

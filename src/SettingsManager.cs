@@ -77,13 +77,14 @@ class SettingsManager : ManagerSingleton<SettingsManager>
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(GameSettings));
 
-                FileStream stream = new FileStream(path, FileMode.Open);
-                XmlReaderSettings readerSettings = new XmlReaderSettings();
-                readerSettings.XmlResolver = null;
-                XmlReader reader = XmlReader.Create(stream, readerSettings);
-                _gameSettings = serializer.Deserialize(reader) as GameSettings;
-                reader.Close();
-                stream.Close();
+                using (FileStream stream = new FileStream(path, FileMode.Open))
+                {
+                    XmlReaderSettings readerSettings = new XmlReaderSettings();
+                    readerSettings.XmlResolver = null;
+                    XmlReader reader = XmlReader.Create(stream, readerSettings);
+                    _gameSettings = serializer.Deserialize(reader) as GameSettings;
+                    reader.Close();
+                }
             }
         }
         catch (System.Exception exception)

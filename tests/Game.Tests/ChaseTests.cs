@@ -87,6 +87,20 @@ public class ChaseTests
 	}
 
 	[Fact]
+	public void AMinigameWithNoSceneOfItsOwnHereLeavesTheNextOneFreeToStart()
+	{
+		Launch( GameManager.Minigame.AvoidTheParent, kStage, () => { } );
+		GameManager.CurrentMinigame = GameManager.Minigame.HideAndSneek;
+		GameManager.StartGame();
+		Host.Step();
+
+		GameManager.CurrentMinigame = GameManager.Minigame.ChaseBelnono;
+		GameManager.StartGame();
+
+		StepUntil( () => ChaseBelnonoGameManager.Instance != null, 60 );
+	}
+
+	[Fact]
 	public void SwipesStrafeJumpAndSlide()
 	{
 		ChaseBelnonoGameManager lo_Manager = StartRun();

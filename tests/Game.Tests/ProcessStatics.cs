@@ -34,6 +34,7 @@ public static class ProcessStatics
 		Forget( typeof( AssetBundleJSONDataLoader<AdManager_Data> ), "_instance" );
 		Forget( typeof( AdsManager ), "_sInstance" );
 		Forget( typeof( MainMenu ), "firstTimeUpdate", true );
+		Forget( typeof( GameManager ), "_isAlreadyLoading", false );
 		Prime31.FacebookAndroid.logout();
 		TwitterAndroid.logout();
 	}
