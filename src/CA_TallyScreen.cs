@@ -735,6 +735,10 @@ public class CA_TallyScreen : UIWindow
                 {
                     if ((int)GameData.Instance.CurrentRunData.ScareCardWon < 20)
                     {
+                        if (_data == null)
+                        {
+                            _data = Resources.Load("Services/ScareCardsData") as ScareCardsData;
+                        }
                         ScareCardsData.ScareCardInfo wonCard = _data.GetScareCard(GameData.Instance.CurrentRunData.ScareCardWon);
                         if (wonCard != null)
                         {

@@ -971,7 +971,7 @@ public class ChaseBelnonoGameManager : GameManager
 		IEnumerator WaitForLoading = ManagerSingleton<TrackGenerator>.Instance.PreloadLevel(false);
 		while (WaitForLoading.MoveNext())
 		{
-			yield return null;
+			yield return WaitForLoading.Current;
 		}
 
 		// Reinit is started only after the track has fully preloaded, because DelayStart reads the
@@ -1123,14 +1123,14 @@ public class ChaseBelnonoGameManager : GameManager
 
 				// Picks a weighted type by finding where a random number falls in the running
 				// totals. With weights 100 and 100, a roll of 150 picks the second type. A type
-				// with zero weight is still chosen when the roll is 0 and it comes first.
+				// with zero weight is never chosen.
 				int randomNumber = UnityEngine.Random.Range(0, totalProba);
 
 				int sumProbaOnGoing = 0;
 				foreach (CollectableType item in newListCollectableType)
 				{
 					sumProbaOnGoing += _powerupProbabilities[(int)item];
-					if (sumProbaOnGoing >= randomNumber)
+					if (sumProbaOnGoing > randomNumber)
 					{
 						itemSubType = item;
 						break;

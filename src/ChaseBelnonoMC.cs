@@ -114,13 +114,13 @@ public class ChaseBelnonoMC : Sellaria_GameObject
 	}
 
 	/// <summary>
-	/// Only the two solid hitboxes are told to ignore the collider. The triggers keep reporting
-	/// overlaps with it.
+	/// Only the two solid hitboxes are told to ignore the collider, or to collide with it again. The
+	/// triggers keep reporting overlaps with it.
 	/// </summary>
 	public void IgnoreCollisionWith( Collider ao_Collider, bool ab_Ignore )
 	{
-		mo_ColliderNormal.IgnoreCollider( ao_Collider );
-		mo_ColliderSlide.IgnoreCollider( ao_Collider );
+		mo_ColliderNormal.IgnoreCollider( ao_Collider, ab_Ignore );
+		mo_ColliderSlide.IgnoreCollider( ao_Collider, ab_Ignore );
 	}
 	
 	public void ResetModelRotation()
@@ -303,12 +303,11 @@ public class ChaseBelnonoMC : Sellaria_GameObject
 		for ( ; RunSpeed / TopSpeed > lo_AccelerationValues[li_AccelerationIndex].Speed && li_AccelerationIndex < lo_AccelerationValues.Length-1; ++li_AccelerationIndex );
 		
 		// The percent is how far the speed ratio sits between the two bracketing entries, clamped
-		// to that span. It is inverted before the lerp, so a ratio at the lower entry yields the
-		// upper entry's Acceleration. For example, entries (0.25, 4) and (0.5, 2) with RunSpeed
-		// 7.5 and TopSpeed 20 give a ratio of 0.375 and a percent of 0.5, which lerps at 0.5
-		// between 4 and 2.
+		// to that span, so a ratio at the lower entry yields the lower entry's Acceleration. For
+		// example, entries (0.25, 4) and (0.5, 2) with RunSpeed 7.5 and TopSpeed 20 give a ratio
+		// of 0.375 and a percent of 0.5, which lerps at 0.5 between 4 and 2.
 		float lf_Percent = Tools.ToClampedPercent( RunSpeed/TopSpeed, lo_AccelerationValues[li_AccelerationIndex-1].Speed, lo_AccelerationValues[li_AccelerationIndex].Speed );
-		return Tools.PercentToRange(1f-lf_Percent, lo_AccelerationValues[li_AccelerationIndex-1].Acceleration, lo_AccelerationValues[li_AccelerationIndex].Acceleration);
+		return Tools.PercentToRange(lf_Percent, lo_AccelerationValues[li_AccelerationIndex-1].Acceleration, lo_AccelerationValues[li_AccelerationIndex].Acceleration);
 	}
 	
 	public void SetKinematic(bool ab_IsKinematic)

@@ -608,9 +608,7 @@ public class ChaseBelnonoMCControl : StateMachine
                 Tools.PercentToRange(lf_ScoreFactor, AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance.MinScorePerSecond,
                 AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance.MaxScorePerSecond);
 
-            // The int cast drops the fraction each frame, so a rate of 50 per second at 60 fps
-            // (about 0.83 per frame) adds 0 every frame.
-            GameData.Instance.AddDistanceScore((int)(pf_ScoreMultiplier * lf_ScorePerSecond * af_DeltaTime));            
+            GameData.Instance.AddDistanceScore(pf_ScoreMultiplier * lf_ScorePerSecond * af_DeltaTime);            
         }
     }
 
@@ -650,10 +648,10 @@ public class ChaseBelnonoMCControl : StateMachine
             if (mo_StrafeTimer.GetPercentTimeElapsed() <= AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance.StrafeInTimePercent)
             {
                 mf_TangentialOffset = Equations.EaseOutQuad(
-                        1.0f - mo_StrafeTimer.GetPercentTimeElapsed(), 
+                        mo_StrafeTimer.GetPercentTimeElapsed(), 
                         0.0f, 
                         AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance.StrafeDistance, 
-                        1.0f - AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance.StrafeInTimePercent);
+                        AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance.StrafeInTimePercent);
             }
             else if (mo_StrafeTimer.GetPercentTimeLeft() < AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance.StrafeOutTimePercent)
             {
@@ -823,16 +821,15 @@ public class ChaseBelnonoMCControl : StateMachine
         if (mo_ControlledObject.CachedCollector.ActivePowerupType == PowerupType.SpeedBoost )
         {
             float boostAmount = Powerup.GetFloatParam2(PowerupType.SpeedBoost);
-            float timeElapsed = mo_ControlledObject.CachedCollector.ActivePowerupTimer.GetTimeElapsed();
-            float timeLeft = mo_ControlledObject.CachedCollector.ActivePowerupTimer.GetTimeLeft();
+            float timeElapsed = mo_ControlledObject.CachedCollector.ActivePowerupTimer.GetPercentTimeElapsed();
+            float timeLeft = mo_ControlledObject.CachedCollector.ActivePowerupTimer.GetPercentTimeLeft();
 
-            // The elapsed and left times are in seconds but are compared with the percent
-            // settings, so the ease-in and ease-out windows follow the raw value of those
-            // settings.
+            // The elapsed and left times are parts of the boost's duration, as the percent
+            // settings of the ease-in and ease-out windows are.
             if( timeElapsed <= AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance.SpeedBoostInTimePercent )
             {
                 multiplier = Equations.EaseOutQuad(timeElapsed, 1.0f,
-                                                   boostAmount, 1.0f - AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance.SpeedBoostInTimePercent );
+                                                   boostAmount, AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance.SpeedBoostInTimePercent );
             }
             else if ( timeLeft < AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance.SpeedBoostOutTimePercent )
             {

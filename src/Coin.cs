@@ -118,12 +118,13 @@ public class Coin : Collectable
 	}
 
 	/// <summary>
-	/// Hiding a coin resets it to idle so it returns from any magnet flight when shown again.
+	/// Hiding a coin not yet collected resets it to idle so it returns from any magnet flight when
+	/// shown again; a collected coin stays collected.
 	/// </summary>
 	protected override void RefreshActiveState(bool isActive)
 	{
 		base.RefreshActiveState(isActive);
-		if(isActive == false)
+		if(isActive == false && !IsCollected)
 		{
 			Reinit();
 		}

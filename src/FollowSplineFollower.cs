@@ -31,7 +31,7 @@ public class FollowSplineFollower : CameraComponent
 		Vector3 targetPosition = splineFollowerData.GetNextPosition(3f);
 		Vector3 targetPosition2 = targetPosition;
 		
-		Quaternion targetRotation = Quaternion.LookRotation(targetPosition2 - posOfCharacter);
+		Quaternion targetRotation = Quaternion.LookRotation(posOfCharacter - targetPosition2);
 		
 		// Follow speed grows with how far the target point moved since last frame, so fast
 		// movement is tracked more tightly.

@@ -485,7 +485,7 @@ public class GameData
 		CurrentRunData = new RunData();
 	}
 
-    public void AddDistanceScore(int distanceScore)
+    public void AddDistanceScore(float distanceScore)
     {
         CurrentRunData.DistanceScore += distanceScore;
     }

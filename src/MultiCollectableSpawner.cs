@@ -33,9 +33,13 @@ public class MultiCollectableSpawner : MonoBehaviour
 	
 	public void Spawn()
 	{
-		// Count acts as a "none chosen" value. If no request runs, no spawner is expected to
-		// match, and the method logs and returns.
+		// Count acts as a "none chosen" value. If no request runs, one of the spawners' types is
+		// picked at random; if none is chosen, no spawner matches, and the method logs and returns.
 		CollectableType itemType = CollectableType.Count;
+		if ((IsAlwaysSpawned || CanSpawnRequest == null) && _collectableSpawnerTypes.Count > 0)
+		{
+			itemType = Tools.GetRandomElementFromList(_collectableSpawnerTypes);
+		}
 		if (IsAlwaysSpawned || CanSpawnRequest == null || CanSpawnRequest(_collectableSpawnerTypes,ref itemType))
 		{
 			// The first spawner whose type matches wins; any duplicate types after it are never

@@ -332,9 +332,8 @@ public class PathComponent : MonoBehaviour
             sortedSimpleObjectSpawners.Add(t);
         }
 
-        // This overwrites the earlier flags, so the list is rebuilt only when the counts differ. A
-        // swap with the same count goes unnoticed.
-        wasUpdate = !(sortedSimpleObjectSpawners.Count == SimpleObjectSpawners.Count);
+        // The list is also rebuilt when the counts differ.
+        wasUpdate |= !(sortedSimpleObjectSpawners.Count == SimpleObjectSpawners.Count);
 
         if (wasUpdate)
         {
@@ -368,8 +367,8 @@ public class PathComponent : MonoBehaviour
             sortedModelPatternSpawners.Add(t);
         }
 
-        // As with simple spawners, only a change in count causes a rebuild.
-        wasUpdate = !(sortedModelPatternSpawners.Count == ModelPatternSpawners.Count);
+        // As with simple spawners, a change in count also causes a rebuild.
+        wasUpdate |= !(sortedModelPatternSpawners.Count == ModelPatternSpawners.Count);
 
         if (wasUpdate)
         {

@@ -28,9 +28,9 @@ public class Sellaria_Collider : MonoBehaviour
 		get { return global::CollisionMask.ForLayer( gameObject.layer ); }
 	}
 
-	public void IgnoreCollider( Collider ao_Collider )
+	public void IgnoreCollider( Collider ao_Collider, bool ab_Ignore = true )
 	{
-		Physics.IgnoreCollision( mo_Collider, ao_Collider );
+		Physics.IgnoreCollision( mo_Collider, ao_Collider, ab_Ignore );
 	}
 
 	public void IgnoreCollider( Sellaria_Collider ao_Collider )

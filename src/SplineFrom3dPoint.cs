@@ -126,9 +126,10 @@ public class SplineFrom3DPoint : MonoBehaviour
 		pList[i] = _endPoint;
 		
 		// Curve points are stored in the component's local space; world-space callers convert
-		// through CachedTransform.
+		// through CachedTransform. The cached length is measured again on its next read.
 		IEnumerator points = Interpolate.NewCatmullRom(pList, Slides * 1, false).GetEnumerator();
 		_curvePoint.Clear();
+		_splineLength = -1;
 		
 		while (points.MoveNext() == true)
 			_curvePoint.Add((Vector3)points.Current);
@@ -183,8 +184,7 @@ public class SplineFrom3DPoint : MonoBehaviour
 	
 	public float GetMaxSplineDistance()
 	{
-		// Length is computed once and cached; it is never reset here, so a curve rebuilt after the
-		// first call keeps returning the old length.
+		// Length is computed once and cached until the curve is rebuilt.
 		if(_splineLength == -1)
 		{
 			_splineLength = 0;

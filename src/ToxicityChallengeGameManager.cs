@@ -341,10 +341,10 @@ public class ToxicityChallengeGameManager : GameManager
 
 		// Preload the level pieces.
 		IEnumerator preLoadLevel = TrackGenerator.Instance.PreloadLevel(false);
-		// Drives the generator's preload one step per frame so loading does not freeze a frame.
+		// Drives the generator's preload step by step, waiting for each block's load, so loading does not freeze a frame.
 		while(preLoadLevel.MoveNext())
 		{
-			yield return null;
+			yield return preLoadLevel.Current;
 		}
 		
 		// Heavy method.

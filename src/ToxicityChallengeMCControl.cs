@@ -477,7 +477,7 @@ public class ToxicityChallengeMCControl : StateMachine
         if (lo_GameManager.IsInPlayableGamePhase() && !lo_GameManager.IsTutorialLevel && ControlledObject.TopSpeed > 0.0f)
         {
             float lf_PointsPerSecond = AssetBundleJSONDataLoader<ToxicityGameManager_Data>.Instance.PointsPerSecondAtMaxSpeed * ControlledObject.RunSpeed / ControlledObject.TopSpeed;
-            GameData.Instance.AddDistanceScore((int)(lf_PointsPerSecond * af_DeltaTime));
+            GameData.Instance.AddDistanceScore(lf_PointsPerSecond * af_DeltaTime);
         }
     }
 

@@ -526,7 +526,7 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
         IEnumerator enumerator = this.PreloadData();
         while (enumerator.MoveNext())
         {
-            yield return null;
+            yield return enumerator.Current;
         }
 
         // Starting and ending blocks are each preloaded once. Normal blocks get the full preload
@@ -570,9 +570,9 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
         if (minBlockRepetCheck == 0)
             return true;
 
-        // The window is clamped to the number of prefabs. With a window of 5 and 3 prefabs, only 3
-        // are checked.
-        int currentCheck = Mathf.Min(minBlockRepetCheck, ManagerSingleton<TrackGenerator>.Instance.PrefabCount);
+        // The window is clamped to the number of prefabs less one. With a window of 5 and 3
+        // prefabs, only 2 are checked.
+        int currentCheck = Mathf.Min(minBlockRepetCheck, ManagerSingleton<TrackGenerator>.Instance.PrefabCount - 1);
 
         if (currentCheck != ManagerSingleton<TrackGenerator>.Instance.MinimalBlockCountBeforeRepet && ManagerSingleton<TrackGenerator>.Instance.IsDebugActivated)
             Debug.Log(string.Format("TrackManager minBlockCountBeforeRepet({0}) > Prefab Count - 1 ({1}), using {1}", ManagerSingleton<TrackGenerator>.Instance.MinimalBlockCountBeforeRepet, ManagerSingleton<TrackGenerator>.Instance.PrefabCount - 1));

@@ -19,15 +19,15 @@ public class UIRideIndicator : MonoBehaviour
 	
 	private int _indicatorState = -1;
 	
-	private float _lastFactor;
+	private float _lastFactor = -1.0f;
  
 	/// <summary>
 	/// Sets the needle angle and colour from a factor between 0 and 1.
 	/// </summary>
 	public void UpdateValue(float factor)
 	{
-		// Repeated values are skipped. _lastFactor starts at 0, so a first call with 0 also
-		// returns here.
+		// Repeated values are skipped. _lastFactor starts outside 0 to 1, so a first call is
+		// never skipped.
 		if(factor == _lastFactor)
 		{
 			return;

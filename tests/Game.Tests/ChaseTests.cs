@@ -74,16 +74,29 @@ public class ChaseTests
 		{
 			float lf_Before = GameData.Instance.CurrentRunData.DistanceScore;
 			Host.Step();
-			// The nearer Belnono the more a second is worth, times the time-left multiplier, cut to an integer each frame.
+			// The nearer Belnono the more a second is worth, times the time-left multiplier, fractions kept.
 			float lf_Near = Tools.ToClampedPercent( lo_Control.GetDistanceToBelnono(), lo_Data.DistanceFromBelnonoForMaxScore, lo_Data.DistanceFromBelnonoForMinScore );
 			float lf_PerSecond = lo_Data.ConstantScorePerSecond + Tools.PercentToRange( 1.0f - lf_Near * lf_Near, lo_Data.MinScorePerSecond, lo_Data.MaxScorePerSecond );
-			Assert.Equal( (int)( lo_Control.pf_ScoreMultiplier * lf_PerSecond * Time.deltaTime ), GameData.Instance.CurrentRunData.DistanceScore - lf_Before, 3 );
+			Assert.Equal( lo_Control.pf_ScoreMultiplier * lf_PerSecond * Time.deltaTime, GameData.Instance.CurrentRunData.DistanceScore - lf_Before, 2 );
 		}
 		Assert.True( GameData.Instance.CurrentRunData.DistanceScore > 0 );
 		Vector3 lv3_End = lo_Control.ControlledObject.GetPosition();
 		Assert.True( lv3_End.z - lv3_Start.z > 10.0f );
 		Assert.Equal( 0.0f, lv3_End.x, 3 );
 		Assert.Empty( Host.Exceptions );
+	}
+
+	// The runner's acceleration follows the tuning table: at a speed on an entry, that entry's acceleration.
+	[Fact]
+	public void TheRunnersAccelerationAtATableEntrysSpeedIsThatEntrys()
+	{
+		ChaseBelnonoMC lo_Runner = Control( StartRun() ).ControlledObject;
+		AccelerationValues[] lo_Table = AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance.AccelerationValues;
+		for ( int i = 0; i < 4; i++ )
+		{
+			lo_Runner.RunSpeed = lo_Table[i].Speed * lo_Runner.TopSpeed;
+			Assert.Equal( lo_Table[i].Acceleration, lo_Runner.GetAcceleration(), 3 );
+		}
 	}
 
 	[Fact]
@@ -109,11 +122,15 @@ public class ChaseTests
 		ChaseBelnonoMC lo_Runner = lo_Control.ControlledObject;
 		float lf_Lane = AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance.StrafeDistance;
 
+		// The runner eases out aside: part of the way on the strafe's first step, then the whole distance.
 		Swipe( 200, 0 );
+		Assert.InRange( lo_Runner.GetPosition().x, 0.1f, 0.98f * lf_Lane );
+		Host.Step();
 		Assert.Equal( lf_Lane, lo_Runner.GetPosition().x, 1 );
 		Host.Step( 30 );
 		Assert.Equal( 0.0f, lo_Runner.GetPosition().x, 2 );
 		Swipe( -200, 0 );
+		Host.Step();
 		Assert.Equal( -lf_Lane, lo_Runner.GetPosition().x, 1 );
 		Host.Step( 30 );
 
@@ -199,6 +216,24 @@ public class ChaseTests
 		Assert.Empty( Host.Exceptions );
 	}
 
+	// A block's multi-collectable spawner set to always spawn places one of the collectables at its spot.
+	[Fact]
+	public void AnAlwaysSpawnedMultiCollectableSpawnerPlacesACollectable()
+	{
+		StepUntil( StartRun().IsInPlayableGamePhase, 400 );
+		GameObject lo_Collectables = GameObject.Find( "MultiCollectablePrefabs" );
+		foreach ( CollectableSpawner lo_Each in lo_Collectables.GetComponentsInChildren<CollectableSpawner>() )
+		{
+			lo_Each.DisableSpawner();
+		}
+		MultiCollectableSpawner lo_Spawner = (MultiCollectableSpawner)UnityEngine.Object.FindObjectOfType( typeof( MultiCollectableSpawner ) );
+		lo_Spawner.IsAlwaysSpawned = true;
+
+		lo_Spawner.Spawn();
+
+		Assert.Contains( lo_Collectables.GetComponentsInChildren<Collectable>(), c => c.transform.position == lo_Spawner.transform.position );
+	}
+
 	// A ride that ends with the power-up it paused (as a won ride does) must not leave the next power-up paused.
 	[Fact]
 	public void APowerupEndedDuringARideDoesNotFreezeTheNextOne()
@@ -248,6 +283,10 @@ public class ChaseTests
 		PounceWhenInReach( lo_Manager );
 
 		Balance( Control( lo_Manager ), () => GameData.Instance.CurrentRunData.Played, 3000 );
+		// The end camera, ahead of the runner, looks back at him.
+		Transform lo_Camera = GameObject.Find( "ChaseCamera" ).transform;
+		Host.Step( 120 );
+		Assert.True( Vector3.Dot( lo_Camera.forward, Control( lo_Manager ).ControlledObject.GetPosition() - lo_Camera.position ) > 0.0f );
 
 		GameData.RunData lo_Run = GameData.Instance.CurrentRunData;
 		Assert.True( lo_Run.Win );
@@ -257,6 +296,22 @@ public class ChaseTests
 		Assert.Equal( kStage + 1, GameData.Instance.CurrentPlayerData.MiniGamesUnlockDifficultyLevel[0] );
 		Assert.False( GameUIManager.Instance.transform.Find( "TallyScreen" ).GetComponent<UIWindow>().IsClosedOrClosing );
 		Assert.Empty( Host.Exceptions );
+	}
+
+	// The coins hide while the runner rides Belnono; one collected before stays collected.
+	[Fact]
+	public void ACoinCollectedBeforeARideStaysCollectedWhenTheCoinsHide()
+	{
+		ChaseBelnonoGameManager lo_Manager = StartRun();
+		StepUntil( lo_Manager.IsInPlayableGamePhase, 400 );
+		Coin lo_Coin = null;
+		Control( lo_Manager ).ControlledObject.CachedCollector.OnCollectDelegate += c => lo_Coin = c as Coin ?? lo_Coin;
+		StepUntil( () => lo_Coin != null, 300 );
+		Control( lo_Manager ).StatusFlags.SetFlag( ChaseBelnonoMCControl.eStatusFlags.ke_RidingBelnono );
+		Host.Step();
+
+		Assert.True( lo_Coin.IsCollected );
+		Assert.False( lo_Coin.ObjectsToDeactivateOnCollect[0].activeSelf );
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -269,5 +270,37 @@ public class ToxicityTests
 		Assert.True( GameFlowManager.IsPaused() );
 		Assert.True( Window( "PauseMenu" ).activeSelf );
 		Assert.Empty( Host.Exceptions );
+	}
+
+	// The content server also has the start block as a bundle, which takes frames to load: the preload waits for it
+	// and the run starts on it.
+	[Fact]
+	public void ABlockLoadedFromTheContentServerIsWaitedForAndStartsTheRun()
+	{
+		string lz_Shipped = BundleConfig.Instance.BundleRemotePath;
+		try
+		{
+			ToxicityChallengeGameManager lo_Manager = StartRun( kStage, d =>
+			{
+				string lz_Content = Path.Combine( Host.DataFolder, "CDN" );
+				Directory.CreateDirectory( lz_Content );
+				foreach ( string lz_File in Directory.GetFiles( lz_Shipped ) )
+				{
+					File.Copy( lz_File, Path.Combine( lz_Content, Path.GetFileName( lz_File ) ) );
+				}
+				string lz_Dictionary = Path.Combine( lz_Content, "BundleDictionary.json" );
+				File.WriteAllText( lz_Dictionary, File.ReadAllText( lz_Dictionary ).Replace( "\n] }", ",\n{ \"ID\": \"TC_Start_01\", \"Path\": \"TC_Start_01.bundle\", \"Version\": 1 }\n] }" ) );
+				File.WriteAllText( Path.Combine( lz_Content, "TC_Start_01.1.bundle" ), "GameObject TC_Start_01\n" );
+				BundleConfig.Instance.BundleRemotePath = lz_Content;
+			} );
+			ChaseTests.StepUntil( lo_Manager.IsInPlayableGamePhase, 400 );
+
+			Assert.Equal( "TC_Start_01", TrackGenerator.Instance.PathElementsObjects[0].Prefab.name );
+			Assert.Empty( Host.Exceptions );
+		}
+		finally
+		{
+			BundleConfig.Instance.BundleRemotePath = lz_Shipped;
+		}
 	}
 }

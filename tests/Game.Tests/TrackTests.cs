@@ -156,6 +156,20 @@ public class TrackTests
 		Assert.NotNull( lo_Next.GetSpline( SplineType.eToxicityChallengeLane_06, false ) );
 	}
 
+	// A spline's length follows an edit of its points, after it has been read once.
+	[Fact]
+	public void ASplinesLengthFollowsAnEditOfItsPoints()
+	{
+		TrackGenerator lo_Generator = LoadGenerator( kChaseGenerator );
+		lo_Generator.InitLevel( 0x00FFFFFF, 0 );
+		SplineFrom3DPoint lo_Spline = lo_Generator.PathElementsObjects[0].GetSpline( SplineType.eMainCharacter, false );
+		float lf_Length = lo_Spline.GetMaxSplineDistance();
+
+		lo_Spline.UpdateDataPoint( -2, lo_Spline.EndPoint + ( lo_Spline.EndPoint - lo_Spline.StartPoint ) );
+
+		Assert.True( lo_Spline.GetMaxSplineDistance() > lf_Length * 1.5f );
+	}
+
 	[Fact]
 	public void TheTestPathCreationSceneRunsTheGeneratorOnItsOwn()
 	{
