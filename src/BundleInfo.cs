@@ -400,7 +400,7 @@ public class BundleInfo
 			{
 				BundleInfo info = UnityService<BundleLibrary>.Instance.GetBundleInfo(bundleName, true);
 				// make sure no other bundles require this dependency, prevent infinite recursion
-				if (info != null && !info.IsADependencyOnALocalBundle())
+				if (info != null && !info.IsADependencyOnALocalBundle(this))
 					info.WipeLocalAsset(true, deleteEvenInitial, unloadAsset);
 			}
 		}
@@ -459,15 +459,15 @@ public class BundleInfo
 	}
 
 	/// <summary>
-	/// Check if another of locally available bundle depends on this bundle.
+	/// Check if another of locally available bundle depends on this bundle, the one being wiped aside.
 	/// </summary>
-	public bool IsADependencyOnALocalBundle()
+	public bool IsADependencyOnALocalBundle(BundleInfo wipedBundle = null)
 	{
 		foreach (KeyValuePair<string, BundleLibrary.BundleDictionary> kvp in UnityService<BundleLibrary>.Instance.BundleInfos)
 		{
 			foreach (KeyValuePair<string, BundleInfo> kvp2 in kvp.Value)
 			{
-				if (kvp2.Value.HasLocalBundle && kvp2.Value.LocalDependencies.Contains(Name))
+				if (kvp2.Value != wipedBundle && kvp2.Value.HasLocalBundle && kvp2.Value.LocalDependencies.Contains(Name))
 				{
 					return true;
 				}
@@ -522,20 +522,29 @@ public class BundleInfo
 	public IEnumerable<BundleInfo> GetDependenciesToDownload(bool updateIfAvailable, bool localAssetFirst)
 	{
 		// so we need bundles that doesn't exist yet, or bundles that have higher version numbers
+		List<BundleInfo> yielded = new List<BundleInfo>();
 		foreach (string dependency in RemoteDependencies)
 		{
 			BundleInfo assetInfoDependency = UnityService<BundleLibrary>.Instance.GetBundleInfo(dependency, localAssetFirst);
 			// Bundles held by a provider are never listed. Sub-dependencies are yielded before the
 			// bundle that needs them, so downloading in this order satisfies each bundle's
-			// requirements first.
+			// requirements first. A bundle shared by several dependencies is yielded once.
 			if (assetInfoDependency != null && !assetInfoDependency.HasBundleProvider && 
 				(!assetInfoDependency.HasLocalBundle || (updateIfAvailable && assetInfoDependency.LocalVersion < assetInfoDependency.RemoteVersion)))
 			{
 				foreach (BundleInfo subDependency in assetInfoDependency.GetDependenciesToDownload(updateIfAvailable, localAssetFirst))
 				{
-					yield return subDependency;
+					if (!yielded.Contains(subDependency))
+					{
+						yielded.Add(subDependency);
+						yield return subDependency;
+					}
 				}
-				yield return assetInfoDependency;
+				if (!yielded.Contains(assetInfoDependency))
+				{
+					yielded.Add(assetInfoDependency);
+					yield return assetInfoDependency;
+				}
 			}
 		}
 	}

@@ -84,6 +84,7 @@ public class CDNAssetInfo : MonoBehaviour, ICDNAssetInterface
         if (bundleInfo.Asset == null)
         {
             Debug.LogError(String.Format("CDNAssetInfo - OnAssetLoaded GameObjectName ({0}), but bundleInfo.Asset is null", GameObjectName));
+            bundleInfo.UnloadBundle();
             return;
         }
 
@@ -95,6 +96,7 @@ public class CDNAssetInfo : MonoBehaviour, ICDNAssetInterface
                 if (go == null)
                 {
                     Debug.LogError(String.Format("CDNAssetInfo - OnAssetLoaded GameObjectName({0}), go is null : {1}",GameObjectName, go));
+                    bundleInfo.UnloadBundle();
                     return;
                 }
 
@@ -104,6 +106,7 @@ public class CDNAssetInfo : MonoBehaviour, ICDNAssetInterface
                 if (newTexture == null)
                 {
                     Debug.LogError(String.Format("CDNAssetInfo - OnAssetLoaded : {0}, go is valid : {1} but asset component not found {2}",GameObjectName ,go, OwnType));
+                    bundleInfo.UnloadBundle();
                     return;
                 }
 
@@ -111,7 +114,7 @@ public class CDNAssetInfo : MonoBehaviour, ICDNAssetInterface
 
             case BundleInfo.BundleTypes.Texture2D:
                 // A bare Texture2D bundle is only accepted when the subclass works on Texture2D;
-                // otherwise newTexture stays null.
+                // otherwise the current asset is kept.
                 if (OwnType == typeof(Texture2D))
                 {
                     newTexture = bundleInfo.Asset;
@@ -119,6 +122,8 @@ public class CDNAssetInfo : MonoBehaviour, ICDNAssetInterface
                 else
                 {
                     Debug.LogError(String.Format("CDNAssetInfo - OnAssetLoaded : trying to load a texture2d, but T is {0}", OwnType));
+                    bundleInfo.UnloadBundle();
+                    return;
                 }
                 break;
         }
@@ -131,7 +136,7 @@ public class CDNAssetInfo : MonoBehaviour, ICDNAssetInterface
             LoadCurrentAsset(newTexture);
         }
 
-        // Unloaded here on success only; the early returns above leave the bundle loaded.
+        // The early returns above unload the bundle too.
         bundleInfo.UnloadBundle();
     }
 

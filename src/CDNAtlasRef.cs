@@ -62,7 +62,7 @@ public class CDNAtlasRef : MonoBehaviour, ICDNAssetInterface
         }
 
         // we don't want to set it if newly loaded atlas is the same as the current
-        if (atlasSrc.spriteMaterial.mainTexture.name != Atlas.replacement.spriteMaterial.mainTexture.name)
+        if (Atlas != null && (Atlas.replacement == null || atlasSrc.spriteMaterial.mainTexture.name != Atlas.replacement.spriteMaterial.mainTexture.name))
         {
             Atlas.replacement = atlasSrc;
         }

@@ -61,6 +61,8 @@ public class CDNBundleManager : ManagerSingleton<CDNBundleManager>
         foreach (string atlasName in _atlasNames)
         {
             GameObject go      = Resources.Load(atlasName) as GameObject;
+            if (go == null)
+                continue;
             CDNAtlasRef atlasRef = go.GetComponent<CDNAtlasRef>();
             atlasRef.Restore();
         }

@@ -35,10 +35,12 @@ public class CDNLoadingPathInfo : ICDNAssetInterface
 	public void OnAssetLoaded(BundleInfo bundleInfo, System.Object customData)
 	{	        
 		GameObject go      = bundleInfo.Asset as GameObject;
-		// Returning here leaves IsLoadingFinished false and the bundle loaded.
+		// Without a GameObject, pollers stop waiting and see a null Path, and the bundle is released.
 		if (go == null)
         {
 			Debug.LogError(String.Format("CDNAssetInfo - OnAssetLoaded, go is null"));
+			IsLoadingFinished = true;
+			bundleInfo.UnloadBundle();
 			return;
 		}
 

@@ -33,10 +33,13 @@ public class CDNLoadingTrackGeneratorInfo : ICDNAssetInterface
     public void OnAssetLoaded(BundleInfo bundleInfo, System.Object customData)
     {      
         GameObject go      = bundleInfo.Asset as GameObject;
-        // Returning here leaves IsLoadingFinished false and the bundle loaded.
+        // Without a GameObject, pollers stop waiting and see a null TrackGenerator, and the bundle
+        // is released.
         if (go == null)
         {
             Debug.LogError(String.Format("CDNAssetInfo - OnAssetLoaded, go is null"));
+            IsLoadingFinished = true;
+            bundleInfo.UnloadBundle();
             return;
         }
 

@@ -249,6 +249,7 @@ public class DownloadingScreen : UIWindow {
                     if(!ManagerSingleton<AmpsGameManager>.Instance.DownloadAsset(sFileToDownload))
                     {
                         _disableUpdate = true;
+                        AmpsEventListener.downloadFileFailed -= fileDownloadFailed;
                         ManagerSingletonPlugins<AmpsWrapper>.Instance.GlobalDownloadFinish();
                         ExitScene();
                         return;

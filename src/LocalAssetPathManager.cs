@@ -203,10 +203,11 @@ public class LocalAssetPathManager : ManagerSingleton<LocalAssetPathManager>
 				Debug.Log("LocalAssetPathManager.Load - There is "+_localAssetPathData.Datas.Count+" files in _localAssetPathData.Datas before the Deserialize");
 				
 				XmlSerializer	serializer 	= new XmlSerializer(typeof(LocalAssetPathDatas));
-				FileStream 		fileStream 	= new FileStream(saveFilePath, FileMode.Open);
-				// A file that deserializes to another type leaves the list null.
-				_localAssetPathData = serializer.Deserialize(fileStream) as LocalAssetPathDatas;
-				fileStream.Close();
+				using (FileStream fileStream = new FileStream(saveFilePath, FileMode.Open))
+				{
+					// A file that deserializes to another type leaves the list null.
+					_localAssetPathData = serializer.Deserialize(fileStream) as LocalAssetPathDatas;
+				}
 				
 				Debug.Log("LocalAssetPathManager.Load - There is "+_localAssetPathData.Datas.Count+" files in _localAssetPathData.Datas after the Deserialize");
 				

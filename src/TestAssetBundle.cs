@@ -31,7 +31,11 @@ public class TestAssetBundle : MonoBehaviour
     {
         Debug.Log(string.Format("bundleInfo.Asset ? {0}", bundleInfo.Asset));
 		// If the asset is not a GameObject, "as" yields null and GetComponent throws
-		// NullReferenceException.
+		// NullReferenceException. The copy a previous click made is destroyed first.
+		if (_atlasRef.replacement != null && _atlasRef.replacement != _atlas)
+		{
+			Destroy(_atlasRef.replacement.gameObject);
+		}
 		GameObject atlasObject = Instantiate(bundleInfo.Asset) as GameObject;
 		_atlasRef.replacement = atlasObject.GetComponent<UIAtlas>();
         Debug.Log(string.Format("Atlas not null ? {0} * bundleInfo.Asset ? {1}", (_atlasRef.replacement != null), bundleInfo.Asset));

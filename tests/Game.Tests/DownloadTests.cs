@@ -61,12 +61,13 @@ public class DownloadTests
 		return UnityEngine.Object.FindObjectOfType( typeof( DownloadingScreen ) ) as DownloadingScreen;
 	}
 
+	// The pack's folder has the tag character in its name, which is no tag of its files.
 	[Fact]
 	public void APackIsDownloadedWithProgressOnTheScreenAndItsBundleIsLaterLoadedWithoutTheServer()
 	{
 		Run( lz_Content =>
 		{
-			DownloadingScreen lo_Screen = OpenDownloadScreen( "Monsters" );
+			DownloadingScreen lo_Screen = OpenDownloadScreen( "Monster_Pack" );
 			UILabel lo_Label = lo_Screen.transform.Find( "progressionLabel" ).GetComponent<UILabel>();
 			UISlider lo_Slider = lo_Screen.transform.Find( "progressionSlider" ).GetComponent<UISlider>();
 			List<string> lk_Shown = new List<string>();
@@ -79,7 +80,7 @@ public class DownloadTests
 			Assert.Contains( "Downloading... 67%", lk_Shown );
 			Assert.Equal( "Downloading... 100%", lo_Label.text );
 			Assert.Equal( 1.0f, lo_Slider.sliderValue );
-			Assert.True( File.Exists( Path.Combine( Application.persistentDataPath, "AMPS", "Monsters", "Image_Monster_Sulley.2.tx2d" ) ) );
+			Assert.True( File.Exists( Path.Combine( Application.persistentDataPath, "AMPS", "Monster_Pack", "Image_Monster_Sulley.2.tx2d" ) ) );
 			Host.Step( 40 );
 			Assert.Equal( "Next", Application.loadedLevelName );
 			Assert.Empty( Host.Exceptions );
@@ -92,8 +93,8 @@ public class DownloadTests
 			Assert.Equal( "Image_Monster_Sulley", ( lo_Asset as Texture2D ).name );
 			Assert.Equal( "Image_Monster_Sulley", UnityService<BundleLibrary>.Instance.GetBundleInfo( "Image_Monster_Sulley", true ).Name );
 			Assert.Empty( Host.Exceptions );
-		}, "Monsters/Image_Monster_Mike.1.tx2d", "Texture2D Image_Monster_Mike\n", "Monsters/Image_Monster_Sulley.2.tx2d", "Texture2D Image_Monster_Sulley\n",
-			"Monsters/Image_Monster_Don.1.tx2d", "Texture2D Image_Monster_Don\n" );
+		}, "Monster_Pack/Image_Monster_Mike.1.tx2d", "Texture2D Image_Monster_Mike\n", "Monster_Pack/Image_Monster_Sulley.2.tx2d", "Texture2D Image_Monster_Sulley\n",
+			"Monster_Pack/Image_Monster_Don.1.tx2d", "Texture2D Image_Monster_Don\n" );
 	}
 
 	[Fact]

@@ -273,9 +273,11 @@ public class ToxicityTests
 	}
 
 	// The content server also has the start block as a bundle, which takes frames to load: the preload waits for it
-	// and the run starts on it.
-	[Fact]
-	public void ABlockLoadedFromTheContentServerIsWaitedForAndStartsTheRun()
+	// and the run starts on it, or on the shipped block when the bundle holds no GameObject.
+	[Theory]
+	[InlineData( "GameObject" )]
+	[InlineData( "Texture2D" )]
+	public void ABlockLoadedFromTheContentServerIsWaitedForAndStartsTheRun( string asset )
 	{
 		string lz_Shipped = BundleConfig.Instance.BundleRemotePath;
 		try
@@ -290,7 +292,7 @@ public class ToxicityTests
 				}
 				string lz_Dictionary = Path.Combine( lz_Content, "BundleDictionary.json" );
 				File.WriteAllText( lz_Dictionary, File.ReadAllText( lz_Dictionary ).Replace( "\n] }", ",\n{ \"ID\": \"TC_Start_01\", \"Path\": \"TC_Start_01.bundle\", \"Version\": 1 }\n] }" ) );
-				File.WriteAllText( Path.Combine( lz_Content, "TC_Start_01.1.bundle" ), "GameObject TC_Start_01\n" );
+				File.WriteAllText( Path.Combine( lz_Content, "TC_Start_01.1.bundle" ), asset + " TC_Start_01\n" );
 				BundleConfig.Instance.BundleRemotePath = lz_Content;
 			} );
 			ChaseTests.StepUntil( lo_Manager.IsInPlayableGamePhase, 400 );
