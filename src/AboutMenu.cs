@@ -57,7 +57,7 @@ public class AboutMenu : UIWindow
         {
             Debug.Log("Visit Us");
         }
-        AnalyticsEvent.showWebPage("Customer Support", "http://www.studio.example/index");
+        AnalyticsEvent.showWebPage("Visit Us", "http://www.studio.example/index");
     }
     #endregion
 }

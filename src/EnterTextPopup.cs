@@ -196,20 +196,23 @@ public class EnterTextPopup : UIWindow
     /// </summary>
     private void Dispose(bool clickResult)
     {
-        if (_clickEvent != null)
-        {
-            _clickEvent(clickResult, _contentLabel.text);
-        }
-        // Cleared before Close so that a listener reopening the popup does not have its new
-        // handler wiped out afterwards.
+        PopupMenuClickDelegate clickEvent = _clickEvent;
+        PopupMenuOkDelegate clickOkEvent = _clickOkEvent;
+        string text = _contentLabel.text;
+        // Cleared and closed before the listeners run, so that a listener reopening the popup
+        // keeps it open and does not have its new handler wiped out afterwards.
         _clickEvent = null;
-
-        if (_clickOkEvent != null)
-        {
-            _clickOkEvent(_contentLabel.text);
-        }
         _clickOkEvent = null;
-
         Close();
+
+        if (clickEvent != null)
+        {
+            clickEvent(clickResult, text);
+        }
+
+        if (clickOkEvent != null)
+        {
+            clickOkEvent(text);
+        }
     }
 }

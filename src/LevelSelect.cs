@@ -144,9 +144,9 @@ public class LevelSelect: UIWindow
 				TouchInfo touchInfo = SwippingZoneInputControl.AssignedTouches[0].GetTouchInfo();	//Gather information about touch.
 				if (touchInfo.IsSwiped()) //Swipping touch behavior
 				{
-					// The checks on the swipe direction are one-sided at 0.5. Any swipe whose x is
-					// below 0.5 counts as left, including vertical swipes, where x is near 0.
-					if(touchInfo.GetSwipeDirection().x < 0.5f) //If swipping left...
+					// A swipe counts as left or right only when its x is beyond 0.5 either way, so a
+					// vertical swipe, where x is near 0, moves nothing.
+					if(touchInfo.GetSwipeDirection().x < -0.5f) //If swipping left...
 					{
 						WantedSelection++;	//We want to be one page away from current selection
 					}
@@ -215,8 +215,10 @@ public class LevelSelect: UIWindow
 			Destroy(_capsules[i].gameObject); 
 		} 
 		_capsules.Clear();	//Empty capsule list.
-		// Only the list is cleared here. The dot GameObjects made on an earlier call stay under
-		// SelectDotObject.
+		for (int i = 0; i < _selectDots.Count; i++) //Destroy page selection dots.
+		{ 
+			Destroy(_selectDots[i].gameObject); 
+		} 
 		_selectDots.Clear(); //Empty page selection dots list.
 		
 
@@ -230,10 +232,10 @@ public class LevelSelect: UIWindow
 		int totalLevelLoaded = (ColumnCount * RowCountPerPage);			////FOR EACH PAGE STORE THE NUMBER OF TOTAL LEVELS LOADED. The Nth page is the level Y*(N-1) to Y*N.
 		
 		int playerLevelProgress = GameData.Instance.CurrentPlayerData.MiniGamesUnlockDifficultyLevel[(int)GameManager.CurrentMinigame]; //To set status as locked or not of capsules from available GameManagerData.
-		// Takes the x of a unit vector transformed into world space as the pixel-to-world factor.
-		// That assumes this window sits at the world origin.
-		float capsuleWidthPix = CapsuleZoneCellPixelWidth * base.transform.TransformPoint(new Vector3(1,0,0)).x; //Convert Pixels => Unity Units.
-		float capsuleHeightPix = CapsuleZoneCellPixelHeight * base.transform.TransformPoint(new Vector3(0,1,0)).y; //Convert Pixels => Unity Units.
+		// Takes the x of a unit vector transformed into world space, less this window's position,
+		// as the pixel-to-world factor.
+		float capsuleWidthPix = CapsuleZoneCellPixelWidth * (base.transform.TransformPoint(new Vector3(1,0,0)).x - base.transform.position.x); //Convert Pixels => Unity Units.
+		float capsuleHeightPix = CapsuleZoneCellPixelHeight * (base.transform.TransformPoint(new Vector3(0,1,0)).y - base.transform.position.y); //Convert Pixels => Unity Units.
 		
 		//Calculating the spacing we have between each capsules and the margins from the limits of the CapsuleZone in X and Y.
 		float capsuleZoneSpaceForEachCapsuleX = capsulesZoneWidth - ColumnCount * capsuleWidthPix; //The space over to have between each cell.
@@ -244,7 +246,7 @@ public class LevelSelect: UIWindow
 		float capsuleMarginY = capsuleZoneSpaceForEachCapsuleY / (rowCountPerPage + 1);
 		// Offset in world space between neighbouring pages. It is added once per page to each
 		// capsule's x.
-		float renderX = _capsulesCachedTransform.TransformPoint(new Vector3(DistanceBetweenPages, 0, 0)).x;
+		float renderX = _capsulesCachedTransform.TransformPoint(new Vector3(DistanceBetweenPages, 0, 0)).x - _capsulesCachedTransform.position.x;
 		
 		//Create and Locate all capsules.
 		for (int i = 0; i < levelCount; ++i) //1 by 1
@@ -321,13 +323,13 @@ public class LevelSelect: UIWindow
 			
 			_selectDots.Add (goSelDot.GetComponentInChildren<GameSelectionSelectDot>());
 		}
-		
+		UpdateSelectionInterface(); //The page may already be the one Update computes.
 	}
 
 	private void OnCapsuleClick(LevelCapsule capsule)
 	{
-		// The lock check runs before the busy check, so a locked capsule still opens its popup
-		// while busy.
+		// The lock check runs before the busy check; a locked capsule opens its popup only when
+		// not busy.
 		if (DEBUG_UnlockAll || _unlockAllDifficulties || capsule.Level <= GameData.Instance.CurrentPlayerData.MiniGamesUnlockDifficultyLevel[(int)GameManager.CurrentMinigame])//DEBUG
 		{ 
 			if (_isBusy) 
@@ -337,7 +339,7 @@ public class LevelSelect: UIWindow
 			GameManager.SelectedDifficulty = capsule.Level; //Level chosen
 			StartGame(); 									//Launch game.
 		}
-		else 												//User understand that level is not unlocked. Tells how to unlock it.
+		else if (!_isBusy)									//User understand that level is not unlocked. Tells how to unlock it.
 		{ 
 			_isBusy = true; 
 			PopupMenu.ShowPopup( SellariaLocalization.Instance.GetValue("PopupLockedLevel_Title"),  SellariaLocalization.Instance.GetValue("PopupLockedLevel_Content"), _closePopupMenuOkDelegate ); //Pops the message.

@@ -83,9 +83,9 @@ public class MainMenu : UIWindow
 		UnityService<BundleDownloadManager>.Instance.LoadBundle("Image_Background_Loading", false, null, null, null);// Preload maingame bg
         LittleCard.OnLittleCardClicked += OnLittleCardClicked;
 
-        // Find returns null when no entry matches the selected character, and reading .Animator
-        // then throws before the null check below.
-        GameObject characterPrefab = (Characters.Find(x => x.Character == GameManager.SelectedCharacter).Animator as Animator).gameObject;
+        // With no entry for the selected character, or no Animator in it, no character is shown.
+        CharacterType characterType = Characters.Find(x => x.Character == GameManager.SelectedCharacter);
+        GameObject characterPrefab = characterType != null && characterType.Animator != null ? characterType.Animator.gameObject : null;
 
 		if (characterPrefab != null)
 		{
@@ -275,7 +275,7 @@ public class MainMenu : UIWindow
         // voToPlay is a static one-shot request: it plays once and is cleared.
         if (voToPlay != string.Empty) //Plays a sound.
         {
-            if (Input.GetKeyUp(KeyCode.Escape) && !ManagerSingleton<WebManager>.Instance.IsActive())
+            if (!IsBusy && Input.GetKeyUp(KeyCode.Escape) && !ManagerSingleton<WebManager>.Instance.IsActive())
             {
                 IsBusy = true;
 

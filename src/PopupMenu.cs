@@ -91,6 +91,11 @@ public class PopupMenu : UIWindow
 	{
 		bool oneButtonMode = false;
 
+		if (delegateEvent != null)
+		{
+			_clickEvent += delegateEvent;
+		}
+
 		Init(title, content, oneButtonMode);
         Open();
     }
@@ -178,20 +183,23 @@ public class PopupMenu : UIWindow
 	
 	private void Dispose(bool clickResult)
 	{
-		if (_clickEvent != null)
-		{
-			_clickEvent(clickResult);
-		}
-		// Both events are cleared before Close, so each handler runs at most once.
+		PopupMenuClickDelegate clickEvent = _clickEvent;
+		PopupMenuOkDelegate clickOkEvent = _clickOkEvent;
+		// Both events are cleared and the popup closed before they run, so each handler runs at
+		// most once, and a handler that shows the popup again keeps it, with its own handler.
 		_clickEvent = null;
-
-		if (_clickOkEvent != null)
-		{
-			_clickOkEvent();
-		}
 		_clickOkEvent = null;
-
 		Close();
+
+		if (clickEvent != null)
+		{
+			clickEvent(clickResult);
+		}
+
+		if (clickOkEvent != null)
+		{
+			clickOkEvent();
+		}
     }
 
 }

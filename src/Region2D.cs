@@ -66,7 +66,7 @@ public class Region2D : MonoBehaviour
 
     public Vector2 TestPointPosition
     {
-        get { return GetPointPosition(-1); }
+        get { return mv_TestPointPosition; }
         set { mv_TestPointPosition = value; }
     }
 

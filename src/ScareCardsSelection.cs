@@ -98,9 +98,9 @@ public class ScareCardsSelection : UIWindow
         {
             TouchInfo ti = SwipeInputControl.AssignedTouches[0].GetTouchInfo();
 
-            // A swipe with direction x under 0.5, including a straight vertical one, moves to the
-            // next capsule.
-            if (ti.IsSwiped() && ti.GetSwipeDirection().x < 0.5f)
+            // A swipe with direction x under -0.5 moves to the next capsule; a vertical one moves
+            // nothing.
+            if (ti.IsSwiped() && ti.GetSwipeDirection().x < -0.5f)
             {
                 WantedSelection++;
             }

@@ -153,7 +153,7 @@ public class SettingsMenu : UIWindow
     {
         if( mustReset )
         {
-            ManagerSingleton<SettingsManager>.Instance.ResetGameSettings( true, true );
+            ManagerSingleton<SettingsManager>.Instance.ResetGameSettings( false, true );
             // The manager's settings changed underneath, so the sliders and the start copy are
             // reloaded from it.
             UpdateInterfaceValues();
@@ -246,9 +246,10 @@ public class SettingsMenu : UIWindow
 
     void Revert()
     {
-        // UpdateInterfaceValues reloads _currentSettings from the manager straight away, so this
-        // restored copy is overwritten before it is applied.
+        // The restored copy is applied first, as UpdateInterfaceValues reloads _currentSettings
+        // from the manager.
         _currentSettings = (GameSettings)_startSettings.Clone();
+        Apply();
         UpdateInterfaceValues();
     }
 

@@ -149,7 +149,7 @@ public class SharePopup : UIWindow
 	            // The email body carries the app URL inline because the composer has no link
 	            // field.
 	            EtceteraAndroid.showEmailComposer( 
-                                            "null"   // email recipients
+                                            string.Empty   // email recipients
  			                                , GameManager.GetHighScoreMessageTitle( GameManager.CurrentMinigame, 
 			                                    GameData.Instance.CurrentRunData.TotalScore )	       // email subject
 			                                , GameManager.GetHighScoreMessage( GameManager.CurrentMinigame, 

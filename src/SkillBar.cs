@@ -56,8 +56,8 @@ public class SkillBar : MonoBehaviour
     {
         for( int i = 0; i < _bars.Count; ++i )
         {
-            // Bar indices start at 0, so bar 0 is lit even when the value is 0.
-            if( i <= _currentValue )
+            // Bar indices start at 0, so a value of N lights bars 0 to N-1.
+            if( i < _currentValue )
             {
                 // Gradient position from 0 at the first bar to 1 at the last; a single bar divides
                 // by zero.

@@ -579,9 +579,9 @@ public class StoreMenu : UIWindow
 		{
 			TouchInfo currentTouchInfo = this.SwipeInputControl.AssignedTouches[ 0 ].GetTouchInfo();
 			
-			// A swipe whose X direction is below 0.5 moves to the next capsule, and one above 0.5
+			// A swipe whose X direction is below -0.5 moves to the next capsule, and one above 0.5
 			// moves to the previous one.
-			if ( currentTouchInfo.IsSwiped() && currentTouchInfo.GetSwipeDirection().x < 0.5f )
+			if ( currentTouchInfo.IsSwiped() && currentTouchInfo.GetSwipeDirection().x < -0.5f )
 			{
 				this.WantedSelection++;
 			}

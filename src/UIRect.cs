@@ -43,12 +43,12 @@ public class UIRect : UIWidget
 		m_LocalTop = GetVerticalOffset();
 		m_LocalBottom = -m_Size.y + GetVerticalOffset();
 		
-		// Each edge is transformed on its own axis only, so rotation mixes axes and the world
-		// bounds stop matching the drawn rectangle.
-		m_WorldLeft = CachedTransform.TransformPoint(new Vector3(m_LocalLeft, 0, 0)).x;
-		m_WorldRight = CachedTransform.TransformPoint(new Vector3(m_LocalRight, 0, 0)).x;
-		m_WorldTop = CachedTransform.TransformPoint(new Vector3(0, m_LocalTop, 0)).y;
-		m_WorldBottom = CachedTransform.TransformPoint(new Vector3(0, m_LocalBottom, 0)).y;
+		// The edges are read from the transformed top-left and bottom-right corners, so a rotated
+		// rect keeps its extent on both world axes.
+		m_WorldLeft = CachedTransform.TransformPoint(new Vector3(m_LocalLeft, m_LocalTop, 0)).x;
+		m_WorldRight = CachedTransform.TransformPoint(new Vector3(m_LocalRight, m_LocalBottom, 0)).x;
+		m_WorldTop = CachedTransform.TransformPoint(new Vector3(m_LocalLeft, m_LocalTop, 0)).y;
+		m_WorldBottom = CachedTransform.TransformPoint(new Vector3(m_LocalRight, m_LocalBottom, 0)).y;
 		// Abs keeps width and height positive even when a negative scale flips left past right.
 		m_WorldWidth = Mathf.Abs(m_WorldRight - m_WorldLeft);
 		m_WorldHeight = Mathf.Abs(m_WorldBottom - m_WorldTop);
@@ -124,11 +124,11 @@ public class UIRect : UIWidget
 			Gizmos.DrawLine(new Vector3(WorldLeft, WorldBottom, cachedZ), new Vector3(WorldRight, WorldBottom, cachedZ));
 			Gizmos.DrawLine(new Vector3(WorldRight, WorldBottom, cachedZ), new Vector3(WorldRight, WorldTop, cachedZ));
 			Gizmos.DrawLine(new Vector3(WorldRight, WorldTop, cachedZ), new Vector3(WorldLeft, WorldTop, cachedZ));
-			// A fully transparent cube is drawn in local space only to make the rect clickable in
-			// the scene view.
+			// A fully transparent cube is drawn over the rect in local space only to make it
+			// clickable in the scene view.
 			Gizmos.color = new Color(0, 0, 0, 0);
 			Gizmos.matrix = CachedTransform.localToWorldMatrix;
-			Gizmos.DrawCube(Vector3.zero, new Vector3(m_Size.x, m_Size.y, 0));
+			Gizmos.DrawCube(new Vector3(m_LocalLeft + m_Size.x * 0.5f, m_LocalBottom + m_Size.y * 0.5f, 0), new Vector3(m_Size.x, m_Size.y, 0));
 		}
 	}
 }

@@ -90,6 +90,37 @@ public class SelectionTests
 		Assert.Empty( Host.Exceptions );
 	}
 
+	// A swipe up the screen leaves the row where it is; a swipe to the left brings the next page or capsule.
+	[Theory]
+	[InlineData( "LevelSelection", "Level1" )]
+	[InlineData( "ScareCards", "BettyStevenson" )]
+	[InlineData( "Store", "StoreBoostCapsule(Clone)" )]
+	public void AnUpwardSwipeKeepsTheRowAndALeftSwipeMovesIt( string screen, string item )
+	{
+		Launch( p => p.MiniGamesUnlockDifficultyLevel[(int)GameManager.Minigame.ChaseBelnono] = 1 );
+		if ( screen == "LevelSelection" )
+		{
+			Play();
+			TapCentre();
+		}
+		else
+		{
+			Click( screen );
+		}
+		Host.Step( 30 );
+		Transform lo_Item = GameObject.Find( item ).transform;
+		float lf_Start = lo_Item.position.x;
+
+		Host.Swipe( new Vector2( 500, 150 ), new Vector2( 500, 450 ), 5 );
+		Host.Step( 60 );
+		Assert.Equal( lf_Start, lo_Item.position.x, 1 );
+
+		Host.Swipe( new Vector2( 800, 320 ), new Vector2( 300, 320 ), 5 );
+		Host.Step( 60 );
+		Assert.True( lo_Item.position.x < lf_Start - 50 );
+		Assert.Empty( Host.Exceptions );
+	}
+
 	[Fact]
 	public void BuyingACharacterUnlocksItForGoodAndTheNextTapSelectsIt()
 	{
@@ -175,6 +206,25 @@ public class SelectionTests
 		Assert.Contains( "PreTutorialMovie", StepUntilScene( "LevelSelection" ) );
 		Host.Step( 10 );
 		Assert.True( GameObject.Find( "PopupInfoSingleton" ).activeInHierarchy );
+		Assert.Empty( Host.Exceptions );
+	}
+
+	// Offline, accepting to download the intro shows the no-network popup that the answer opens.
+	[Fact]
+	public void AcceptingToDownloadTheIntroOfflineShowsTheNoNetworkPopup()
+	{
+		Launch( p => p.MiniGamesUnlockDifficultyLevel[(int)GameManager.Minigame.ChaseBelnono] = 3 );
+		Play();
+		TapCentre();
+		Click( "Info" );
+		Click( "WatchIntro" );
+		Assert.Equal( Text( "ItemNotDownloadedTitle" ), PopupTitle() );
+		Host.SetOnline( false );
+
+		Click( "Yes" );
+
+		Assert.Equal( Text( "StoreIapViewNoInternetErrorTitle" ), PopupTitle() );
+		Assert.False( PopupMenu.Instance.IsClosedOrClosing );
 		Assert.Empty( Host.Exceptions );
 	}
 

@@ -78,7 +78,7 @@ public class SocialTests
 		Click( SharePopup.Instance, "emailButton" );
 
 		Assert.Equal( li_Mails + 1, EtceteraAndroid.ComposedMails.Count );
-		Assert.Equal( new[] { "null", "New high score in Chase Belnono!", "I scored 1234 points on stage 1 in Chase Belnono! http://bit.ly/" }, EtceteraAndroid.ComposedMails[li_Mails] );
+		Assert.Equal( new[] { "", "New high score in Chase Belnono!", "I scored 1234 points on stage 1 in Chase Belnono! http://bit.ly/" }, EtceteraAndroid.ComposedMails[li_Mails] );
 		Click( SharePopup.Instance, "closeButton" );
 		Assert.Equal( 1, li_Closed );
 	}
