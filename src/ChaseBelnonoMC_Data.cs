@@ -46,14 +46,14 @@ public class ChaseBelnonoMC_Data : AssetBundleJSONDataLoader<ChaseBelnonoMC_Data
 	public float	SlideTime							= 0.5775f;
 	
 	/// <summary>
-	/// The relative speeds rise from 0 to 0.875, but the last entry is 0.1.
+	/// The relative speeds rise from 0 to 1.
 	/// </summary>
 	public AccelerationValues[] AccelerationValues		= new AccelerationValues[] {
 		new AccelerationValues(0.0f, 20f),
 		new AccelerationValues(0.5f, 10f),
 		new AccelerationValues(0.75f, 3.5f),
 		new AccelerationValues(0.875f, 1.5f),
-		new AccelerationValues(0.1f, 0)
+		new AccelerationValues(1.0f, 0)
 	};
 
 	// ============ Score Related ============

@@ -108,8 +108,8 @@ public class TCUrchinOnMC : Sellaria_GameObject
         ManagerSingleton<AudioManager>.Instance.GetAudioGroup(StingSound.Path).PlayOneShot();
         GameData.Instance.IncreaseToxicityUrchins();
         _urchinAttachTimer.Reset();
-        // Stored relative to this object so the slide in Update runs in local space.
-        mv3_UrchinHitPosition = urchin.GetPosition() - GetPosition();
+        // Stored in the parent's space, as the slide in Update moves the local position.
+        mv3_UrchinHitPosition = CachedTransform.parent.InverseTransformPoint(urchin.GetPosition());
     }
 
     /// <summary>

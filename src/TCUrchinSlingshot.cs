@@ -191,9 +191,11 @@ public class TCUrchinSlingshot : TCUrchin
                     {
                         _stateIn = false;
 
-                        // Unlike Awake and OnEnable, this call does not check the explosion effect
-                        // for null.
-                        _urchinExplosionFXInstance.Play();
+                        // As in Awake and OnEnable, the explosion effect may be missing.
+                        if (_urchinExplosionFXInstance)
+                        {
+                            _urchinExplosionFXInstance.Play();
+                        }
                         LandFallSound.Play();
                         _colliderWhenFalling.SetActive(false);
                         _colliderOnGround.SetActive(true);

@@ -421,6 +421,8 @@ public class ToxicityChallengeGameManager : GameManager
 		
 		if(isRestart )
 		{
+			// A restart begins again in the first zone.
+			_currentZoneIndex = 0;
 			TrackGenerator.Instance.InitLevel(TrackGenerator.Instance.EnvironnementIndexes[_currentZoneIndex], 0);
 		}
 		

@@ -305,10 +305,10 @@ public class ToxicityChallengeMC : Sellaria_GameObject
 		// Maps the speed ratio to 0..1 within the bracket [index-1, index]. The clamp keeps ratios
 		// below the first entry or above the last one at the bracket ends.
 		float percent = Tools.ToClampedPercent(this.RunSpeed / this.TopSpeed, accVelValues[index-1].Speed, accVelValues[index].Speed); 
-		// The 1 - percent is passed with the bracket's lower acceleration first. With the static
-		// table and a ratio of 17.5 (halfway between 15 and 20), percent is 0.5 and the result
-		// falls between 10 and 3.5.
-		return Tools.PercentToRange ( 1.0f - percent , accVelValues[index-1].Acceleration, accVelValues[index].Acceleration);	
+		// The percent is passed with the bracket's lower acceleration first, so a ratio at the
+		// lower entry yields its acceleration. With the static table and a ratio of 0.625
+		// (halfway between 0.5 and 0.75), percent is 0.5 and the result falls between 10 and 3.5.
+		return Tools.PercentToRange ( percent , accVelValues[index-1].Acceleration, accVelValues[index].Acceleration);	
 	}	
 	
 	public void SetColliderType(ColliderType colliderType)

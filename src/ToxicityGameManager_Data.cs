@@ -30,8 +30,8 @@ public class ToxicityGameManager_Data : AssetBundleJSONDataLoader<ToxicityGameMa
 	public int[] TimeBonusDifficultyMultiplierPerUrchinHit = { 3000, 1000, 1000, 1000 };
 
 	/// <summary>
-	/// Entries are listed as pairs; the first three first values rise (0, 0.5, 0.75, 0.875) while
-	/// the last is 0.1, so check the order before adding an entry.
+	/// Entries are listed as pairs; the first values rise (0, 0.5, 0.75, 0.875, 1), so keep the
+	/// order when adding an entry.
 	/// </summary>
 	public AccelerationValues[] AccelerationValues = 
 	{ 
@@ -39,7 +39,7 @@ public class ToxicityGameManager_Data : AssetBundleJSONDataLoader<ToxicityGameMa
 		new AccelerationValues(0.5f, 10f),
 		new AccelerationValues(0.75f, 3.5f),
 		new AccelerationValues(0.875f, 1.5f),
-		new AccelerationValues(0.1f, 0f)
+		new AccelerationValues(1.0f, 0f)
 	};
 
 	public UrchinSpeedInfo[] UrchinSpeedInfo =

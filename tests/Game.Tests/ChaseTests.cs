@@ -91,11 +91,10 @@ public class ChaseTests
 	public void TheRunnersAccelerationAtATableEntrysSpeedIsThatEntrys()
 	{
 		ChaseBelnonoMC lo_Runner = Control( StartRun() ).ControlledObject;
-		AccelerationValues[] lo_Table = AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance.AccelerationValues;
-		for ( int i = 0; i < 4; i++ )
+		foreach ( AccelerationValues lo_Entry in AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance.AccelerationValues )
 		{
-			lo_Runner.RunSpeed = lo_Table[i].Speed * lo_Runner.TopSpeed;
-			Assert.Equal( lo_Table[i].Acceleration, lo_Runner.GetAcceleration(), 3 );
+			lo_Runner.RunSpeed = lo_Entry.Speed * lo_Runner.TopSpeed;
+			Assert.Equal( lo_Entry.Acceleration, lo_Runner.GetAcceleration(), 3 );
 		}
 	}
 

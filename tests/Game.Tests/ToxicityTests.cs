@@ -82,6 +82,20 @@ public class ToxicityTests
 		return lo_Control;
 	}
 
+	// The runner's acceleration follows the tuning table: at a speed on an entry, that entry's acceleration.
+	[Fact]
+	public void TheRunnersAccelerationAtATableEntrysSpeedIsThatEntrys()
+	{
+		ToxicityChallengeGameManager lo_Manager = StartRun();
+		ChaseTests.StepUntil( lo_Manager.IsInPlayableGamePhase, 400 );
+		ToxicityChallengeMC lo_Runner = lo_Manager.GetMainCharacter();
+		foreach ( AccelerationValues lo_Entry in AssetBundleJSONDataLoader<ToxicityGameManager_Data>.Instance.AccelerationValues )
+		{
+			lo_Runner.RunSpeed = lo_Entry.Speed * lo_Runner.TopSpeed;
+			Assert.Equal( lo_Entry.Acceleration, lo_Runner.GetAcceleration(), 3 );
+		}
+	}
+
 	[Fact]
 	public void AnUrchinHurtsAndTheThirdOffersTheSecondChanceWhichDeclinedEndsTheRunFailed()
 	{
@@ -176,6 +190,24 @@ public class ToxicityTests
 		Assert.Empty( Host.Exceptions );
 	}
 
+	// The game manager's forced win ends the run past the last zone; Replay then restarts the stage.
+	[Fact]
+	public void ReplayAfterAForcedWinRestartsTheStage()
+	{
+		ToxicityChallengeGameManager lo_Manager = StartRun();
+		ChaseTests.StepUntil( lo_Manager.IsInPlayableGamePhase, 400 );
+		lo_Manager.HackEndGame = true;
+		lo_Manager.HackEndType = ToxicityChallengeGameManager.EndGameType.Win;
+		ChaseTests.StepUntil( () => Window( "TallyScreen" ).activeSelf, 3000 );
+		ChaseEndTests.FinishTally();
+
+		Window( "TallyScreen" ).transform.Find( "replayButton" ).gameObject.SendMessage( "OnClick" );
+
+		ChaseTests.StepUntil( () => ToxicityChallengeGameManager.Instance != null && ToxicityChallengeGameManager.Instance != lo_Manager
+			&& ToxicityChallengeGameManager.Instance.IsInPlayableGamePhase(), 900 );
+		Assert.Empty( Host.Exceptions );
+	}
+
 	// Replay restarts the stage, from the first zone's blocks, as a new run.
 	[Fact]
 	public void ReplayFromTheTallyRestartsTheStageInTheFirstZone()
@@ -225,7 +257,7 @@ public class ToxicityTests
 		foreach ( string lz_Block in new[] { "TC_Tutorial_Jump", "TC_Tutorial_Slide" } )
 		{
 			Transform lo_Urchin = TrackGenerator.Instance.PathElementsObjects.Find( p => p.Prefab.name == lz_Block ).transform.Find( "Urchin3" );
-			ChaseTests.StepUntil( () => lo_Runner.GetPosition().z > lo_Urchin.position.z - 1.8f, 900 );
+			ChaseTests.StepUntil( () => lo_Runner.GetPosition().z > lo_Urchin.position.z - 2.0f, 900 );
 			ChaseTests.Swipe( 0, lz_Block == "TC_Tutorial_Jump" ? 200 : -200 );
 		}
 		ChaseTests.StepUntil( () => lo_Tutorial.Find( "Tutorial_Complete" ).gameObject.activeSelf, 900 );
