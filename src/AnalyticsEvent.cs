@@ -54,7 +54,7 @@ public class AnalyticsEvent : MonoBehaviour
         elvofenParamsList.Add(new ELVOFENParams("placement", placement));
         elvofenParamsList.Add(new ELVOFENParams("type", type));
 
-        ELVOFENAnalytics.Instance.LogEvent("timing", elvofenParamsList);
+        ELVOFENAnalytics.Instance.LogEvent("ad_action", elvofenParamsList);
     }
 
     public static void SendNavigationOption(string button_pressed, string from_location, string to_location, string target_url)

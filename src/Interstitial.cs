@@ -50,9 +50,9 @@ public abstract class Interstitial : MonoBehaviour {
 	/// <summary>
 	/// Destroy this instance.
 	/// </summary>
-	void Destroy() {
-		// hide popup
-		InternalHideAd();
+	void OnDestroy() {
+		// hide popup, if one is showing
+		if (_query != null) InternalHideAd();
 	}
 	
 	/// <summary>

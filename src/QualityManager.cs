@@ -59,8 +59,10 @@ public class QualityManager : MonoBehaviour
 		
 		foreach(QualitySetting qualitySetting in Settings)
 		{
+            // A listed setting is disabled on a known device generation below its threshold.
             if (qualitySetting.Setting == setting)
-                return false;
+                return BundleConfig.Instance.CurrentiDeviceGeneration != iDeviceGeneration.None &&
+                    BundleConfig.Instance.CurrentiDeviceGeneration < qualitySetting.DisableOnLowerThan;
             
 		}
 

@@ -54,11 +54,16 @@ public class SellariaTwitterWrapper : ManagerSingleton<SellariaTwitterWrapper>
 				Debug.Log(string.Format("Twitter_Command Execute {0}\n", currentCommand.GetType()));
 
 				currentCommand.Execute();
-				// There is no timeout here; if the plugin never raises either event, this loop
-				// waits forever.
+				// If the plugin raises neither event within the time-out (in game time, which stands
+				// still while the plugin's dialog is in front), the command fails.
 				while(!_success && !_fail)
 				{
 					yield return new WaitForEndOfFrame();
+					totalTime += Time.deltaTime;
+					if(!_success && !_fail && totalTime > kf_TimeOut)
+					{
+						OnFail("Time out");
+					}
 				}
 
 				// Stop detaches handlers so events from a later command cannot flip this command's

@@ -33,6 +33,9 @@ public class StoreTapjoy : MonoBehaviour
 	public bool isAdViewOpen = false;
 	public bool isAdLoading = false;
 
+	// The points of the spend request in flight, turned into coins once it succeeds.
+	private int _tapPointsBeingSpent = 0;
+
 	public static StoreTapjoy _instance = null;
 	
 	/// <summary>
@@ -200,6 +203,10 @@ public class StoreTapjoy : MonoBehaviour
 	public void SpendTapPointsSucceeded( int amountLeft ) 
 	{
 		Debug.Log("TapJoy SpendTapPointsSucceeded, amount left: " + amountLeft);
+
+		GameData.Instance.AddCoins( _tapPointsBeingSpent, true );
+		GameData.Save();
+		_tapPointsBeingSpent = 0;
 	}
 	
 	public void SpendTapPointsFailed() 
@@ -331,18 +338,16 @@ public class StoreTapjoy : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Reward points convert to coins one for one. The full queried balance is spent and added, and
-	/// a zero balance adds 0 coins.
+	/// Reward points convert to coins one for one. The full queried balance is spent, and added
+	/// once the spend succeeds; a zero balance adds 0 coins.
 	/// </summary>
 	private void ConvertTapPointsBalanceToCoins()
 	{
 		int n = TapjoyPlugin.QueryTapPoints();
 		Debug.Log( string.Format ( "TapJoy ConvertTapPointsBalanceToCoins: {0} coins.", n) );
 		
+		_tapPointsBeingSpent = n;
 		TapjoyPlugin.SpendTapPoints( n );
-		
-		GameData.Instance.AddCoins( n, true );
-		GameData.Save();
 		
 		if ( n > 0 )
 		{

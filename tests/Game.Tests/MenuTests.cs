@@ -33,6 +33,8 @@ public class MenuTests
 		Assert.Equal( adsShown, li_Shown );
 		Assert.Equal( "MainMenu", Application.loadedLevelName );
 		Assert.NotNull( UnityEngine.Object.FindObjectOfType( typeof( MainMenu ) ) );
+		// The menu's banner impression is reported as an ad action.
+		Assert.Contains( ELVOFENAnalytics.Instance.Events, e => e.Key == "ad_action" && e.Value.Exists( p => p.Value == "More_Cytera" ) );
 	}
 
 	[Fact]
