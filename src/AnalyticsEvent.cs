@@ -68,7 +68,7 @@ public class AnalyticsEvent : MonoBehaviour
         elvofenParamsList.Add(new ELVOFENParams("to_location", to_location));
         elvofenParamsList.Add(new ELVOFENParams("target_url", target_url));
 
-        ELVOFENAnalytics.Instance.LogEvent("timing", elvofenParamsList);
+        ELVOFENAnalytics.Instance.LogEvent("navigation_option", elvofenParamsList);
     }
 
     public static void SendTimingAction(string location, float elapsedTime)

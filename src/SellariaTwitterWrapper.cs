@@ -18,6 +18,7 @@ public class SellariaTwitterWrapper : ManagerSingleton<SellariaTwitterWrapper>
 		private bool _success = false;
 		private bool _fail = false;
 		private string _error;
+		private bool _running = false;
 		
 		public Twitter_CommandList(Twitter_Command[] commandList)
 		{
@@ -30,6 +31,13 @@ public class SellariaTwitterWrapper : ManagerSingleton<SellariaTwitterWrapper>
 		/// </summary>
 		public IEnumerator Execute(SellariaTwitterWrapper.TwitterDelegate twitterDelegate)
 		{
+			// A second run of the same list waits for the first, as both use its flags and commands.
+			while(_running)
+			{
+				yield return new WaitForEndOfFrame();
+			}
+			_running = true;
+
 			Debug.Log(string.Format("////////////////////////////\n"));
 			Debug.Log(string.Format("////////////////////////////\n"));
 			Debug.Log(string.Format("\n"));
@@ -78,7 +86,7 @@ public class SellariaTwitterWrapper : ManagerSingleton<SellariaTwitterWrapper>
 					// whatever GetValue returns.
 					bool hasFailed;
                     string title = SellariaLocalization.Instance.GetValue("TwitterStatusUpdateFailTitle", out hasFailed);
-                    string message = SellariaLocalization.Instance.GetValue("TwitterStatusUpdateFail", out hasFailed);
+                    string message = SellariaLocalization.Instance.GetValue(_commandList.Exists(c => c is Twitter_Command_PostStatusUpdate) ? "TwitterStatusUpdateFail" : "TwitterLoginFail", out hasFailed);
                     string ok = SellariaLocalization.Instance.GetValue("Popup_ButtonOk", out hasFailed);
                     EtceteraAndroid.showAlert(title, message, ok);
 
@@ -96,6 +104,7 @@ public class SellariaTwitterWrapper : ManagerSingleton<SellariaTwitterWrapper>
 			Debug.Log(string.Format("////////////////////////////\n"));
 			
 			// On an empty list neither flag is set, so this reports false with a null error.
+			_running = false;
 			twitterDelegate(_success, _error);
 		}
 		
@@ -228,8 +237,7 @@ public class SellariaTwitterWrapper : ManagerSingleton<SellariaTwitterWrapper>
 	private const string kConsumerSecret = "YOUR_CONSUMER_SECRET";
 
 	/// <summary>
-	/// Lists are shared statics, so starting a second call while one runs would share and reset the
-	/// same flags.
+	/// Lists are shared statics, so a second call while one runs waits for it to end.
 	/// </summary>
 	static private Twitter_CommandList _commandLogin = null;
 	static private Twitter_CommandList _commandPostStatusUpdate;
