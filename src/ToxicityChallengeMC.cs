@@ -352,9 +352,6 @@ public class ToxicityChallengeMC : Sellaria_GameObject
 			return;
 		}
 
-		// This line adds a RigidBodyFollower, and the next line adds another. Two followers end up
-		// on the model, and only the second is stored.
-		this.Animator.gameObject.AddComponent<RigidBodyFollower>().RigidBodyToFollow = RigidBody;
 		po_RigidBodyFollower = this.Animator.gameObject.AddComponent<RigidBodyFollower>();
 		po_RigidBodyFollower.RigidBodyToFollow = RigidBody;
 
