@@ -205,8 +205,8 @@ public class CharacterSelection : UIWindow
 			Transform selectDotTransform = selectObj.transform;
 			selectDotTransform.transform.parent = SelectDotObject.transform;
 			// The dots line up across the centre. For example, with 4 dots at 35 spacing the x
-			// values are -70, -35, 0 and 35.
-			selectDotTransform.transform.localPosition = new Vector3((CharacterDataList.Count / 2f - i) * -DistanceBetweenSelectedDots, 0.0f, 0.0f);
+			// values are -52.5, -17.5, 17.5 and 52.5.
+			selectDotTransform.transform.localPosition = new Vector3(((CharacterDataList.Count - 1) / 2f - i) * -DistanceBetweenSelectedDots, 0.0f, 0.0f);
 			selectDotTransform.transform.localScale = Vector3.one;
 			_selectDots.Add(selectObj.GetComponentInChildren<GameSelectionSelectDot>());
 		}

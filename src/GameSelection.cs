@@ -346,8 +346,8 @@ public class GameSelection : UIWindow {
 			Transform selectDotTransform 	= selectDotGO.transform;
 			selectDotTransform.transform.parent				= SelectDotObject.transform;
 			// Dots are laid out around the middle of the row. Example: 4 dots with 35 spacing sit
-			// at -70, -35, 0 and 35.
-			selectDotTransform.transform.localPosition 		= new Vector3((MinigameDataList.Count / 2f - i) * -DistanceBetweenSelectedDots,0,0);
+			// at -52.5, -17.5, 17.5 and 52.5.
+			selectDotTransform.transform.localPosition 		= new Vector3(((MinigameDataList.Count - 1) / 2f - i) * -DistanceBetweenSelectedDots,0,0);
 			selectDotTransform.transform.localScale 		= Vector3.one;
 
 			_selectDots.Add(selectDotGO.GetComponentInChildren<GameSelectionSelectDot>());

@@ -317,8 +317,8 @@ public class LevelSelect: UIWindow
 			
 			Transform goSelDotTransform = goSelDot.transform;
 			goSelDotTransform.transform.parent = SelectDotObject.transform;
-			// Centres the dots on the container: for 3 dots 50 apart, x = -75, -25, 25.
-			goSelDotTransform.transform.localPosition = new Vector3((_totalPageCount/2f - i)*-DistanceBetweenSelectedDots, 0,0);
+			// Centres the dots on the container: for 3 dots 50 apart, x = -50, 0, 50.
+			goSelDotTransform.transform.localPosition = new Vector3(((_totalPageCount - 1)/2f - i)*-DistanceBetweenSelectedDots, 0,0);
 			goSelDotTransform.transform.localScale = Vector3.one;
 			
 			_selectDots.Add (goSelDot.GetComponentInChildren<GameSelectionSelectDot>());

@@ -147,7 +147,6 @@ public class MainMenu : UIWindow
         }
 
 		UnityService<GameCenterService>.Instance.AuthenticatePlayer();
-        ManagerSingleton<AudioManager>.Instance.PlayMusic("Music.Menu.MU_MonsU_MainMenu", true, false);
 		AnalyticsEvent.SendAdAction("Main_Button", "More_Cytera", "Impression");
         GameCenterButton.SetActive(false);
 

@@ -172,9 +172,9 @@ public class ScareCardsSelection : UIWindow
             GameObject selectDot = Instantiate(SelectDotPrefab) as GameObject;
             Transform dotTransform = selectDot.transform;
             dotTransform.transform.parent = SelectDotObject.transform;
-            // Dots are centred around zero; with 4 capsules and spacing 50, dot 0 sits at -100 and
-            // dot 3 at 50.
-            dotTransform.transform.localPosition = new Vector3((CapsulePrefabs.Length / 2f - i) * -DistanceBetweenSelectedDots, 0f, 0f);
+            // Dots are centred around zero; with 4 capsules and spacing 50, dot 0 sits at -75 and
+            // dot 3 at 75.
+            dotTransform.transform.localPosition = new Vector3(((CapsulePrefabs.Length - 1) / 2f - i) * -DistanceBetweenSelectedDots, 0f, 0f);
             dotTransform.transform.localScale = Vector3.one;
             _selectDots.Add(selectDot.GetComponentInChildren<GameSelectionSelectDot>());
         }
