@@ -103,8 +103,8 @@ public class SellariaTwitterWrapper : ManagerSingleton<SellariaTwitterWrapper>
 			Debug.Log(string.Format("////////////////////////////\n"));
 			Debug.Log(string.Format("////////////////////////////\n"));
 			
-			// On an empty list neither flag is set, so this reports false with a null error.
 			_running = false;
+			// On an empty list neither flag is set, so this reports false with a null error.
 			twitterDelegate(_success, _error);
 		}
 		
