@@ -174,7 +174,7 @@ public class GameData
 
             // Six mini games. Only the first two (indices 0 and 1) start unlocked, and only when
             // their entry is newly created.
-            for(int i = 0; i < 6; i++)
+            for(int i = 0; i < (int)GameManager.Minigame.Count; i++)
             {
                 if (MiniGamesUnlockDifficultyLevel.Count <= i)
                 {
@@ -191,7 +191,7 @@ public class GameData
                 RunsBestData[i].Init();
             }
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < (int)GameManager.Characters.Count; i++)
             {
                 if (CharacterLockStatus.Count <= i)
                 {
@@ -200,7 +200,7 @@ public class GameData
                 }
             }
 
-			for (int i = 0; i < 6; i++)
+			for (int i = 0; i < (int)PowerupType.Count; i++)
 			{
 				if (BoostUnlockLevel.Count <= i)
 				{
@@ -228,7 +228,7 @@ public class GameData
 
                 // 31 entries per mini game. Index 0 is skipped by the totals below, so stages use
                 // 1 to 30.
-                for (int i = 0; i < 31; i++)
+                for (int i = 0; i < GameManager.kNumDifficulty; i++)
                 {
                     if (LevelData.Count <= i)
                     {
@@ -359,7 +359,7 @@ public class GameData
 			if (File.Exists(path))
 			{
 				XmlSerializer serializer = new XmlSerializer(typeof(GameData));
-				using (FileStream stream = new FileStream(Application.persistentDataPath + "/" + kSaveName, FileMode.Open))
+				using (FileStream stream = new FileStream(path, FileMode.Open))
 				{
 					// A failed cast gives null, and Instance then falls back to a fresh GameData.
 					_sInstance = serializer.Deserialize(stream) as GameData;
@@ -593,7 +593,7 @@ public class GameData
             UnityService<GameCenterService>.Instance.ReportAchievementCounter(GameCenterData.AchievementType.Scare220, newLevel + 1);
             UnityService<GameCenterService>.Instance.ReportAchievementCounter(GameCenterData.AchievementType.Scare330, newLevel + 1);
 
-            UnityService<GameCenterService>.Instance.ReportScore(GameCenterData.LeaderboardType.OverallLevel, (long)newLevel);
+            UnityService<GameCenterService>.Instance.ReportScore(GameCenterData.LeaderboardType.OverallLevel, newLevel);
 
             int boostUpgraded = 0;
             foreach (var v in AssetBundleJSONDataLoader<Store_Data>.Instance.TabBoosts.Items)
@@ -687,9 +687,7 @@ public class GameData
 
     public void RefreshLevel()
     {
-        // The level is capped at 34. The cumulative score is cast to int here, while AddScore
-        // passes it as long.
-        GetCurrentCharacterLevelProgression().Level = Mathf.Min(34, GameManager.GetLevelByCumulativeScore((int)GetCurrentCharacterLevelProgression().CumulativeScore));
+        GetCurrentCharacterLevelProgression().Level = Mathf.Min(GameManager.kMaxPlayerLevel, GameManager.GetLevelByCumulativeScore(GetCurrentCharacterLevelProgression().CumulativeScore));
     }
 
     public int GetMinigameTotalScore()

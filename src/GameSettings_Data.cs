@@ -29,7 +29,7 @@ public class GameSettings_Data : AssetBundleJSONDataLoader<GameSettings_Data>
 		// below.
 		if(CharacterUnlockLevel.Count == 0) // initialize as our default
 		{
-			for (int i = 0; i < 4; i++)
+			for (int i = 0; i < (int)GameManager.Characters.Count; i++)
 			{
 				CharacterUnlockLevel.Add(0);
 				CharacterPrice.Add(0);
