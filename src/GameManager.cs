@@ -79,10 +79,7 @@ public class GameManager : ManagerSingleton<GameManager>
             result++;
         }        
 
-        float a = cumulativeScore;
-        float b = ScoreToLevelUp[result];
-
-        return (a / b);
+        return (float)cumulativeScore / ScoreToLevelUp[result];
     }
 
     static private Minigame _currentMinigame;
@@ -92,7 +89,7 @@ public class GameManager : ManagerSingleton<GameManager>
         set { _currentMinigame = value; }
     }
 
-    static private string[] _minigameKeys = new string[6] {
+    static private string[] _minigameKeys = new string[(int)Minigame.Count] {
                                                     "MinigameNameCatchBelnono",
                                                     "MinigameNameToxicity",
                                                     "MinigameNameAvoidTheParent",
@@ -446,8 +443,7 @@ public class GameManager : ManagerSingleton<GameManager>
 
     public static string GetHighScoreMessage(GameManager.Minigame minigame, int score, int stage, string link)
     {
-        bool isDefaultVlaue;
-        string result = SellariaLocalization.Instance.GetValue("SocialMessage" + minigame.ToString(), out isDefaultVlaue);
+        string result = SellariaLocalization.Instance.GetValue("SocialMessage" + minigame.ToString());
         
         result = String.Format(result, score, stage);
 
@@ -461,10 +457,7 @@ public class GameManager : ManagerSingleton<GameManager>
 
     public static string GetHighScoreMessageTitle(GameManager.Minigame minigame, int score) 
     {
-        bool isDefaultVlaue;
-        string result = SellariaLocalization.Instance.GetValue("SocialTitle" + minigame.ToString(), out isDefaultVlaue);
-
-        return result;
+        return SellariaLocalization.Instance.GetValue("SocialTitle" + minigame.ToString());
     }
 
     public virtual void ConfirmEndTutorial()
@@ -482,7 +475,7 @@ public class GameManager : ManagerSingleton<GameManager>
         }
     }
 
-    #region ScareCart
+    #region ScareCard
 
     protected bool _canSpawnScareCard = true;
 
@@ -504,7 +497,7 @@ public class GameManager : ManagerSingleton<GameManager>
                 }
             }
 
-            if (GameData.Instance.CurrentPlayerData.UnlockedScareCards.Count == 20)
+            if (GameData.Instance.CurrentPlayerData.UnlockedScareCards.Count == (int)ScareCard.COUNT)
             {
                 return false;
             }
