@@ -29,18 +29,17 @@ public class FollowSplineFollower : CameraComponent
 		splineFollowerData.SetPath(path);
 		
 		Vector3 targetPosition = splineFollowerData.GetNextPosition(3f);
-		Vector3 targetPosition2 = targetPosition;
 		
-		Quaternion targetRotation = Quaternion.LookRotation(posOfCharacter - targetPosition2);
+		Quaternion targetRotation = Quaternion.LookRotation(posOfCharacter - targetPosition);
 		
 		// Follow speed grows with how far the target point moved since last frame, so fast
 		// movement is tracked more tightly.
-		float followSpeed = _followSpeedEquation.Calculate((targetPosition2 - lastPositionTarget).magnitude);
+		float followSpeed = _followSpeedEquation.Calculate((targetPosition - lastPositionTarget).magnitude);
 		
 		_cameraTransform.rotation = Quaternion.Lerp(_cameraTransform.rotation, targetRotation, Time.deltaTime * followSpeed);
-		_cameraTransform.position = Vector3.Lerp(_cameraTransform.position, targetPosition2, Time.deltaTime * followSpeed);
+		_cameraTransform.position = Vector3.Lerp(_cameraTransform.position, targetPosition, Time.deltaTime * followSpeed);
 		
-		lastPositionTarget = targetPosition2;
+		lastPositionTarget = targetPosition;
 	}
 	
 	public override void StartWithTransition(Transform targetTransform)
