@@ -1131,21 +1131,21 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
         newPath = null;
         // -1 means no nearer point was found. The compare call tightens sqrMinDist, so each later
         // hit is closer, and the last hit found is the nearest.
-        float outDistSqr = -1;
+        float splineDistance = -1;
 
         for (int i = 0; i < this._pathElementObjects.Count; ++i)
         {
             SplineFrom3DPoint spline = this._pathElementObjects[i].GetSpline(SplineFollowerData.SplineType);
-            float NewOutDistSqr = spline.CompareDistanceOfNearestPosition(currentPosition, ref sqrMinDist, ref nearestPosition);
+            float newSplineDistance = spline.CompareDistanceOfNearestPosition(currentPosition, ref sqrMinDist, ref nearestPosition);
 
-            if (NewOutDistSqr != -1)
+            if (newSplineDistance != -1)
             {
                 newPath = this._pathElementObjects[i];
-                outDistSqr = NewOutDistSqr;
+                splineDistance = newSplineDistance;
             }
         }
 
-        return outDistSqr;
+        return splineDistance;
     }
 
     /// <summary>
@@ -1156,21 +1156,21 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
         float sqrMinDist = float.MaxValue;
         nearestPosition = Vector3.zero;
         newPath = null;
-        float outDistSqr = -1;
+        float splineDistance = -1;
 
         for (int i = 0; i < this._pathElementObjects.Count; ++i)
         {
             SplineFrom3DPoint spline = this._pathElementObjects[i].GetSpline(splineFollowerData.SplineType);
-            float NewOutDistSqr = spline.CompareDistanceOfNearestPosition(currentPosition, ref sqrMinDist, ref nearestPosition);
+            float newSplineDistance = spline.CompareDistanceOfNearestPosition(currentPosition, ref sqrMinDist, ref nearestPosition);
 
-            if (NewOutDistSqr != -1)
+            if (newSplineDistance != -1)
             {
                 newPath = this._pathElementObjects[i];
-                outDistSqr = NewOutDistSqr;
+                splineDistance = newSplineDistance;
             }
         }
 
-        return outDistSqr;
+        return splineDistance;
     }
 
     void GetIntersectionSplinePlanePosition(SplineType splineType, Vector3 currentPosition, Vector3 planeNormal, PathComponent currentBlock, out float splineDistance, out PathComponent path)
@@ -1265,7 +1265,7 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
         float sqrMinDist = float.MaxValue;
         Vector3 nearestPosition = Vector3.zero;
         SplineFrom3DPoint spline = null;
-        float outDistSqr = 0;
+        float splineDistance = 0;
 
         for (int i = this._pathElementObjects.Count, j = 0; j < i; j++)
         {
@@ -1282,7 +1282,7 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
             if (tempDist != -1)
             {
                 spline = spl;
-                outDistSqr = tempDist;
+                splineDistance = tempDist;
                 block = this._pathElementObjects[j];
             }
         }
@@ -1298,7 +1298,7 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
 
         this._tempFollowerData.Reinit();
         this._tempFollowerData.Init(splineType, block);
-        this._tempFollowerData.SplineDistance = outDistSqr;
+        this._tempFollowerData.SplineDistance = splineDistance;
 
         startPosition = this._tempFollowerData.GetCurrentPosition();
         endPosition = this._tempFollowerData.GetNextPosition(nextDistance);
