@@ -849,7 +849,7 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
             Debug.LogWarning(string.Format("Warning your settings and the validation system (total path angle <= 180 + condition on block condition) can not be used currently mi_MinimalBlockCountBeforeRepet value, system has used {0} instead", minWantedIteration));
 
         // Limiter ExoticToSpawn, from the end
-        bool needToForcedExoticBlock = this._isExoticAsapForced || (this._spawnExoticRequestedIndex > this._spawnedExoticCount - 1 && this._spawnExoticRequestedIndex < this.ExoticToSpawnCount + -1);
+        bool needToForcedExoticBlock = this._isExoticAsapForced || (this._spawnExoticRequestedIndex > this._spawnedExoticCount - 1 && this._spawnExoticRequestedIndex < this.ExoticToSpawnCount - 1);
 
         if (needToForcedExoticBlock)
         {
