@@ -459,7 +459,7 @@ public class PathComponent : MonoBehaviour
     {
         int splineTypeMask = spline.SplineTypeMask;
         // Walks bits 1 to 1024.
-        for (int i = 1; i < 2047; i <<= 1)
+        for (int i = 1; i < (int)SplineType.eTypeAll; i <<= 1)
         {
             if (!EnumTools.TestMask(splineTypeMask, i))
             {
@@ -497,7 +497,7 @@ public class PathComponent : MonoBehaviour
     public void AddSpline(SplineFrom3DPoint spline)
     {
         // Unlike AddIfValidNewSplineMask, this overwrites slots that are already taken.
-        for (int i = 1; i < 2047; i <<= 1)
+        for (int i = 1; i < (int)SplineType.eTypeAll; i <<= 1)
         {
             if (!EnumTools.MaskOverlap(spline.SplineTypeMask, i))
             {
