@@ -190,9 +190,7 @@ public class SplineFrom3DPoint : MonoBehaviour
 			_splineLength = 0;
 			for(int i = 1; i < CurvePoint.Count; i++)
 			{
-				Vector3 temp = CurvePoint[i] - CurvePoint[i - 1];
-				var dist = temp.magnitude;	
-				_splineLength += dist;
+				_splineLength += (CurvePoint[i] - CurvePoint[i - 1]).magnitude;
 			}
 		}
 		return _splineLength;
