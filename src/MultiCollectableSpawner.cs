@@ -8,7 +8,7 @@ using System.Linq;
 /// </summary>
 public class MultiCollectableSpawner : MonoBehaviour 
 {
-	public delegate bool SpawnRequest(List<CollectableType> collectableTypes, ref CollectableType itemIndex);
+	public delegate bool SpawnRequest(List<CollectableType> collectableTypes, ref CollectableType itemType);
 	public static SpawnRequest CanSpawnRequest;
 
 	private List<CollectableSpawner> _collectableSpawners = new List<CollectableSpawner>();
