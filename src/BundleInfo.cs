@@ -195,18 +195,18 @@ public class BundleInfo
 		}
 
 		// custom extensions for custom types
-		bool unusedBool = false;
+		bool isBundle = false;
 		string unusedString = string.Empty;
 		// Only the first out value is read below; it is true for packed bundle extensions and
 		// false for raw source extensions and unknown ones.
-		BundleTypes customBundleType = GetTypeFromExtension(_bundleExtension, out unusedBool, out unusedString);
+		BundleTypes customBundleType = GetTypeFromExtension(_bundleExtension, out isBundle, out unusedString);
 		if (_bundleType == BundleTypes.NotAvailable) // if not set, use custom extension type
 			_bundleType = customBundleType;
 
 		// A non-initial bundle whose extension is a raw source format (for example ".png" rather
 		// than ".tx2d") cannot be read as a normal bundle, so its type is cleared unless a
 		// provider that serves non-normal bundles holds it.
-		if (!_isInitialBundle && !unusedBool)
+		if (!_isInitialBundle && !isBundle)
 		{
 			if (!HasBundleProvider || BundleLibrary.BundleProvider.IsNormalBundles)
 			{
@@ -215,7 +215,7 @@ public class BundleInfo
 		}
 	}
 
-	public static BundleTypes GetTypeFromExtension(string extension, out bool bundleType, out string bundleExtension)
+	public static BundleTypes GetTypeFromExtension(string extension, out bool isBundle, out string bundleExtension)
 	{
 		extension = extension.ToLowerInvariant();
 		// Extensions are accepted with or without the leading dot and in any case.
@@ -225,27 +225,27 @@ public class BundleInfo
 		switch (extension)
 		{
 			case ".unity3d":
-				bundleType = true;
+				isBundle = true;
 				bundleExtension = ".unity3d";
 				return BundleTypes.Scene;
 
 			case ".unity":
-				bundleType = false;
+				isBundle = false;
 				bundleExtension = ".unity3d";
 				return BundleTypes.Scene;
 
 			case ".bundle":
-				bundleType = true;
+				isBundle = true;
 				bundleExtension = ".bundle";
 				return BundleTypes.Prefab;
 
 			case ".prefab":
-				bundleType = false;
+				isBundle = false;
 				bundleExtension = ".bundle";
 				return BundleTypes.Prefab;
 
 			case ".tx2d":
-				bundleType = true;
+				isBundle = true;
 				bundleExtension = ".tx2d";
 				return BundleTypes.Texture2D;
 
@@ -259,12 +259,12 @@ public class BundleInfo
 			case ".bmp":
 			case ".iff":
 			case ".pict":
-				bundleType = false;
+				isBundle = false;
 				bundleExtension = ".tx2d";
 				return BundleTypes.Texture2D;
 
 			case ".audio":
-				bundleType = true;
+				isBundle = true;
 				bundleExtension = ".audio";
 				return BundleTypes.Audio;
 
@@ -273,12 +273,12 @@ public class BundleInfo
 			case ".wav":
 			case ".mp3":
 			case ".ogg":
-				bundleType = false;
+				isBundle = false;
 				bundleExtension = ".audio";
 				return BundleTypes.Audio;
 
 			case ".tracker":
-				bundleType = true;
+				isBundle = true;
 				bundleExtension = ".tracker";
 				return BundleTypes.Tracker;
 
@@ -287,12 +287,12 @@ public class BundleInfo
 			case ".mod":
 			case ".it":
 			case ".s3m":
-				bundleType = false;
+				isBundle = false;
 				bundleExtension = ".tracker";
 				return BundleTypes.Tracker;
 
 			case ".mesh":
-				bundleType = true;
+				isBundle = true;
 				bundleExtension = ".mesh";
 				return BundleTypes.Mesh;
 
@@ -309,23 +309,23 @@ public class BundleInfo
 			case ".jas":
 			case ".lxo":
 			case ".blend":
-				bundleType = false;
+				isBundle = false;
 				bundleExtension = ".mesh";
 				return BundleTypes.Mesh;
 
 			case ".material":
-				bundleType = true;
+				isBundle = true;
 				bundleExtension = ".material";
 				return BundleTypes.Material;
 
 			case ".mat":
-				bundleType = false;
+				isBundle = false;
 				bundleExtension = ".material";
 				return BundleTypes.Material;
 
 			// Unknown extensions map to NotAvailable with the extension ".na".
 			default:
-				bundleType = false;
+				isBundle = false;
 				bundleExtension = ".na";
 				return BundleTypes.NotAvailable;
 		}
