@@ -51,7 +51,7 @@ public class CDNBundleManager : ManagerSingleton<CDNBundleManager>
     {
         base.Init();
         // Each file the downloader delivers is added to the local bundle library as it arrives.
-        ManagerSingletonPlugins<AmpsWrapper>.Instance.BundleFileReceivedEvent += DownloadedAtlasFileReceived;
+        ManagerSingletonPlugins<AmpsWrapper>.Instance.BundleFileReceivedEvent += DownloadedBundleFileReceived;
         ManagerSingletonPlugins<AmpsWrapper>.Instance.GlobalDownloadDidFinishEvent += GlobalDownloadDidFinishEvent;
         DontDestroyOnLoad(this.gameObject);
     }
@@ -80,31 +80,31 @@ public class CDNBundleManager : ManagerSingleton<CDNBundleManager>
     /// The file name is expected as name[tag-char tags].version.ext; e.g. "Hud_retina.3.unity3d"
     /// with '_' as tag char gives version 3 and tags "retina".
     /// </summary>
-    void DownloadedAtlasFileReceived(string fileName, string filePath)
+    void DownloadedBundleFileReceived(string fileName, string filePath)
     {
-		string oldFilePath = Path.GetExtension(filePath);
-        string over = filePath.Remove(filePath.LastIndexOf(oldFilePath));
+		string extension = Path.GetExtension(filePath);
+        string pathWithoutExtension = filePath.Remove(filePath.LastIndexOf(extension));
 
         //check the version from the end
-        int versionDotIndex = over.LastIndexOf(".") + 1;
-        string version = over.Substring(versionDotIndex, over.Length - versionDotIndex);
+        int versionDotIndex = pathWithoutExtension.LastIndexOf(".") + 1;
+        string version = pathWithoutExtension.Substring(versionDotIndex, pathWithoutExtension.Length - versionDotIndex);
 
         int versionNumber = 0;
         if (!int.TryParse(version, out versionNumber))
         {
 
-            Debug.LogError("File version invalid : " + version + " (" + over + ") - " + filePath);
+            Debug.LogError("File version invalid : " + version + " (" + pathWithoutExtension + ") - " + filePath);
 			return;
         }
 
         //we have the version now retrieve the tags
-        int tagsIndex = over.LastIndexOf(fileName + BundleConfig.Instance.TagsDetectionCharacter) + fileName.Length + 1;
+        int tagsIndex = pathWithoutExtension.LastIndexOf(fileName + BundleConfig.Instance.TagsDetectionCharacter) + fileName.Length + 1;
 
         string tags = null;
         // LastIndexOf returning -1 leaves the name's length here, which means no tags were found.
         if (tagsIndex != fileName.Length)
         {
-            tags = over.Substring(tagsIndex, versionDotIndex - tagsIndex - 1);
+            tags = pathWithoutExtension.Substring(tagsIndex, versionDotIndex - tagsIndex - 1);
         }
 
         filePath = filePath.Replace("file://localhost", string.Empty);
