@@ -69,7 +69,7 @@ public class CDNAssetInfo : MonoBehaviour, ICDNAssetInterface
     protected virtual void LoadFailed()
     { }
 
-    protected virtual bool IsNewAsset(UnityEngine.Object newTexture)
+    protected virtual bool IsNewAsset(UnityEngine.Object newAsset)
     {
         return true;
     }
@@ -88,7 +88,7 @@ public class CDNAssetInfo : MonoBehaviour, ICDNAssetInterface
             return;
         }
 
-        UnityEngine.Object newTexture = null;
+        UnityEngine.Object newAsset = null;
         switch (bundleInfo.BundleType)
         {
             case BundleInfo.BundleTypes.Prefab:
@@ -102,8 +102,8 @@ public class CDNAssetInfo : MonoBehaviour, ICDNAssetInterface
 
                 // For prefab bundles the replacement is the OwnType component on the root object,
                 // not the object itself.
-                newTexture = go.GetComponent(OwnType);
-                if (newTexture == null)
+                newAsset = go.GetComponent(OwnType);
+                if (newAsset == null)
                 {
                     Debug.LogError(String.Format("CDNAssetInfo - OnAssetLoaded : {0}, go is valid : {1} but asset component not found {2}",GameObjectName ,go, OwnType));
                     bundleInfo.UnloadBundle();
@@ -117,7 +117,7 @@ public class CDNAssetInfo : MonoBehaviour, ICDNAssetInterface
                 // otherwise the current asset is kept.
                 if (OwnType == typeof(Texture2D))
                 {
-                    newTexture = bundleInfo.Asset;
+                    newAsset = bundleInfo.Asset;
                 }
                 else
                 {
@@ -128,12 +128,12 @@ public class CDNAssetInfo : MonoBehaviour, ICDNAssetInterface
                 break;
         }
 
-        if (IsNewAsset(newTexture))
+        if (IsNewAsset(newAsset))
         {
             // The old asset is unloaded before the new one is applied so the previous texture does
             // not stay in memory.
             UnloadCurrentAsset();
-            LoadCurrentAsset(newTexture);
+            LoadCurrentAsset(newAsset);
         }
 
         // The early returns above unload the bundle too.
