@@ -33,8 +33,7 @@ public class CDNMeshRendererTexture : CDNAssetInfo
 
     public override void LoadCurrentAsset(UnityEngine.Object obj)
     {
-        MeshRenderer meshRenderer = obj as MeshRenderer;
-        _meshRenderer.material = meshRenderer.material;
+        _meshRenderer.material = (obj as MeshRenderer).material;
     }
 
     public override void UnloadCurrentAsset()

@@ -86,9 +86,7 @@ public class CDNUITexture : CDNAssetInfo
 
 	public override void LoadCurrentAsset(Object obj)
 	{
-		Texture2D asset = obj as Texture2D;
-		
-		_texture.mainTexture = asset;
+		_texture.mainTexture = obj as Texture2D;
 		
 		
 	}
@@ -101,7 +99,6 @@ public class CDNUITexture : CDNAssetInfo
 	
 	protected override bool IsNewAsset(Object obj)
 	{
-		Texture2D texture2D = obj as Texture2D;
-		return (_texture.mainTexture != texture2D);
+		return _texture.mainTexture != (obj as Texture2D);
 	}
 }
