@@ -22,8 +22,7 @@ public class TestAssetBundle : MonoBehaviour
         // the second true, and so on.
         BundleConfig.Instance.CurrentRetinaDisplay = toggle;
         toggle = !toggle;
-        BundleInfo _bundleInfo = UnityService<BundleLibrary>.Instance.GetBundleInfo("Atlas_MainMenu", true);
-        Debug.Log(_bundleInfo.Tag);
+        Debug.Log(UnityService<BundleLibrary>.Instance.GetBundleInfo("Atlas_MainMenu", true).Tag);
 		UnityService<BundleDownloadManager>.Instance.LoadBundle("Atlas_MainMenu", false, OnSuccess, OnError, null);
     }
 	
@@ -46,7 +45,7 @@ public class TestAssetBundle : MonoBehaviour
         Debug.Log("NO " + errorCode.ToString() + " " + error);
 	}
 
- 	private IEnumerator startShit()
+ 	private IEnumerator LoadAtlasFromResources()
 	{
         TextAsset textAsset= Resources.Load("Bundle/Atlas_MainMenu_1") as TextAsset;
 
