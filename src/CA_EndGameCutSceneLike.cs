@@ -15,12 +15,12 @@ public class CA_EndGameCutSceneLike : UIWindow {
 	/// </summary>
 	public override bool IsTransitionFinished()
 	{
-		bool e=false;
-		foreach (UITweener p in _tweens)
+		bool anyEnabled=false;
+		foreach (UITweener tween in _tweens)
 		{
-			e = e || p.enabled;
+			anyEnabled = anyEnabled || tween.enabled;
 		}
-		return !e;
+		return !anyEnabled;
 	}
 	
 	public override void Open()

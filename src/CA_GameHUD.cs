@@ -103,7 +103,7 @@ public class CA_GameHUD : UIWindow
     int _secondChanceCount = -1;
     float _highScoreValue = -1;
 
-    AudioRouteChange _audioRootChange = null;
+    AudioRouteChange _audioRouteChange = null;
 
     LowBatteryHandler _lowBatteryHandler = null;
     ShutdownMenuHandler _shutdownMenuHandler = null;
@@ -148,20 +148,20 @@ public class CA_GameHUD : UIWindow
         _currentPowerup = PowerupType.None;
         _powerUpVisible = false;
 
-        // Add the audio root change handler
-        _audioRootChange = gameObject.AddComponent<AudioRouteChange>();
-        _audioRootChange.mo_OnAudioDeviceUnpluggedMethod = new AudioRouteChange.AudioRouteChangeDelegate(AudioDeviceUnplugged);
+        // Add the audio route change handler
+        _audioRouteChange = gameObject.AddComponent<AudioRouteChange>();
+        _audioRouteChange.mo_OnAudioDeviceUnpluggedMethod = new AudioRouteChange.AudioRouteChangeDelegate(AudioDeviceUnplugged);
 
         // Add the low battery handler
-        GameObject temp = new GameObject();
-        temp.name = "LowBatteryHandler";
-        _lowBatteryHandler = temp.AddComponent<LowBatteryHandler>();
+        GameObject lowBatteryHandlerObject = new GameObject();
+        lowBatteryHandlerObject.name = "LowBatteryHandler";
+        _lowBatteryHandler = lowBatteryHandlerObject.AddComponent<LowBatteryHandler>();
         _lowBatteryHandler.mo_OnLowBatteryMethod = new LowBatteryHandler.LowBatteryDelegate(LowBattery);
 
         // Add the shutdown handler
-        GameObject temp2 = new GameObject();
-        temp2.name = "ShutdownHandler";
-        _shutdownMenuHandler = temp2.AddComponent<ShutdownMenuHandler>();
+        GameObject shutdownHandlerObject = new GameObject();
+        shutdownHandlerObject.name = "ShutdownHandler";
+        _shutdownMenuHandler = shutdownHandlerObject.AddComponent<ShutdownMenuHandler>();
         // The shutdown menu reuses LowBattery, so both events pause the game the same way.
         _shutdownMenuHandler.mo_OnShutdownMenuMethod = new ShutdownMenuHandler.ShutdownMenuDelegate(LowBattery);     
     }
@@ -182,9 +182,9 @@ public class CA_GameHUD : UIWindow
         base.Open();
 
         // The tutorial hides score, best score and its title.
-        _highScoreLabel.gameObject.SetActive(!((ChaseBelnonoGameManager)GameManager.Instance).IsTutorialLevel);
-        _scoreLabel.gameObject.SetActive(!((ChaseBelnonoGameManager)GameManager.Instance).IsTutorialLevel);
-        _highScoreTitleLabel.gameObject.SetActive(!((ChaseBelnonoGameManager)GameManager.Instance).IsTutorialLevel);
+        _highScoreLabel.gameObject.SetActive(!GameManager.Instance.IsTutorialLevel);
+        _scoreLabel.gameObject.SetActive(!GameManager.Instance.IsTutorialLevel);
+        _highScoreTitleLabel.gameObject.SetActive(!GameManager.Instance.IsTutorialLevel);
     }
 
     /////
@@ -247,7 +247,7 @@ public class CA_GameHUD : UIWindow
             {
                 // In the tutorial the particles never start, so isPlaying stays false and this
                 // branch is re-entered on every update while riding, doing nothing.
-                if (!((ChaseBelnonoGameManager)GameManager.Instance).IsTutorialLevel)
+                if (!GameManager.Instance.IsTutorialLevel)
                 {
                     _ridingScoreParticles.Play();
                     AudioManager.Instance.GetAudioNode("SFX.Game.Belnono.RidingBelnonoScoreEffect").Play();
@@ -292,8 +292,7 @@ public class CA_GameHUD : UIWindow
         {
             // Remaps the [0, 1] ratio into [0.15, 1], so an expired timer still leaves 15% of the
             // bar showing; a ratio of 0.5 becomes 0.575.
-            float timer = Tools.PercentToRange(hudData.RideTimerRatio, _rideTimerSlidePercentForZero, 1f);
-            _rideTimerSlider.sliderValue = timer;
+            _rideTimerSlider.sliderValue = Tools.PercentToRange(hudData.RideTimerRatio, _rideTimerSlidePercentForZero, 1f);
         }
 
         if (_rideIndicatorObject.activeSelf != hudData.IsRidingTime)
@@ -330,8 +329,7 @@ public class CA_GameHUD : UIWindow
         {
             // Same remap as the ride timer: a ratio of 0 shows 0.15 of the bar and 1 shows the
             // full bar.
-            float timer = Tools.PercentToRange(hudData.GameTimerRatio, _timerSlidePercentForZero, 1f);
-            _gameTimerSlider.sliderValue = timer;
+            _gameTimerSlider.sliderValue = Tools.PercentToRange(hudData.GameTimerRatio, _timerSlidePercentForZero, 1f);
         }
 
         if (_currentPowerup != hudData.CurrentPowerup)
