@@ -427,8 +427,8 @@ public class ChaseBelnonoMC : Sellaria_GameObject
 
 			// The end-game snap point is only looked up here so that a missing one shows up early.
 			// It is attached later by SnapShadow(true).
-			Transform t = po_Animator.transform.Find( psz_EndGameShadowSnapPointTransformName );
-			DebugTools.Assert( t != null, "ChaseBelnonoMC " + DebugTools.GetHierarchy( gameObject ) + " has no msz_EndGameShadowSnapPointTransformName Transform named \"" + psz_EndGameShadowSnapPointTransformName + "\"\n" );
+			Transform endGameSnapPoint = po_Animator.transform.Find( psz_EndGameShadowSnapPointTransformName );
+			DebugTools.Assert( endGameSnapPoint != null, "ChaseBelnonoMC " + DebugTools.GetHierarchy( gameObject ) + " has no msz_EndGameShadowSnapPointTransformName Transform named \"" + psz_EndGameShadowSnapPointTransformName + "\"\n" );
 		}
 		else
 		{
@@ -438,8 +438,8 @@ public class ChaseBelnonoMC : Sellaria_GameObject
 			mo_ShadowObject.transform.position += pf_ShadowProjectorHeight * Vector3.up;
 
 
-			Transform t = po_Animator.transform.Find(psz_EndGameShadowSnapPointTransformName);
-			DebugTools.Assert(t != null, "ChaseBelnonoMC " + DebugTools.GetHierarchy(gameObject) + " has no msz_EndGameShadowSnapPointTransformName Transform named \"" + psz_EndGameShadowSnapPointTransformName + "\"\n");
+			Transform endGameSnapPoint = po_Animator.transform.Find(psz_EndGameShadowSnapPointTransformName);
+			DebugTools.Assert(endGameSnapPoint != null, "ChaseBelnonoMC " + DebugTools.GetHierarchy(gameObject) + " has no msz_EndGameShadowSnapPointTransformName Transform named \"" + psz_EndGameShadowSnapPointTransformName + "\"\n");
 
 		}
 		mo_ShadowTransform = mo_ShadowObject.transform;
@@ -613,8 +613,8 @@ public class ChaseBelnonoMC : Sellaria_GameObject
 	/// </summary>
 	private void PutShadowOnGround()
 	{
-		Vector3 _position = mo_ShadowSnapPointTransform.position;
-		_position.y = pf_LowresShadowProjectorHeight;
-		mo_ShadowTransform.position = _position;
+		Vector3 position = mo_ShadowSnapPointTransform.position;
+		position.y = pf_LowresShadowProjectorHeight;
+		mo_ShadowTransform.position = position;
 	}
 }

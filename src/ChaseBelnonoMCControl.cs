@@ -55,7 +55,7 @@ public class ChaseBelnonoMCControl : StateMachine
     public const float kf_TimeAfterHurtToStartInvulnerability = 2.2f;   ///< Time it takes after a hurt to start the invulnerability effect.
     public const float kf_PostHurtInvulnerabilityTime = 2.0f;           ///< Time you cannot be hurt after being hurt.
 
-    private const int ki_CapMulipierAmount = 2;     ///< How much a caps worth is multiplied by when double caps.
+    private const int ki_CapMultiplierAmount = 2;   ///< How much a caps worth is multiplied by when double caps.
     private const int ki_BigCapValue = 5;          ///< How much a big cap is worth.
 
     public ChaseBelnonoMC mo_ControlledObject;                                   ///< Component this controls.
@@ -314,9 +314,9 @@ public class ChaseBelnonoMCControl : StateMachine
     /// Only one transition id is handled per call; a combined mask such as ke_All matches no case
     /// and returns false.
     /// </summary>
-    public override bool CheckAndExecuteTransition(int au16_TransitionID)
+    public override bool CheckAndExecuteTransition(int ai_TransitionID)
     {
-        switch (au16_TransitionID)
+        switch (ai_TransitionID)
         {
             case (int)eTransitions.ke_Death:
                 {
@@ -594,7 +594,7 @@ public class ChaseBelnonoMCControl : StateMachine
 
     public void UpdateScore(float af_DeltaTime)
     {
-        if (((ChaseBelnonoGameManager)ManagerSingleton<GameManager>.Instance).IsInPlayableGamePhase() && !((ChaseBelnonoGameManager)ManagerSingleton<GameManager>.Instance).IsTutorialLevel)
+        if (((ChaseBelnonoGameManager)ManagerSingleton<GameManager>.Instance).IsInPlayableGamePhase() && !ManagerSingleton<GameManager>.Instance.IsTutorialLevel)
         {
             // The factor is 0 at or inside the max-score distance and 1 at or beyond the min-score
             // distance.
@@ -693,7 +693,7 @@ public class ChaseBelnonoMCControl : StateMachine
 
         // The boost multiplies the speed passed to the spline follower only; the stored RunSpeed
         // stays unboosted.
-        mo_ControlledObject.SplineFollowerPhysic.FixedExecute((float)AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance.FollowNodeDistance,
+        mo_ControlledObject.SplineFollowerPhysic.FixedExecute(AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance.FollowNodeDistance,
                                                                   mo_ControlledObject.RunSpeed * speedBoostMultiplier, /// << multiply by pickup
                                                                   mo_ControlledObject.po_RigidBody,
                                                                   true,
@@ -710,7 +710,7 @@ public class ChaseBelnonoMCControl : StateMachine
             if (mo_ControlledObject.CachedCollector.ActivePowerupType == PowerupType.CoinMultiplier)
             {
                 // With the coin multiplier active a coin worth 3 gives 3 * 2 = 6.
-                li_CoinsGained *= ki_CapMulipierAmount;
+                li_CoinsGained *= ki_CapMultiplierAmount;
             }
 
             GameData.Instance.AddCoins(li_CoinsGained, true);

@@ -38,7 +38,7 @@ public class ChaseBelnonoMCState_RideBelnono : State
 	private const float kf_MaxTimeForLeanChangeDigital = 1.0f;
 	private const float kf_TimeForFirstLeanDigital = 1.5f;
 	private const float kf_TimeOnFarAngleBeforeFallOffDigital = 1.0f;
-	private const float kf_BadInputTimePenaly = 0.25f;
+	private const float kf_BadInputTimePenalty = 0.25f;
 
 	private const float kf_MinTimeForLeanChangeAnalog = 2.0f;
 	private const float kf_MaxTimeForLeanChangeAnalog = 2.5f;
@@ -157,7 +157,7 @@ public class ChaseBelnonoMCState_RideBelnono : State
 		// Counted on every entry, including the tutorial ride.
 		mo_ControlledObject.pi_NumTimesRideBelnono++;
 
-		mf_CurrentDifficulty = 1.0f;
+		mf_CurrentDifficulty = kf_StartDifficulty;
 
 		mo_TimeRiding.Reset();
 		mo_TimeRiding.Start();
@@ -252,7 +252,7 @@ public class ChaseBelnonoMCState_RideBelnono : State
 			mo_ControlledObject.SetRotation(mo_Control.po_Belnono.CharacterSnapPosition.rotation);
 
 			// Wait for end...
-			if (mo_Control.ExecuteTransitions(2u))
+			if (mo_Control.ExecuteTransitions((uint)ChaseBelnonoMCControl.eTransitions.ke_End))
 			{
 				mo_ControlledObject.po_Animator.SetBool("Win", true);
 				mo_Control.po_Belnono.po_Animator.SetBool("Win", true);
@@ -479,7 +479,7 @@ public class ChaseBelnonoMCState_RideBelnono : State
 					if ((mf_CurrentLean >= 0.9999f && li_IncreaseValue > 0) ||
 						(mf_CurrentLean <= 0.0001f && li_IncreaseValue < 0))
 					{
-						lf_AdditionalTime = kf_BadInputTimePenaly;
+						lf_AdditionalTime = kf_BadInputTimePenalty;
 					}
 				}
 
@@ -582,7 +582,7 @@ public class ChaseBelnonoMCState_RideBelnono : State
 		else
 		{
 			// Get the target lean.
-			float lf_TargetLean = 0.5f * (1.0f + ((float)pi_CurrentLeanState / (float)ki_NumLeanStates));
+			float lf_TargetLean = 0.5f * (1.0f + ((float)pi_CurrentLeanState / ki_NumLeanStates));
 			// Lean to target lean?
 			mf_CurrentLean = mf_CurrentLean.MoveToTargetValue(lf_TargetLean, mf_BelnonoLeanSpeed * Time.deltaTime);
 			mo_ControlledObject.po_Animator.SetFloat("RideLean", mf_CurrentLean);

@@ -23,8 +23,7 @@ public class ChaseBelnonoMCState_Run : State
 	public override bool In()
 	{
 		// Set Position.
-		Vector3 lo_Pos = mo_ControlledObject.GetPosition();
-		mo_ControlledObject.SetPosition(lo_Pos);
+		mo_ControlledObject.SetPosition(mo_ControlledObject.GetPosition());
 	
 		mo_ControlledObject.SplineFollowerPhysic.Init();
 
