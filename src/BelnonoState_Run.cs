@@ -127,9 +127,7 @@ public class BelnonoState_Run : State
         else if( mo_Control.MainCharacterControl.GetForwardDistanceToBelnono() > AssetBundleJSONDataLoader<Belnono_Data>.Instance.DistanceBetweenCharactersForDeceleration )
         {
             float deceleratedSpeed = UnityEngine.Mathf.Max(AssetBundleJSONDataLoader<Belnono_Data>.Instance.MinRunSpeedPercent * mo_ControlledObject.TopSpeed, mo_Control.MainCharacterControl.ControlledObject.RunSpeed + AssetBundleJSONDataLoader<Belnono_Data>.Instance.MatchCharacterSpeedOffset);
-            float newSpeed = Tools.MoveToTargetValue(mo_ControlledObject.RunSpeed, deceleratedSpeed, AssetBundleJSONDataLoader<Belnono_Data>.Instance.AccelerationPercent * mo_ControlledObject.TopSpeed * UnityEngine.Time.fixedDeltaTime);
-
-            mo_ControlledObject.RunSpeed = newSpeed;
+            mo_ControlledObject.RunSpeed = Tools.MoveToTargetValue(mo_ControlledObject.RunSpeed, deceleratedSpeed, AssetBundleJSONDataLoader<Belnono_Data>.Instance.AccelerationPercent * mo_ControlledObject.TopSpeed * UnityEngine.Time.fixedDeltaTime);
         }
         else if( mb_StartSpeedBoost || mb_IsPerformingSpeedBoost || mo_ControlledObject.po_EventReceiver.CheckEvent<BelnonoEventList.eEvents>(BelnonoEventList.eEvents.ke_SpeedBoost ) )
         {
@@ -303,7 +301,7 @@ public class BelnonoState_Run : State
 
             // Difficulty mapped onto 0..1 over 0..31, e.g. 31 gives 1 and 15.5 gives 0.5; Lerp
             // clamps values beyond the range.
-            float uiLevelPercent = GameManager.SelectedDifficulty / 31.0f;
+            float uiLevelPercent = GameManager.SelectedDifficulty / (float)GameManager.kNumDifficulty;
             float maxDistanceForSpeedBoost = UnityEngine.Mathf.Lerp( AssetBundleJSONDataLoader<Belnono_Data>.Instance.SpeedBoostMaxDistanceAtMinLevel, AssetBundleJSONDataLoader<Belnono_Data>.Instance.SpeedBoostMaxDistanceAtMaxLevel, uiLevelPercent );
             float minDistanceForSpeedBoost = UnityEngine.Mathf.Lerp(AssetBundleJSONDataLoader<Belnono_Data>.Instance.SpeedBoostMinDistanceAtMinLevel, AssetBundleJSONDataLoader<Belnono_Data>.Instance.SpeedBoostMinDistanceAtMaxLevel, uiLevelPercent);
 
