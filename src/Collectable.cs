@@ -68,10 +68,9 @@ public class Collectable : Sellaria_GameObject
 		
 		foreach(Renderer r in rendererToIgnoreInActivityTest)
 		{
-			Renderer rendererToIgnoreInActivityTestCopy = r;
-			if(_renderers.Exists(p => p == rendererToIgnoreInActivityTestCopy))
+			if(_renderers.Exists(p => p == r))
 			{
-				_renderers.Remove(rendererToIgnoreInActivityTestCopy);
+				_renderers.Remove(r);
 			}
 		}
 
@@ -81,8 +80,7 @@ public class Collectable : Sellaria_GameObject
 	protected override void Start()
 	{
 		base.Start();
-		bool shouldBeActive = ShouldBeActive();
-		RefreshActiveState(shouldBeActive);
+		RefreshActiveState(ShouldBeActive());
 	}
 	#endregion
 	

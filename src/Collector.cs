@@ -165,8 +165,7 @@ public class Collector : MonoBehaviour
 	{
 		if(ActivePowerupType == PowerupType.None)
 		{
-			float duration = Powerup.GetPowerupDuration(powerupType);
-			StartPowerup(powerupType, duration);
+			StartPowerup(powerupType, Powerup.GetPowerupDuration(powerupType));
 		}
 	}
 }
