@@ -90,9 +90,9 @@ public class FireLightAnimation : MonoBehaviour {
 	public void ComputeNextLightConfig()
 	{
 		// intensity
-		float fTmp = Random.Range(-mo_LightInfo_Delta.Intensity, mo_LightInfo_Delta.Intensity);
+		float intensityOffset = Random.Range(-mo_LightInfo_Delta.Intensity, mo_LightInfo_Delta.Intensity);
 		// A negative result is clamped to 0 by the setter.
-		mo_LightInfo_Target.Intensity = mo_LightInfo_Init.Intensity + fTmp;
+		mo_LightInfo_Target.Intensity = mo_LightInfo_Init.Intensity + intensityOffset;
 		
 		// range
 		mo_LightInfo_Target.Range = mo_LightInfo_Init.Range + Random.Range(-mo_LightInfo_Delta.Range, mo_LightInfo_Delta.Range);
@@ -108,7 +108,7 @@ public class FireLightAnimation : MonoBehaviour {
 		// With a zero intensity delta the ratio stays 0, which avoids dividing by zero.
 		if(mo_LightInfo_Delta.Intensity != 0.0f)
 		{
-			ratio = fTmp / mo_LightInfo_Delta.Intensity;
+			ratio = intensityOffset / mo_LightInfo_Delta.Intensity;
 		}
 		
 		if(mo_ParticuleSystem)
