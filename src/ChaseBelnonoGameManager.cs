@@ -39,7 +39,7 @@ public class ChaseBelnonoGameManager : GameManager
 	private const float kBelnonoPercentTopSpeedReductionPerSecondAfterTimeLeftToStartSlowingDownBelnono = 0.01f;
 	private const float kf_TimeLeftPercentToBelnonoCatchable		= 0.5f;
 	private const float kf_TimeToShowWinLosePopup = 2f;
-	private const float ki_DelayToShowTutorialCompleteScreen = 3f;
+	private const float kf_DelayToShowTutorialCompleteScreen = 3f;
 
 	#region HACK
 
@@ -276,7 +276,7 @@ public class ChaseBelnonoGameManager : GameManager
 
 	public ChaseBelnonoMC			GetMainCharacter()
 	{
-		return _chaseBelnonoMCController.Control.ControlledObject as ChaseBelnonoMC;
+		return _chaseBelnonoMCController.Control.ControlledObject;
 	}
 
 	public ChaseBelnonoMCController	GetMainCharacterController()
@@ -422,7 +422,7 @@ public class ChaseBelnonoGameManager : GameManager
 
 		_chaseBelnonoMCControl.ControlledObject.ResetModelRotation();
 		_chaseBelnonoMCControl.ControlledObject.SetKinematic(false);
-		((ChaseBelnonoMC)_chaseBelnonoMCControl.ControlledObject).po_Animator.GetComponent<AnimatorControllerSelector>().AnimatorController = AnimatorControllerSelector.AnimatorType.ChaseBelnono;
+		_chaseBelnonoMCControl.ControlledObject.po_Animator.GetComponent<AnimatorControllerSelector>().AnimatorController = AnimatorControllerSelector.AnimatorType.ChaseBelnono;
 		_chaseBelnonoMCControl.ControlledObject.po_Animator.SetBool("Ride", false);
 		BelnonoControl.ControlledObject.po_Animator.SetBool("Ride", false);
 		_chaseBelnonoMCControl.ControlledObject.SetColliderType(ChaseBelnonoMC.eColliderType.ke_Normal);
@@ -933,7 +933,7 @@ public class ChaseBelnonoGameManager : GameManager
 				}
 				// The tutorial-complete delay timer is started on every level, but only the
 				// tutorial reads it.
-				_stateTimer.Start(ki_DelayToShowTutorialCompleteScreen);
+				_stateTimer.Start(kf_DelayToShowTutorialCompleteScreen);
 				_state = eState.ke_EndGameScreens;
 				break;
 			case eState.ke_EndGameScreens:
@@ -1220,9 +1220,7 @@ public class ChaseBelnonoGameManager : GameManager
 	{		
 		float normalizedValue = Tools.ToClampedPercent(_gameTimer.GetPercentTimeLeft(), AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance.PercentTimeLeftForMinimumScoreMultiplier, AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance.PercentTimeLeftForMaximumScoreMultiplier);		
 		
-		float multiplier = Tools.PercentToRange(normalizedValue, AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance.MinimumScoreMultiplier, AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance.MaximumScoreMultiplier);
-		
-		_chaseBelnonoMCControl.pf_ScoreMultiplier = multiplier;
+		_chaseBelnonoMCControl.pf_ScoreMultiplier = Tools.PercentToRange(normalizedValue, AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance.MinimumScoreMultiplier, AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance.MaximumScoreMultiplier);
 	}
 
 	public void AddTime(float time)
