@@ -112,7 +112,7 @@ public class CA_TallyScreen : UIWindow
         _sharePopupDelegate = SharePopupDelegate;
 
         // Get ScareCard
-        if ((int)GameData.Instance.CurrentRunData.ScareCardWon < 20)
+        if (GameData.Instance.CurrentRunData.ScareCardWon < ScareCard.COUNT)
         {
             _data = Resources.Load("Services/ScareCardsData") as ScareCardsData;
         }
@@ -675,8 +675,7 @@ public class CA_TallyScreen : UIWindow
     /// </summary>
     public void SetState(State newState)
     {
-        State previous = _currentState;
-        OnStateEnd(previous);
+        OnStateEnd(_currentState);
 
         _currentState = newState;
         OnStateStart(newState);
@@ -725,15 +724,14 @@ public class CA_TallyScreen : UIWindow
                 _XPBarTimeSinceFinishCounting = -1;
                 UpdateSlider();
 
-                LabelAnimation tempLabelAnimation;
-                _labelAnimations.Add(TotalScoreAnimation = tempLabelAnimation = new LabelAnimation(_totalScoreLabel, ManagerSingleton<AudioManager>.Instance.GetAudioNode("SFX.UI.Tally.NumberFlip"), GameData.Instance.CurrentRunData.TotalScore, _animationDuration));
+                _labelAnimations.Add(TotalScoreAnimation = new LabelAnimation(_totalScoreLabel, ManagerSingleton<AudioManager>.Instance.GetAudioNode("SFX.UI.Tally.NumberFlip"), GameData.Instance.CurrentRunData.TotalScore, _animationDuration));
                 
 
                 // A failure while setting up the card, such as missing data, is caught so the
                 // score count-up continues.
                 try
                 {
-                    if ((int)GameData.Instance.CurrentRunData.ScareCardWon < 20)
+                    if (GameData.Instance.CurrentRunData.ScareCardWon < ScareCard.COUNT)
                     {
                         if (_data == null)
                         {
@@ -835,9 +833,7 @@ public class CA_TallyScreen : UIWindow
                 ManagerSingleton<GameManager>.Instance.GetNextUnlockablePowerUpAtLevel(GameData.Instance.GetCurrentCharacterLevelProgression().Level + 1, out newUnlock, out unlockLevel);
                 if (newUnlock != PowerupType.None)
                 {
-                    int newUnlockLevel = 0;
-
-                    newUnlockLevel = ManagerSingleton<GameManager>.Instance.GetPowerupUnlockLevel(newUnlock, unlockLevel) + 1;
+                    int newUnlockLevel = ManagerSingleton<GameManager>.Instance.GetPowerupUnlockLevel(newUnlock, unlockLevel) + 1;
                     // Only argument {1} is used by this format; the boost name passed as {0} is
                     // not shown.
                     _unlockTextLabels[unlockIndex].text = string.Format("Next boost\nLevel {1}", TempGetPowerupName(newUnlock), newUnlockLevel);
@@ -878,7 +874,7 @@ public class CA_TallyScreen : UIWindow
                                     // balance may differ from the time the popup opened.
                                     if(GameData.Instance.CurrentPlayerData.Coins >= unlockPrice)
                                     {
-                                        PowerupType unlockType = (PowerupType)(int)Enum.Parse(typeof(PowerupType), _newUnlockData.TypeName);
+                                        PowerupType unlockType = (PowerupType)Enum.Parse(typeof(PowerupType), _newUnlockData.TypeName);
                                         
                                         GameData.Instance.IncreaseBoostItemLevel(unlockType, _newUnlockLevel);
                                         GameData.Instance.SpendCoins(unlockPrice);
@@ -1146,8 +1142,8 @@ public class CA_TallyScreen : UIWindow
             }
             else if (_scareCardMoveRatio < (_kScareCardMoveTime * 2 + _kScareCardStayTime))
             {
-                float ratioRatio = _scareCardMoveRatio - _kScareCardMoveTime - _kScareCardStayTime;
-                float ratio = ratioRatio / _kScareCardMoveTime;
+                float returnTime = _scareCardMoveRatio - _kScareCardMoveTime - _kScareCardStayTime;
+                float ratio = returnTime / _kScareCardMoveTime;
                 ratio = ratio * ratio;
                 _scareCardUITexture.transform.position = Vector3.Lerp(_scareCardGotoPosition, _scareCardStartingPosition, ratio);
             }
