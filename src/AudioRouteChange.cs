@@ -6,7 +6,7 @@ public class AudioRouteChange : MonoBehaviour
 	public AudioRouteChangeDelegate mo_OnAudioDevicePluggedInMethod;
 	public AudioRouteChangeDelegate mo_OnAudioDeviceUnpluggedMethod;
 
-	private AndroidJavaObject mHeadhoneReceiver;
+	private AndroidJavaObject mHeadphoneReceiver;
 	
 	void Start()
 	{
@@ -16,7 +16,7 @@ public class AudioRouteChange : MonoBehaviour
 		}
 
 		// JAVA
-		mHeadhoneReceiver = new AndroidJavaObject ("com.sellaria.headphonedetection.HeadphoneBroadcastReceiver");
+		mHeadphoneReceiver = new AndroidJavaObject ("com.sellaria.headphonedetection.HeadphoneBroadcastReceiver");
 
 		if( UnityEngine.Debug.isDebugBuild )
 		{
@@ -24,7 +24,7 @@ public class AudioRouteChange : MonoBehaviour
 		}
 		
 		// JAVA
-		mHeadhoneReceiver.Call("RegisterReceiver", AndroidUtils.GetAndroidActivity(), this.name, "OnAudioDevicePluggedIn", "OnAudioDeviceUnplugged");
+		mHeadphoneReceiver.Call("RegisterReceiver", AndroidUtils.GetAndroidActivity(), this.name, "OnAudioDevicePluggedIn", "OnAudioDeviceUnplugged");
 	}
 
 	void Update()
@@ -35,10 +35,10 @@ public class AudioRouteChange : MonoBehaviour
 	void OnDestroy()
 	{
 		// Null when Start never ran, so there is nothing to unregister.
-		if(mHeadhoneReceiver != null)
+		if(mHeadphoneReceiver != null)
 		{
 			// JAVA
-		 	mHeadhoneReceiver.Call("UnregisterReceiver", AndroidUtils.GetAndroidActivity());
+		 	mHeadphoneReceiver.Call("UnregisterReceiver", AndroidUtils.GetAndroidActivity());
 		}
 	}
 	
