@@ -361,7 +361,7 @@ public class GameCenterService : UnityService< GameCenterService >
 		if (!string.IsNullOrEmpty(gameCenterID))
 		{			
 			// Normalized progress
-			float progressNormalized = Mathf.Clamp((float)progressCounter / (float)steps, 0.0f, 1.0f); 
+			float progressNormalized = Mathf.Clamp((float)progressCounter / steps, 0.0f, 1.0f); 
 
 			// Game center does not allow 0 - submiting get the achievement back to not completed
 			if( progressCounter != 0 && progressNormalized < 0.01f )
@@ -410,8 +410,7 @@ public class GameCenterService : UnityService< GameCenterService >
 		{
             foreach (var item in _gameCenterData.Achievements)
 		    {
-                string gKID = useReleaseIDs ? item.GCReleaseID : item.GCTestID;
-				if (id == gKID)
+				if (id == (useReleaseIDs ? item.GCReleaseID : item.GCTestID))
                 {
                     type = item.Type;
                     progressCounters = item.ProgressCounters;
