@@ -73,8 +73,7 @@ public class QualityManager : MonoBehaviour
 	{
 		_instance = this;
 
-        var newQuality = GetQualityForCurrentDevice();
-        QualitySettings.SetQualityLevel(newQuality);
+        QualitySettings.SetQualityLevel(GetQualityForCurrentDevice());
         
 		UseHighResShadow = true;
 	}
