@@ -45,8 +45,6 @@ public class SellariaFacebookWrapper
 				_success = false;
 				_fail = false;
 				_cancel = false;
-				
-				float totalTime = 0f;
 
 				// Start subscribes before Execute, so a command finishing synchronously is still
 				// caught.
@@ -217,8 +215,8 @@ public class SellariaFacebookWrapper
 			}
 			else
 			{
-				string[] readPermissions = new string[] { "publish_actions", "publish_stream" };
-				FacebookAndroid.reauthorizeWithPublishPermissions( readPermissions, FacebookSessionDefaultAudience.Friends );
+				string[] publishPermissions = new string[] { "publish_actions", "publish_stream" };
+				FacebookAndroid.reauthorizeWithPublishPermissions( publishPermissions, FacebookSessionDefaultAudience.Friends );
 			}
 		}
 
@@ -588,9 +586,7 @@ public class SellariaFacebookWrapper
 	
 	public static bool isSessionValid()
 	{
-		bool result = false;
-		result = FacebookAndroid.isSessionValid();
-		return result;
+		return FacebookAndroid.isSessionValid();
 	}
 	
 	public static void Logout()
