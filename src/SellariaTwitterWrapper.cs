@@ -269,10 +269,7 @@ public class SellariaTwitterWrapper : ManagerSingleton<SellariaTwitterWrapper>
 	
 	public bool IsLoggedIn()
 	{
-		bool bResult = false;
-		bResult = TwitterAndroid.isLoggedIn();
-
-        return bResult;
+		return TwitterAndroid.isLoggedIn();
 	}
 	
 	public void Login(string username, string password, SellariaTwitterWrapper.TwitterDelegate onCompleteDelegate)
