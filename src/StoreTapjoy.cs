@@ -343,15 +343,15 @@ public class StoreTapjoy : MonoBehaviour
 	/// </summary>
 	private void ConvertTapPointsBalanceToCoins()
 	{
-		int n = TapjoyPlugin.QueryTapPoints();
-		Debug.Log( string.Format ( "TapJoy ConvertTapPointsBalanceToCoins: {0} coins.", n) );
+		int tapPoints = TapjoyPlugin.QueryTapPoints();
+		Debug.Log( string.Format ( "TapJoy ConvertTapPointsBalanceToCoins: {0} coins.", tapPoints) );
 		
-		_tapPointsBeingSpent = n;
-		TapjoyPlugin.SpendTapPoints( n );
+		_tapPointsBeingSpent = tapPoints;
+		TapjoyPlugin.SpendTapPoints( tapPoints );
 		
-		if ( n > 0 )
+		if ( tapPoints > 0 )
 		{
-			Debug.Log( "TapJoy Earned " + n + " coins" );
+			Debug.Log( "TapJoy Earned " + tapPoints + " coins" );
 		}
 	}
 	
