@@ -78,7 +78,7 @@ public class ToxicityChallengeMCState_HitUrchin : State
         }
 
         mo_Control.UpdateLaneChange();
-        mo_ControlledObject.SplineFollowerPhysic.Update(0.5f);
+        mo_ControlledObject.SplineFollowerPhysic.Update(ToxicityChallengeMC.kFollowNodeDistance);
         return true;
 	}
 

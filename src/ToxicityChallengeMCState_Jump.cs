@@ -92,7 +92,7 @@ public class ToxicityChallengeMCState_Jump : State
         }
 
         mo_Control.UpdateLaneChange();
-        mo_ControlledObject.SplineFollowerPhysic.Update(0.5f);
+        mo_ControlledObject.SplineFollowerPhysic.Update(ToxicityChallengeMC.kFollowNodeDistance);
         return true;
 	}
 

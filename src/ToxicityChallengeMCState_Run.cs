@@ -77,7 +77,7 @@ public class ToxicityChallengeMCState_Run : State
             mo_ControlledObject.po_RunSample.Play();
         }
 
-		mo_ControlledObject.SplineFollowerPhysic.Update(0.5f);
+		mo_ControlledObject.SplineFollowerPhysic.Update(ToxicityChallengeMC.kFollowNodeDistance);
 		mo_Control.UpdateLaneChange();
 		return true;
 	}

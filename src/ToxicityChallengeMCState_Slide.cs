@@ -59,7 +59,7 @@ public class ToxicityChallengeMCState_Slide : State
 		}
 
 		mo_Control.UpdateLaneChange();
-		mo_ControlledObject.SplineFollowerPhysic.Update(0.5f);
+		mo_ControlledObject.SplineFollowerPhysic.Update(ToxicityChallengeMC.kFollowNodeDistance);
 		return true;
 	}
 
