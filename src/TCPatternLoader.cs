@@ -71,8 +71,7 @@ public class TCPatternLoader : MonoBehaviour
         int slotSize = 0;
         foreach (Transform t in slots)
         {
-            string tName = t.name;
-            string[] split = tName.Split('_');
+            string[] split = t.name.Split('_');
 
             int currentSlotSize = int.Parse(split[2]);
             if (currentSlotSize > slotSize)
@@ -92,8 +91,7 @@ public class TCPatternLoader : MonoBehaviour
         // add them in
         foreach (Transform t in slots)
         {
-            string tName = t.name;
-            string[] split = tName.Split('_');
+            string[] split = t.name.Split('_');
 
             // Converted to zero-based. Spline numbers above kNumSplines would go past the end of
             // _splines.
@@ -140,8 +138,8 @@ public class TCPatternLoader : MonoBehaviour
             {
                 string spawnerResourcePath = ToxicityChallengeGameManager.Instance.CollectableResourcePaths[(int)selectedType];
 
-                Transform transform = Tools.GetRandomElementFromList(_collectableSpawnLocations);
-                SpawnObjectAtPosition(spawnerResourcePath, transform, true);
+                Transform spawnLocation = Tools.GetRandomElementFromList(_collectableSpawnLocations);
+                SpawnObjectAtPosition(spawnerResourcePath, spawnLocation, true);
             }
         }
 
@@ -160,9 +158,9 @@ public class TCPatternLoader : MonoBehaviour
                     // empty.
                     if ((pattern.Splines.Count - 1 >= spline) && (pattern[spline].Slots.Count - 1 >= slot))
                     {
-                        foreach (TCPatterns.DictionaryEntry code in pattern[spline][slot].GetRandomCodes())
+                        foreach (TCPatterns.DictionaryEntry entry in pattern[spline][slot].GetRandomCodes())
                         {
-                            string prefabResourcePath = code.Prefab;
+                            string prefabResourcePath = entry.Prefab;
                             // Zones can swap any prefab whose path contains "urchin" for a random
                             // urchin from their own forced list.
                             if (prefabResourcePath.ToLowerInvariant().Contains("urchin") &&
@@ -176,7 +174,7 @@ public class TCPatternLoader : MonoBehaviour
                                 prefabResourcePath = ToxicityChallengeGameManager.Instance.UrchinResourcePaths[(int)forcedUrchinType];
                             }
 
-                            if (!SpawnObjectAtPosition(prefabResourcePath, currentTransform, code.UseSlotRotation))
+                            if (!SpawnObjectAtPosition(prefabResourcePath, currentTransform, entry.UseSlotRotation))
                             {
                                 Debug.Log(string.Format("TCPatternLoader tried to load resource {0}, but this was not found!\n", prefabResourcePath));
                             }
@@ -210,7 +208,7 @@ public class TCPatternLoader : MonoBehaviour
     /// Only prefabs preloaded in the manager's table can be spawned; any other path is logged and
     /// skipped.
     /// </summary>
-    private bool SpawnObjectAtPosition(string spawnableResourcePath, Transform transform, bool useTransformRotation)
+    private bool SpawnObjectAtPosition(string spawnableResourcePath, Transform target, bool useTransformRotation)
     {
         Spawnable prefab = null;
         if (ToxicityChallengeGameManager.Instance.Patterns.PatternItemsPrefabs.ContainsKey(spawnableResourcePath))
@@ -223,9 +221,9 @@ public class TCPatternLoader : MonoBehaviour
             return false;
         }
 
-        return SpawnObjectAtPosition(prefab, transform, useTransformRotation);
+        return SpawnObjectAtPosition(prefab, target, useTransformRotation);
     }
-    private bool SpawnObjectAtPosition(Spawnable spawnable, Transform transform, bool useTransformRotation)
+    private bool SpawnObjectAtPosition(Spawnable spawnable, Transform target, bool useTransformRotation)
     {
         if (spawnable != null)
         {
@@ -235,11 +233,11 @@ public class TCPatternLoader : MonoBehaviour
 
             if (useTransformRotation)
             {
-                Tools.AttachObjectToTarget(spawned.transform, transform);
+                Tools.AttachObjectToTarget(spawned.transform, target);
             }
             else
             {
-                Tools.AttachObjectToTargetPosition(spawned.transform, transform);
+                Tools.AttachObjectToTargetPosition(spawned.transform, target);
             }
 
             // Reinit runs after the object is attached so it starts from its slot position.
