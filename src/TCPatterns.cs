@@ -114,9 +114,9 @@ public class TCPatterns : MonoBehaviour
                 SupportedPatternTypeList.Add(pattern.PatternType);
             }
 
-            foreach (SplineData splines in pattern.Splines)
+            foreach (SplineData spline in pattern.Splines)
             {
-                foreach (SlotData slot in splines.Slots)
+                foreach (SlotData slot in spline.Slots)
                 {
                     foreach (SlotEntryGroup entryGroup in slot.EntryGroups)
                     {
@@ -150,9 +150,9 @@ public class TCPatterns : MonoBehaviour
             }
         }
 
-        foreach (SplineData splines in pattern.Splines)
+        foreach (SplineData spline in pattern.Splines)
         {
-            foreach (SlotData slot in splines.Slots)
+            foreach (SlotData slot in spline.Slots)
             {
                 foreach (SlotEntryGroup entryGroup in slot.EntryGroups)
                 {
