@@ -56,37 +56,35 @@ public class TC_TutorialScreen : GenericTutorialScreen
     /// </summary>
     public static void ProcessGameCommand(List<TC_GameFlowCommand> commands)
     {
-        ToxicityChallengeGameManager GameManager = ToxicityChallengeGameManager.Instance;
+        ToxicityChallengeGameManager gameManager = ToxicityChallengeGameManager.Instance;
         foreach (TC_GameFlowCommand command in commands)
         {
             switch (command)
             {
-                case TC_GameFlowCommand.StartTutorial:          GameManager.IsTutorialLevel = true; break;
-                case TC_GameFlowCommand.ConfirmTutorialExit:    GameManager.ConfirmEndTutorial(); break;
-                case TC_GameFlowCommand.TutorialComplete:       GameManager.StopSpawningBlocks = true; break;
+                case TC_GameFlowCommand.StartTutorial:          gameManager.IsTutorialLevel = true; break;
+                case TC_GameFlowCommand.ConfirmTutorialExit:    gameManager.ConfirmEndTutorial(); break;
+                case TC_GameFlowCommand.TutorialComplete:       gameManager.StopSpawningBlocks = true; break;
 
                 // Up and down swipes are sent as events to the main character; left and right
                 // become lane change requests of -1 and +1.
                 case TC_GameFlowCommand.SwipeUp:
-                    GameManager.GetMainCharacter().EventReceiver.SendEvent<ToxicityChallengeMCEventList.eEvents>(ToxicityChallengeMCEventList.eEvents.ke_Jump);
+                    gameManager.GetMainCharacter().EventReceiver.SendEvent<ToxicityChallengeMCEventList.eEvents>(ToxicityChallengeMCEventList.eEvents.ke_Jump);
                     break;
 
                 case TC_GameFlowCommand.SwipeDown:
-                    GameManager.GetMainCharacter().EventReceiver.SendEvent<ToxicityChallengeMCEventList.eEvents>(ToxicityChallengeMCEventList.eEvents.ke_Slide);
+                    gameManager.GetMainCharacter().EventReceiver.SendEvent<ToxicityChallengeMCEventList.eEvents>(ToxicityChallengeMCEventList.eEvents.ke_Slide);
                     break;
 
                 case TC_GameFlowCommand.SwipeLeft:
-                    ToxicityChallengeMCControl leftControl = GameManager.GetMainCharacterController().Control;
-                    leftControl.RequestLaneChange(-1);
+                    gameManager.GetMainCharacterController().Control.RequestLaneChange(-1);
                     break;
 
                 case TC_GameFlowCommand.SwipeRight:
-                    ToxicityChallengeMCControl rightControl = GameManager.GetMainCharacterController().Control;
-                    rightControl.RequestLaneChange(1);
+                    gameManager.GetMainCharacterController().Control.RequestLaneChange(1);
                     break;
 
-                case TC_GameFlowCommand.LockInput:              GameManager.IsLockedInput = true; break;
-                case TC_GameFlowCommand.UnlockInput:            GameManager.IsLockedInput = false; break;
+                case TC_GameFlowCommand.LockInput:              gameManager.IsLockedInput = true; break;
+                case TC_GameFlowCommand.UnlockInput:            gameManager.IsLockedInput = false; break;
 
                 case TC_GameFlowCommand.ShowTimer:              ManagerSingleton<TC_HUDData>.Instance.IsGameTimerVisible = true; break;
                 // ClockStarted and IsGameTimerVisible are separate flags, so StartTimer does not
