@@ -257,7 +257,7 @@ public class ToxicityChallengeGameManager : GameManager
 	
 	protected override void Awake()
 	{
-		GameObject gameUI = Instantiate(Resources.Load("UIWindow/TC_GameUI")) as GameObject;
+		Instantiate(Resources.Load("UIWindow/TC_GameUI"));
 		
 		base.Awake();
 		
@@ -1132,7 +1132,7 @@ public class ToxicityChallengeGameManager : GameManager
 		
 		GameManager.CurrentMinigame = GameManager.Minigame.ToxicityChallenge;
 		
-		if( ((ToxicityChallengeGameManager)GameManager.Instance).IsTutorialLevel )
+		if( GameManager.Instance.IsTutorialLevel )
 		{
 			GameUIManager.Instance.HideWindow("HUD");
 		}
@@ -1142,7 +1142,7 @@ public class ToxicityChallengeGameManager : GameManager
 			// Unlocks the next difficulty only when this one is the current unlock frontier or
 			// past it, capped at 30.
 			if( GameManager.SelectedDifficulty >= GameData.Instance.CurrentPlayerData.MiniGamesUnlockDifficultyLevel[(int)GameManager.Minigame.ToxicityChallenge] &&
-			   ! ((ToxicityChallengeGameManager)GameManager.Instance).IsTutorialLevel )
+			   ! GameManager.Instance.IsTutorialLevel )
 			{
 				GameData.Instance.CurrentPlayerData.MiniGamesUnlockDifficultyLevel[(int)GameManager.Minigame.ToxicityChallenge] = Math.Min(30, GameManager.SelectedDifficulty + 1);
 			}
@@ -1152,7 +1152,7 @@ public class ToxicityChallengeGameManager : GameManager
 			ToxicityChallengeCamera.Instance.CameraState = ToxicityChallengeCamera.CameraStates.FailCam;
 		}
 		
-		if ( ! ((ToxicityChallengeGameManager)GameManager.Instance).IsTutorialLevel )
+		if ( ! GameManager.Instance.IsTutorialLevel )
 		{
 			GameData.Instance.CurrentRunData.Played = true;
 			GameData.Instance.CurrentRunData.Win = win;
@@ -1164,7 +1164,7 @@ public class ToxicityChallengeGameManager : GameManager
 			{
 				// The urchin hit count indexes the bonus tables, so those tables need an entry for
 				// every reachable count.
-				GameData.Instance.CurrentRunData.TimeBonus += AssetBundleJSONDataLoader<ToxicityGameManager_Data>.Instance.TimeBonusPerUrchinHit[(int)_MCControl.TotalNumUrchins] + AssetBundleJSONDataLoader<ToxicityGameManager_Data>.Instance.TimeBonusDifficultyMultiplierPerUrchinHit[(int)_MCControl.TotalNumUrchins] * GameManager.SelectedDifficulty;
+				GameData.Instance.CurrentRunData.TimeBonus += AssetBundleJSONDataLoader<ToxicityGameManager_Data>.Instance.TimeBonusPerUrchinHit[_MCControl.TotalNumUrchins] + AssetBundleJSONDataLoader<ToxicityGameManager_Data>.Instance.TimeBonusDifficultyMultiplierPerUrchinHit[_MCControl.TotalNumUrchins] * GameManager.SelectedDifficulty;
 			}
 			
 			if( _hasUsedSecondChanceThisRun )
