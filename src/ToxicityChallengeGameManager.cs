@@ -530,30 +530,30 @@ public class ToxicityChallengeGameManager : GameManager
 		_patternLists.Add("Zone3Pattern", new List<TCPatterns.Pattern>());
 		
 		// Reads pattern files from the data folder on disk through System.IO.
-		string[] elements = Directory.GetFiles(string.Format("{0}/TCPatterns", Application.dataPath), "*.xml");
+		string[] patternFiles = Directory.GetFiles(string.Format("{0}/TCPatterns", Application.dataPath), "*.xml");
 		
-		foreach (string element in elements)
+		foreach (string patternFile in patternFiles)
 		{
-			TCPatternFileReader loader = new TCPatternFileReader(element);
+			TCPatternFileReader reader = new TCPatternFileReader(patternFile);
 			
-			while(!loader.IsDone())
+			while(!reader.IsDone())
 			{
 				yield return new WaitForEndOfFrame();
 			}
 			
-			if (!loader.IsCorrupt())
+			if (!reader.IsCorrupt())
 			{
-				_patterns.AddPattern(loader.Pattern);
+				_patterns.AddPattern(reader.Pattern);
 
 				// A pattern goes into every named list matching one of its types; types with no
 				// list are ignored.
-				foreach(KeyValuePair<string, List<TCPatterns.Pattern>> patterns in _patternLists)
+				foreach(KeyValuePair<string, List<TCPatterns.Pattern>> patternList in _patternLists)
 				{
-					foreach(string type in loader.Pattern.Types)
+					foreach(string type in reader.Pattern.Types)
 					{
-						if(patterns.Key == type)
+						if(patternList.Key == type)
 						{
-							patterns.Value.Add(loader.Pattern);
+							patternList.Value.Add(reader.Pattern);
 							break;
 						}
 					}
@@ -596,13 +596,13 @@ public class ToxicityChallengeGameManager : GameManager
 			
 			foreach (SpawnablePrefabPreloadList itemResourcePrefabLoad in preloadForZone)
 			{
-				bool itemResourcePrefabLoadBool = false;
+				bool itemLoadFinished = false;
 				// The load is awaited frame by frame, and the error callback also sets the flag,
 				// so one failed prefab does not stall the loop.
 				UnityService<BundleDownloadManager>.Instance.LoadBundle(itemResourcePrefabLoad.SpawnablePath, false, (BundleInfo b, object o) =>
 				                                 {
 					_patterns.PatternItemsPrefabs[itemResourcePrefabLoad.SpawnablePath] = new TCPatterns.SpawnablePrefabPreload((b.Asset as GameObject).GetComponent<Spawnable>(), itemResourcePrefabLoad.NumberToPreload);
-					itemResourcePrefabLoadBool = true;
+					itemLoadFinished = true;
 					
 					// The bundle is released but the loaded asset is kept, since it is stored in
 					// PatternItemsPrefabs.
@@ -613,10 +613,10 @@ public class ToxicityChallengeGameManager : GameManager
 					if (BundleConfig.Instance.IsVerbose)
 						Debug.LogError("Couldn't load prefab");
 					
-					itemResourcePrefabLoadBool = true;
+					itemLoadFinished = true;
 				});
 				
-				while(itemResourcePrefabLoadBool == false)
+				while(itemLoadFinished == false)
 				{
 					yield return new WaitForEndOfFrame();
 				}
@@ -1208,9 +1208,9 @@ public class ToxicityChallengeGameManager : GameManager
 		foreach(KeyValuePair<string, List<TCPatterns.Pattern>> list in _patternLists)
 		{
 			Debug.Log(string.Format("TYPE {0}\n", list.Key));
-			foreach(TCPatterns.Pattern P in list.Value)
+			foreach(TCPatterns.Pattern pattern in list.Value)
 			{
-				Debug.Log(string.Format("   {0}\n", P.Name));
+				Debug.Log(string.Format("   {0}\n", pattern.Name));
 			}
 		}
 	}
