@@ -39,13 +39,13 @@ public class ToxicityChallengeCamera : Sellaria_Camera
 	
 	private bool _firstUpdate = true;
 	
-	private float _failCamPivot = 180.0f;
-	private float _failCamRatio = 0.0f;
-	private float _failCamRatio2 = 0.0f;
+	private float _failCamPivotAngle = 180.0f;
+	private float _failCamPositionRatio = 0.0f;
+	private float _failCamRotationRatio = 0.0f;
 	
-	private float _winCamPivot = 180.0f;
-	private float _winCamRatio = 0.0f;
-	private float _winCamRatio2 = 0.0f;
+	private float _winCamPivotAngle = 180.0f;
+	private float _winCamPositionRatio = 0.0f;
+	private float _winCamRotationRatio = 0.0f;
 	
 	private static ToxicityChallengeCamera _instance;
 	public static ToxicityChallengeCamera Instance
@@ -65,13 +65,13 @@ public class ToxicityChallengeCamera : Sellaria_Camera
 		_firstUpdate = true;
 		_laneOffset = 0.0f;
 	
-		_failCamPivot = 180.0f;
-		_failCamRatio = 0.0f;
-		_failCamRatio2 = 0.0f;
+		_failCamPivotAngle = 180.0f;
+		_failCamPositionRatio = 0.0f;
+		_failCamRotationRatio = 0.0f;
 
-		_winCamPivot = 180.0f;
-		_winCamRatio = 0.0f;
-		_winCamRatio2 = 0.0f;
+		_winCamPivotAngle = 180.0f;
+		_winCamPositionRatio = 0.0f;
+		_winCamRotationRatio = 0.0f;
 		
 		Camera.enabled = false;
 	}
@@ -185,21 +185,21 @@ public class ToxicityChallengeCamera : Sellaria_Camera
 		case CameraStates.WinCam:
 			
 			// Swings the pivot from 180 to 0 degrees at 75 degrees per second, taking 2.4 s.
-			_winCamPivot = Mathf.Max(_winCamPivot - Time.deltaTime * 75.0f, 0.0f);
-			MC.WinCamPivot.localRotation = Quaternion.Euler(0.0f, _winCamPivot, 0.0f);
+			_winCamPivotAngle = Mathf.Max(_winCamPivotAngle - Time.deltaTime * 75.0f, 0.0f);
+			MC.WinCamPivot.localRotation = Quaternion.Euler(0.0f, _winCamPivotAngle, 0.0f);
 			
 			// Position blend weight reaches 1 after 12 s and rotation, scale and FOV after 32 s.
 			// Blending from the current value each frame also gives an ease-out.
-			_winCamRatio += Time.deltaTime / 12.0f;
-			_winCamRatio2 += Time.deltaTime / 32.0f;
+			_winCamPositionRatio += Time.deltaTime / 12.0f;
+			_winCamRotationRatio += Time.deltaTime / 32.0f;
 			
-			_winCamRatio = Mathf.Clamp(_winCamRatio, 0.0f, 1.0f);
-			_winCamRatio2 = Mathf.Clamp(_winCamRatio2, 0.0f, 1.0f);
+			_winCamPositionRatio = Mathf.Clamp(_winCamPositionRatio, 0.0f, 1.0f);
+			_winCamRotationRatio = Mathf.Clamp(_winCamRotationRatio, 0.0f, 1.0f);
 			
-			_cachedTransform.position = Vector3.Lerp(_cachedTransform.position, MC.WinCam.transform.position, _winCamRatio);
-			_cachedTransform.rotation = Quaternion.Lerp(_cachedTransform.rotation, MC.WinCam.transform.rotation, _winCamRatio2);
-			_cachedTransform.localScale = Vector3.Lerp(_cachedTransform.localScale, MC.WinCam.transform.localScale, _winCamRatio2);
-			Camera.fieldOfView = Mathf.Lerp(Camera.fieldOfView, MC.WinCam.fieldOfView, _winCamRatio2);
+			_cachedTransform.position = Vector3.Lerp(_cachedTransform.position, MC.WinCam.transform.position, _winCamPositionRatio);
+			_cachedTransform.rotation = Quaternion.Lerp(_cachedTransform.rotation, MC.WinCam.transform.rotation, _winCamRotationRatio);
+			_cachedTransform.localScale = Vector3.Lerp(_cachedTransform.localScale, MC.WinCam.transform.localScale, _winCamRotationRatio);
+			Camera.fieldOfView = Mathf.Lerp(Camera.fieldOfView, MC.WinCam.fieldOfView, _winCamRotationRatio);
 			
 			break;
 
@@ -207,19 +207,19 @@ public class ToxicityChallengeCamera : Sellaria_Camera
 		case CameraStates.FailCam:
 	
 			// Same timing as the win shot, aimed at the fail camera instead.
-			_failCamPivot = Mathf.Max(_failCamPivot - Time.deltaTime * 75.0f, 0.0f);
-			MC.FailCamPivot.localRotation = Quaternion.Euler(0.0f, _failCamPivot, 0.0f);
+			_failCamPivotAngle = Mathf.Max(_failCamPivotAngle - Time.deltaTime * 75.0f, 0.0f);
+			MC.FailCamPivot.localRotation = Quaternion.Euler(0.0f, _failCamPivotAngle, 0.0f);
 			
-			_failCamRatio += Time.deltaTime / 12.0f;
-			_failCamRatio2 += Time.deltaTime / 32.0f;
+			_failCamPositionRatio += Time.deltaTime / 12.0f;
+			_failCamRotationRatio += Time.deltaTime / 32.0f;
 			
-			_failCamRatio = Mathf.Clamp(_failCamRatio, 0.0f, 1.0f);
-			_failCamRatio2 = Mathf.Clamp(_failCamRatio2, 0.0f, 1.0f);
+			_failCamPositionRatio = Mathf.Clamp(_failCamPositionRatio, 0.0f, 1.0f);
+			_failCamRotationRatio = Mathf.Clamp(_failCamRotationRatio, 0.0f, 1.0f);
 			
-			_cachedTransform.position = Vector3.Lerp(_cachedTransform.position, MC.FailCam.transform.position, _failCamRatio);
-			_cachedTransform.rotation = Quaternion.Lerp(_cachedTransform.rotation, MC.FailCam.transform.rotation, _failCamRatio2);
-			_cachedTransform.localScale = Vector3.Lerp(_cachedTransform.localScale, MC.FailCam.transform.localScale, _failCamRatio2);
-			Camera.fieldOfView = Mathf.Lerp(Camera.fieldOfView, MC.FailCam.fieldOfView, _failCamRatio2);
+			_cachedTransform.position = Vector3.Lerp(_cachedTransform.position, MC.FailCam.transform.position, _failCamPositionRatio);
+			_cachedTransform.rotation = Quaternion.Lerp(_cachedTransform.rotation, MC.FailCam.transform.rotation, _failCamRotationRatio);
+			_cachedTransform.localScale = Vector3.Lerp(_cachedTransform.localScale, MC.FailCam.transform.localScale, _failCamRotationRatio);
+			Camera.fieldOfView = Mathf.Lerp(Camera.fieldOfView, MC.FailCam.fieldOfView, _failCamRotationRatio);
 			
 			break;
 			
