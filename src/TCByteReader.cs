@@ -49,19 +49,19 @@ public class TCByteReader
 
 	public string ReadLine ()
 	{
-        // mOff scans ahead from mOffset. mOffset only moves once a whole line has been taken.
+        // end scans ahead from mOffset. mOffset only moves once a whole line has been taken.
         int max = this.mBuffer.Length;
-        int mOff = mOffset;
+        int end = mOffset;
 		
-        if (mOff < max)
+        if (end < max)
 		{
             while (true)
 			{
-                if (mOff < max)
+                if (end < max)
                 {
-                    int linebreak = mBuffer[mOff++];
+                    int character = mBuffer[end++];
 
-                    if (linebreak != '\n' && linebreak != '\r')
+                    if (character != '\n' && character != '\r')
                     {
                         continue;
                     }
@@ -70,15 +70,15 @@ public class TCByteReader
                 {
                     // At end of data there is no break character to consume. Stepping past the end
                     // keeps the "- 1" below from dropping the last byte.
-                    ++mOff;
+                    ++end;
                 }
 
-                string line = ReadLine(this.mBuffer, this.mOffset, mOff - this.mOffset - 1);
-                this.mOffset = mOff;
+                string line = ReadLine(this.mBuffer, this.mOffset, end - this.mOffset - 1);
+                this.mOffset = end;
 
                 // For a CRLF pair, the '\n' after the '\r' is also skipped, so it does not produce
                 // an empty line.
-                if (mOff < max && mBuffer[mOff - 1] == '\r' && mBuffer[mOff] == '\n')
+                if (end < max && mBuffer[end - 1] == '\r' && mBuffer[end] == '\n')
                 {
                     ++this.mOffset;
                 }
