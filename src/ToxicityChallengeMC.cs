@@ -334,8 +334,8 @@ public class ToxicityChallengeMC : Sellaria_GameObject
 
 	void OnModelDownloaded(BundleInfo bundleInfo, object customData)
 	{
-		GameObject prefab = UnityEngine.Object.Instantiate(bundleInfo.Asset) as GameObject;
-		this.Animator = prefab.GetComponent<Animator>();
+		GameObject model = UnityEngine.Object.Instantiate(bundleInfo.Asset) as GameObject;
+		this.Animator = model.GetComponent<Animator>();
 
 		Tools.AttachObjectToTarget(this.Animator.transform, transform);
 
