@@ -293,22 +293,22 @@ public class ToxicityChallengeMC : Sellaria_GameObject
 
 	public float GetAcceleration()
 	{
-		AccelerationValues[] accVelValues = AssetBundleJSONDataLoader<ToxicityGameManager_Data>.Instance.AccelerationValues;
+		AccelerationValues[] accelerationValues = AssetBundleJSONDataLoader<ToxicityGameManager_Data>.Instance.AccelerationValues;
 
 		int index = 1;
 		// Scans from the second entry for the first bracket whose upper ratio is at least RunSpeed
 		// / TopSpeed. The scan stops at the last entry, so ratios above the top of the table use
 		// the last bracket. The loop reads index 1 first, so the table needs at least two entries.
 		// A TopSpeed of zero makes the ratio infinite or NaN.
-		while (this.RunSpeed / this.TopSpeed > accVelValues[index].Speed && index < accVelValues.Length-1)
+		while (this.RunSpeed / this.TopSpeed > accelerationValues[index].Speed && index < accelerationValues.Length-1)
 			index++;
 		// Maps the speed ratio to 0..1 within the bracket [index-1, index]. The clamp keeps ratios
 		// below the first entry or above the last one at the bracket ends.
-		float percent = Tools.ToClampedPercent(this.RunSpeed / this.TopSpeed, accVelValues[index-1].Speed, accVelValues[index].Speed); 
+		float percent = Tools.ToClampedPercent(this.RunSpeed / this.TopSpeed, accelerationValues[index-1].Speed, accelerationValues[index].Speed); 
 		// The percent is passed with the bracket's lower acceleration first, so a ratio at the
 		// lower entry yields its acceleration. With the static table and a ratio of 0.625
 		// (halfway between 0.5 and 0.75), percent is 0.5 and the result falls between 10 and 3.5.
-		return Tools.PercentToRange ( percent , accVelValues[index-1].Acceleration, accVelValues[index].Acceleration);	
+		return Tools.PercentToRange ( percent , accelerationValues[index-1].Acceleration, accelerationValues[index].Acceleration);	
 	}	
 	
 	public void SetColliderType(ColliderType colliderType)
