@@ -89,7 +89,7 @@ public class InputControl : MonoBehaviour
 
             // Returns true if any tracked touch, whichever control owns it, crosses this
             // collider's bounds as seen from any camera.
-            foreach( TouchInfo lo_Touch in ((InputController)InputController.GetInstance()).GetTouchList() )
+            foreach( TouchInfo lo_Touch in InputController.GetInstance().GetTouchList() )
 		    {
                 Ray lo_Ray = lo_Camera.ScreenPointToRay( lo_Touch.GetPosition() );
 				
