@@ -600,9 +600,8 @@ public class InputController : InputControl
 		if (!mto_AssignedTouchMap.TryGetValue (ao_Control, out lo_AssignedTouches))
 		{
 			// Create a new assignment list
-			List<sAssignedTouch> lo_NewAssignedTouches = new List<sAssignedTouch>(ki_AssignmentTouchListInitialSize);
-			mto_AssignedTouchMap.Add (ao_Control, lo_NewAssignedTouches);
-			lo_AssignedTouches = mto_AssignedTouchMap [ao_Control];
+			lo_AssignedTouches = new List<sAssignedTouch>(ki_AssignmentTouchListInitialSize);
+			mto_AssignedTouchMap.Add (ao_Control, lo_AssignedTouches);
 		}
 
 		lo_AssignedTouches.Add (ls_AssignedTouch);
@@ -670,7 +669,7 @@ public class InputController : InputControl
 				foreach (sAssignedTouch ls_AssignedTouch in lo_KeyValue.Value)
 				{
 					// Touches are matched by reference, not by finger id.
-					if ((object)ls_AssignedTouch.GetTouchInfo() == (object)lo_Touch)
+					if (ls_AssignedTouch.GetTouchInfo() == lo_Touch)
 					{
 						// This is the data, get the to remove list from the assigned touch to remove
 						List<sAssignedTouch> lo_AssignedTouch;
