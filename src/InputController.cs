@@ -7,7 +7,7 @@ using UnityEngine;
 public class InputController : InputControl
 {
 	// Sets the maximum length a RayCast to test for collisions will cast from the camera to the touch location
-	public const float mf_CollisionRayLength = 200f;
+	public const float kf_CollisionRayLength = 200f;
 
 	/// <summary>
 	/// Mouse buttons are not read in this file; touch input comes only from Input.touches.
@@ -484,7 +484,7 @@ public class InputController : InputControl
 		Ray lo_Ray = ao_Camera.ScreenPointToRay(av2_TouchPosition);
 
 		// Create the Collision layer for detecting a touch on an InputSprite
-		RaycastHit[] lk_hits = Physics.RaycastAll( lo_Ray, mf_CollisionRayLength, GetClickableLayerMask() & ao_Camera.cullingMask );
+		RaycastHit[] lk_hits = Physics.RaycastAll( lo_Ray, kf_CollisionRayLength, GetClickableLayerMask() & ao_Camera.cullingMask );
 
 		// RaycastAll does not return hits in order, so they are sorted nearest first to make the
 		// mb_TakeTouch break pick the front control.
@@ -538,7 +538,7 @@ public class InputController : InputControl
 		Ray lo_Ray = ao_Camera.ScreenPointToRay(av2_TouchPosition);
 
 		// Create the Collision layer for detecting a touch on an InputSprite
-        RaycastHit[] lk_hits = Physics.RaycastAll( lo_Ray, mf_CollisionRayLength, i_LayerMask );
+        RaycastHit[] lk_hits = Physics.RaycastAll( lo_Ray, kf_CollisionRayLength, i_LayerMask );
 			
 		Array.Sort( lk_hits, (h1,h2)=>{ return h1.distance.CompareTo( h2.distance ); });
 		// Only the nearest hit point is stored for each camera, because the method returns on the
@@ -558,7 +558,7 @@ public class InputController : InputControl
 		Ray lo_Ray = ao_Camera.ScreenPointToRay(av2_TouchPosition);
 
 		// Create the Collision layer for detecting a touch on an InputSprite
-		if (Physics.Raycast(lo_Ray, out ao_HitInfo, mf_CollisionRayLength, i_LayerMask))
+		if (Physics.Raycast(lo_Ray, out ao_HitInfo, kf_CollisionRayLength, i_LayerMask))
 		{
 			return true;
 		}
