@@ -12,7 +12,7 @@ public class AudioDataGroup : AudioNode
 	}
 	
 	// We get the sample that was played last time so we can use FadeOut on it
-	private AudioDataSample _lastSamplePlayer;
+	private AudioDataSample _lastSample;
 	protected string _path        = string.Empty;
 	protected List<AudioDataSample> _samples = new List<AudioDataSample>();
 	
@@ -43,8 +43,8 @@ public class AudioDataGroup : AudioNode
 		
 		// Stored so FadeOut, Stop and IsPlaying act on this same sample; a later pick replaces it,
 		// so an earlier pick can no longer be stopped through the group.
-		_lastSamplePlayer = GetRandomSample();
-		_lastSamplePlayer.Play();
+		_lastSample = GetRandomSample();
+		_lastSample.Play();
 	}
 	
 	public override void Play(float delay)
@@ -56,8 +56,8 @@ public class AudioDataGroup : AudioNode
 			return;
 		}
 		
-		_lastSamplePlayer = GetRandomSample();
-		_lastSamplePlayer.Play(delay);
+		_lastSample = GetRandomSample();
+		_lastSample.Play(delay);
 	}
 	
 	public override void PlayOneShot(float volume, float pitch)
@@ -83,42 +83,42 @@ public class AudioDataGroup : AudioNode
 			return;
 		}
 		
-		_lastSamplePlayer = GetRandomSample();
-		_lastSamplePlayer.FadeIn(delay, time);
+		_lastSample = GetRandomSample();
+		_lastSample.FadeIn(delay, time);
 	}
 	
 	public override void FadeOut(float time)
 	{
 		// Check if containers samples
-		if (_samples.Count == 0 || _lastSamplePlayer == null)
+		if (_samples.Count == 0 || _lastSample == null)
 		{
 			Debug.Log ("There is no sound to fade!");
 			return;
 		}
 		
-		_lastSamplePlayer.FadeOut(time);
+		_lastSample.FadeOut(time);
 	}
 	
 	public override void Stop()
 	{
 		// Check if containers samples
-		if (_samples.Count == 0 || _lastSamplePlayer == null)
+		if (_samples.Count == 0 || _lastSample == null)
 		{
 			Debug.Log("There is no sound to stop!");
 			return;
 		}
 		
-		_lastSamplePlayer.Stop();
+		_lastSample.Stop();
 	}
 	
 	public override bool IsPlaying()
 	{
-		if (_samples.Count == 0 || _lastSamplePlayer == null)
+		if (_samples.Count == 0 || _lastSample == null)
 		{
 			return false;
 		}
 		
-		return _lastSamplePlayer.IsPlaying();
+		return _lastSample.IsPlaying();
 	}
 	#endregion
 	
