@@ -59,21 +59,21 @@ public class SoundBank : MonoBehaviour {
 	
 	public void Play(string soundgroup)
 	{
-		// GetAudioNode returns null for an unknown name, so these calls throw on a bad group name.
-		GetAudioNode(soundgroup).PlayOneShot();
+		// GetAudioSample returns null for an unknown name, so these calls throw on a bad group name.
+		GetAudioSample(soundgroup).PlayOneShot();
 	}
 	
 	public void PlayLoop(string soundgroup)
 	{
-		GetAudioNode(soundgroup).Play();
+		GetAudioSample(soundgroup).Play();
 	}
 	
 	public void Stop(string soundgroup)
 	{
-		GetAudioNode(soundgroup).Stop();	
+		GetAudioSample(soundgroup).Stop();	
 	}
 	
-	public AudioSample GetAudioNode(string name)
+	public AudioSample GetAudioSample(string name)
 	{
 		AudioSample source;
 		_soundBankSampleDictionary.TryGetValue(name, out source);
