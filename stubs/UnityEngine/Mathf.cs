@@ -93,17 +93,17 @@ namespace UnityEngine
 
 		public static int CeilToInt(float f)
 		{
-			return (int)Math.Ceiling((double)f);
+			return (int)Math.Ceiling(f);
 		}
 
 		public static int FloorToInt(float f)
 		{
-			return (int)Math.Floor((double)f);
+			return (int)Math.Floor(f);
 		}
 
 		public static int RoundToInt(float f)
 		{
-			return (int)Math.Round((double)f);
+			return (int)Math.Round(f);
 		}
 	}
 }
