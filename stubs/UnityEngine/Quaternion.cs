@@ -33,7 +33,6 @@ namespace UnityEngine
 					return Vector3.zero;
 				double s = 2.0 / n;
 				double m00 = 1.0 - s * ((double)y * y + (double)z * z);
-				double m01 = s * ((double)x * y - (double)w * z);
 				double m02 = s * ((double)x * z + (double)w * y);
 				double m10 = s * ((double)x * y + (double)w * z);
 				double m11 = 1.0 - s * ((double)x * x + (double)z * z);
