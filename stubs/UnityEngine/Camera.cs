@@ -17,9 +17,8 @@ namespace UnityEngine
 			get
 			{
 				List<Camera> lk_Cameras = new List<Camera>();
-				foreach ( Object lo_Object in FindObjectsOfType( typeof( Camera ) ) )
+				foreach ( Camera lo_Camera in FindObjectsOfType( typeof( Camera ) ) )
 				{
-					Camera lo_Camera = (Camera)lo_Object;
 					if ( lo_Camera.enabled )
 					{
 						lk_Cameras.Add( lo_Camera );

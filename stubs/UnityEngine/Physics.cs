@@ -344,9 +344,8 @@ namespace UnityEngine
 		// moves by its velocity; then the trigger messages are sent.
 		internal static void Simulate( float deltaTime )
 		{
-			foreach ( Object lo_Object in Object.FindObjectsOfType( typeof( Rigidbody ) ) )
+			foreach ( Rigidbody lo_Body in Object.FindObjectsOfType( typeof( Rigidbody ) ) )
 			{
-				Rigidbody lo_Body = (Rigidbody)lo_Object;
 				if ( !lo_Body.isKinematic )
 				{
 					if ( lo_Body.useGravity )
@@ -499,9 +498,8 @@ namespace UnityEngine
 		private static List<Collider> Colliders( int layerMask )
 		{
 			List<Collider> lk_Colliders = new List<Collider>();
-			foreach ( Object lo_Object in Object.FindObjectsOfType( typeof( Collider ) ) )
+			foreach ( Collider lo_Collider in Object.FindObjectsOfType( typeof( Collider ) ) )
 			{
-				Collider lo_Collider = (Collider)lo_Object;
 				int li_Layer = lo_Collider.gameObject.layer;
 				if ( lo_Collider.enabled && li_Layer >= 0 && li_Layer < 32 && ( layerMask & ( 1 << li_Layer ) ) != 0 )
 				{
