@@ -94,21 +94,21 @@ namespace UnityEngine
 
 		public static Object FindObjectOfType( Type type )
 		{
-			Object[] lo_Found = FindObjectsOfType( type );
-			return lo_Found.Length > 0 ? lo_Found[0] : null;
+			Object[] lk_Found = FindObjectsOfType( type );
+			return lk_Found.Length > 0 ? lk_Found[0] : null;
 		}
 
 		public static Object[] FindObjectsOfType( Type type )
 		{
-			List<Object> lo_Found = new List<Object>();
+			List<Object> lk_Found = new List<Object>();
 			foreach ( GameObject lo_GameObject in Host.SceneObjects() )
 			{
 				if ( lo_GameObject.activeInHierarchy )
 				{
-					lo_Found.AddRange( lo_GameObject.m_Components.FindAll( lo_Component => type.IsInstanceOfType( lo_Component ) && !lo_Component.m_Destroyed ) );
+					lk_Found.AddRange( lo_GameObject.m_Components.FindAll( lo_Component => type.IsInstanceOfType( lo_Component ) && !lo_Component.m_Destroyed ) );
 				}
 			}
-			return lo_Found.ToArray();
+			return lk_Found.ToArray();
 		}
 
 		// The GameObject itself, or the one a component is on; null for other objects.
