@@ -87,7 +87,7 @@ namespace UnityEngine
 			Input.Reset();
 			Screen.s_Width = 1136;
 			Screen.s_Height = 640;
-			Random.Reset( 0 );
+			Random.Reset( Random.DefaultSeed );
 			Physics.Reset();
 			PlayerPrefs.Reset();
 			Application.Reset();

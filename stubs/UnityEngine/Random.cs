@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public static class Random
 	{
-		private const int DefaultSeed = 0;
+		internal const int DefaultSeed = 0;
 		private const int ValueSteps = 1 << 24;
 
 		private static System.Random s_Generator = new System.Random(DefaultSeed);
