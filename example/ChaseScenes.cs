@@ -385,7 +385,7 @@ public static class ChaseScenes
 			: type == PowerupType.TimeBonus ? lo_Root.AddComponent<PowerupTimeBonus>()
 			: lo_Root.AddComponent<Powerup>();
 		Set( lo_Powerup, "_type", type, typeof( Powerup ) );
-		Collectable( lo_Powerup, (CollectableType)(int)type, lo_Root.transform.Find( "ModelCoin" ).gameObject );
+		Collectable( lo_Powerup, (CollectableType)type, lo_Root.transform.Find( "ModelCoin" ).gameObject );
 		lo_Powerup.SoundToPlay = "SFX.Game.Powerup";
 		return lo_Root;
 	}
