@@ -14,7 +14,7 @@ public class DebugMenu : MonoBehaviour
 	public void IncreasePlayerLevel()
 	{
 		// The level is capped at 34 and shown plus one, so the label never goes above 35.
-		int level = Mathf.Min(GameData.Instance.GetCurrentCharacterLevelProgression().Level + 1, 34);	
+		int level = Mathf.Min(GameData.Instance.GetCurrentCharacterLevelProgression().Level + 1, GameManager.kMaxPlayerLevel);	
 		GameData.Instance.GetCurrentCharacterLevelProgression().CumulativeScore = GameManager.GetCumulativeScoreForLevel(level);
 		GameData.Instance.RefreshLevel();
 	}

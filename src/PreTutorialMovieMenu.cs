@@ -34,8 +34,8 @@ public class PreTutorialMovieMenu : GenericMovieMenu
 
     public static string GetTutorialMovieName(GameManager.Minigame minigame)
     {
-        // The assert bound of 6 must match the array length above.
-        DebugTools.Assert((int)minigame < 6, string.Format("PreTutorialMovieMenu - GetTutorialMovie() Invalid GameManager.CurrentMinigame {0}\n", minigame));
+        // The assert bound, the minigame count, must match the array length above.
+        DebugTools.Assert((int)minigame < (int)GameManager.Minigame.Count, string.Format("PreTutorialMovieMenu - GetTutorialMovie() Invalid GameManager.CurrentMinigame {0}\n", minigame));
         return _tutorialMovies[(int)minigame];
     }
     

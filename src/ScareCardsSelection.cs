@@ -75,7 +75,7 @@ public class ScareCardsSelection : UIWindow
         // Debug only: unlocks card values 0 to 19 when nothing is unlocked yet.
         if (DEBUG_UnlockAll && GameData.Instance.CurrentPlayerData.UnlockedScareCards.Count == 0)
         {
-            for (int i = 0; i < 20; i++)
+            for (int i = 0; i < (int)ScareCard.COUNT; i++)
             {
                 GameData.Instance.CurrentPlayerData.UnlockedScareCards.Add((ScareCard)i);
             }
