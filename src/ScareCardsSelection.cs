@@ -21,7 +21,7 @@ public class ScareCardsSelection : UIWindow
     public static string CapsuleToShowOnStart;
     public static string LastSceneName = "GameSelection";
 
-    private List<Transform> _characterTransforms = new List<Transform>();
+    private List<Transform> _capsuleTransforms = new List<Transform>();
     private List<ScareCardsCapsule> _capsules = new List<ScareCardsCapsule>();
     private List<GameSelectionSelectDot> _selectDots = new List<GameSelectionSelectDot>();
     private int _currentSelection = -1;
@@ -59,7 +59,7 @@ public class ScareCardsSelection : UIWindow
                 _wantedSelection = Mathf.Clamp(value, 0, CapsulePrefabs.Length - 1);
                 // The row moves opposite to the capsule's local x to centre it; capsule 2 at 800
                 // spacing gives -1600.
-                _wantedX = -_characterTransforms[_wantedSelection].localPosition.x;
+                _wantedX = -_capsuleTransforms[_wantedSelection].localPosition.x;
             }
         }
     }
@@ -83,7 +83,7 @@ public class ScareCardsSelection : UIWindow
 
         CreateCapsules();
 
-        // CreateCapsules must run first because WantedSelection reads _characterTransforms.
+        // CreateCapsules must run first because WantedSelection reads _capsuleTransforms.
         CurrentSelection = 0;
         WantedSelection = 0;
 
@@ -92,7 +92,7 @@ public class ScareCardsSelection : UIWindow
 
     protected override void Update()
     {
-        float sideForce = 0f;
+        float swipeOffset = 0f;
 
         if (SwipeInputControl.AssignedTouches != null && SwipeInputControl.AssignedTouches.Count > 0)
         {
@@ -110,18 +110,18 @@ public class ScareCardsSelection : UIWindow
             }
 
             float side = Mathf.Sign(ti.GetDeltaPosFromStart().x);
-            sideForce = Mathf.Abs(ti.GetDeltaPosFromStart().x);
+            swipeOffset = Mathf.Abs(ti.GetDeltaPosFromStart().x);
             // Drag is squashed toward 300: a 300 drag gives 150, a 900 drag gives 225, so the row
             // follows the finger without running off.
-            sideForce = (-1f / ((sideForce / 300f) + 1f) + 1f) * 300f;
-            sideForce *= side;
+            swipeOffset = (-1f / ((swipeOffset / 300f) + 1f) + 1f) * 300f;
+            swipeOffset *= side;
         }
 
-        var wantedPosition = new Vector3(_wantedX + sideForce, _capsulesCachedTransform.localPosition.y, _capsulesCachedTransform.localPosition.z);
-        Vector3 newSpeed;
-        VectorTools.MoveToPosition3D(_capsulesCachedTransform.localPosition, wantedPosition, _capsulesSpeed, MaxAcceleration, MaxSpeed, Time.deltaTime, out newSpeed);
+        var wantedPosition = new Vector3(_wantedX + swipeOffset, _capsulesCachedTransform.localPosition.y, _capsulesCachedTransform.localPosition.z);
+        Vector3 speedDiff;
+        VectorTools.MoveToPosition3D(_capsulesCachedTransform.localPosition, wantedPosition, _capsulesSpeed, MaxAcceleration, MaxSpeed, Time.deltaTime, out speedDiff);
         // The result is added to the speed, so it acts as a speed change, not a new speed.
-        _capsulesSpeed += newSpeed;
+        _capsulesSpeed += speedDiff;
         _capsulesCachedTransform.localPosition += _capsulesSpeed * Time.deltaTime;
 
         // The capsule nearest the centre is the current one; -1250 at 800 spacing rounds to
@@ -153,21 +153,21 @@ public class ScareCardsSelection : UIWindow
 
     private void CreateCapsules()
     {
-        _characterTransforms.Clear();
+        _capsuleTransforms.Clear();
         _selectDots.Clear();
         for (int i = 0; i < CapsulePrefabs.Length; i++)
         {
-            GameObject character = Instantiate(CapsulePrefabs[i]) as GameObject;
-            Transform newTransform = character.transform;
+            GameObject capsuleObject = Instantiate(CapsulePrefabs[i]) as GameObject;
+            Transform newTransform = capsuleObject.transform;
             newTransform.parent = CapsuleObject.transform;
             newTransform.localPosition = new Vector3(i * DistanceBetweenCapsules, 0f, 0f);
             newTransform.localScale = Vector3.one;
 
             // Set the Interface
-            ScareCardsCapsule selection = character.GetComponent<ScareCardsCapsule>();
-			selection.OnClick += OnCapsuleClick;
-            _capsules.Add(selection);
-            _characterTransforms.Add(newTransform);
+            ScareCardsCapsule capsule = capsuleObject.GetComponent<ScareCardsCapsule>();
+			capsule.OnClick += OnCapsuleClick;
+            _capsules.Add(capsule);
+            _capsuleTransforms.Add(newTransform);
 
             GameObject selectDot = Instantiate(SelectDotPrefab) as GameObject;
             Transform dotTransform = selectDot.transform;
