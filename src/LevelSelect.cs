@@ -190,8 +190,7 @@ public class LevelSelect: UIWindow
 			}
 
 			//The selected page should be the one in the center of the zone, wich location is in the center of the screen.
-                int newSelection=Mathf.RoundToInt(-_capsulesCachedTransform.localPosition.x / DistanceBetweenPages);
-                CurrentSelection = newSelection;
+                CurrentSelection = Mathf.RoundToInt(-_capsulesCachedTransform.localPosition.x / DistanceBetweenPages);
 			
 					
 		}
@@ -264,8 +263,8 @@ public class LevelSelect: UIWindow
             
 		//Fetching world location.
             int nbCol = (i % ColumnCount); 
-            int nbRow = (i / ColumnCount) % (int)RowCountPerPage;
-            int nbPage = (i / (ColumnCount * (int)RowCountPerPage));
+            int nbRow = (i / ColumnCount) % RowCountPerPage;
+            int nbPage = (i / (ColumnCount * RowCountPerPage));
             
             float x = capsulesZoneTopLeftWorldPos.x + (capsuleMarginX * (nbCol + 1)) + (nbCol * capsuleWidthPix) + (capsuleWidthPix / 2) + (nbPage * renderX);
             float y = capsulesZoneTopLeftWorldPos.y - (capsuleMarginY * (nbRow + 1)) - (nbRow * capsuleHeightPix) - (capsuleHeightPix / 2);
