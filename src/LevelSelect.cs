@@ -228,24 +228,24 @@ public class LevelSelect: UIWindow
 		int rowCountPerPage = Mathf.Min((levelCount + 1) / ColumnCount, RowCountPerPage); //CALCULATING THE NUMBER OF ROW IN A PAGE: If off screen row are not supposed to exist, hide them.
 		// Ceiling division: 30 levels at 5x2 per page give (29/10)+1 = 3 pages.
 		_totalPageCount = ((levelCount - 1) / (ColumnCount * RowCountPerPage)) + 1; //Calculating the number of pages we need.
-		int totalLevelLoaded = (ColumnCount * RowCountPerPage);			////FOR EACH PAGE STORE THE NUMBER OF TOTAL LEVELS LOADED. The Nth page is the level Y*(N-1) to Y*N.
+		int levelsPerPage = (ColumnCount * RowCountPerPage);			////FOR EACH PAGE STORE THE NUMBER OF TOTAL LEVELS LOADED. The Nth page is the level Y*(N-1) to Y*N.
 		
 		int playerLevelProgress = GameData.Instance.CurrentPlayerData.MiniGamesUnlockDifficultyLevel[(int)GameManager.CurrentMinigame]; //To set status as locked or not of capsules from available GameManagerData.
 		// Takes the x of a unit vector transformed into world space, less this window's position,
 		// as the pixel-to-world factor.
-		float capsuleWidthPix = CapsuleZoneCellPixelWidth * (base.transform.TransformPoint(new Vector3(1,0,0)).x - base.transform.position.x); //Convert Pixels => Unity Units.
-		float capsuleHeightPix = CapsuleZoneCellPixelHeight * (base.transform.TransformPoint(new Vector3(0,1,0)).y - base.transform.position.y); //Convert Pixels => Unity Units.
+		float capsuleWorldWidth = CapsuleZoneCellPixelWidth * (base.transform.TransformPoint(new Vector3(1,0,0)).x - base.transform.position.x); //Convert Pixels => Unity Units.
+		float capsuleWorldHeight = CapsuleZoneCellPixelHeight * (base.transform.TransformPoint(new Vector3(0,1,0)).y - base.transform.position.y); //Convert Pixels => Unity Units.
 		
 		//Calculating the spacing we have between each capsules and the margins from the limits of the CapsuleZone in X and Y.
-		float capsuleZoneSpaceForEachCapsuleX = capsulesZoneWidth - ColumnCount * capsuleWidthPix; //The space over to have between each cell.
-		float capsuleZoneSpaceForEachCapsuleY = capsulesZoneHeight - rowCountPerPage * capsuleHeightPix;
+		float capsuleZoneSpaceForEachCapsuleX = capsulesZoneWidth - ColumnCount * capsuleWorldWidth; //The space over to have between each cell.
+		float capsuleZoneSpaceForEachCapsuleY = capsulesZoneHeight - rowCountPerPage * capsuleWorldHeight;
 		// The free space is split into ColumnCount+1 equal gaps, so the outer margins match the
 		// gaps between capsules.
 		float capsuleMarginX = capsuleZoneSpaceForEachCapsuleX / (ColumnCount + 1);
 		float capsuleMarginY = capsuleZoneSpaceForEachCapsuleY / (rowCountPerPage + 1);
 		// Offset in world space between neighbouring pages. It is added once per page to each
 		// capsule's x.
-		float renderX = _capsulesCachedTransform.TransformPoint(new Vector3(DistanceBetweenPages, 0, 0)).x - _capsulesCachedTransform.position.x;
+		float pageWorldOffsetX = _capsulesCachedTransform.TransformPoint(new Vector3(DistanceBetweenPages, 0, 0)).x - _capsulesCachedTransform.position.x;
 		
 		//Create and Locate all capsules.
 		for (int i = 0; i < levelCount; ++i) //1 by 1
@@ -253,21 +253,21 @@ public class LevelSelect: UIWindow
 			LevelCapsule capsule = ((GameObject)Instantiate(CapsulePrefab)).GetComponent<LevelCapsule>();
 			
 			Transform capsuleCachedTransform = capsule.transform;
-			// Despite its name, this holds the prefab's local position, which is put back after
-			// reparenting. Only the scale is reset.
-			Vector3 capsuleLocalScale = capsuleCachedTransform.localPosition;
+			// This holds the prefab's local position, which is put back after reparenting. Only the
+			// scale is reset.
+			Vector3 capsuleLocalPosition = capsuleCachedTransform.localPosition;
 			
 			capsuleCachedTransform.parent = CapsulesGameObject.transform;
 			capsuleCachedTransform.localScale = Vector3.one;
-			capsuleCachedTransform.localPosition = capsuleLocalScale;
+			capsuleCachedTransform.localPosition = capsuleLocalPosition;
             
 		//Fetching world location.
             int nbCol = (i % ColumnCount); 
             int nbRow = (i / ColumnCount) % RowCountPerPage;
             int nbPage = (i / (ColumnCount * RowCountPerPage));
             
-            float x = capsulesZoneTopLeftWorldPos.x + (capsuleMarginX * (nbCol + 1)) + (nbCol * capsuleWidthPix) + (capsuleWidthPix / 2) + (nbPage * renderX);
-            float y = capsulesZoneTopLeftWorldPos.y - (capsuleMarginY * (nbRow + 1)) - (nbRow * capsuleHeightPix) - (capsuleHeightPix / 2);
+            float x = capsulesZoneTopLeftWorldPos.x + (capsuleMarginX * (nbCol + 1)) + (nbCol * capsuleWorldWidth) + (capsuleWorldWidth / 2) + (nbPage * pageWorldOffsetX);
+            float y = capsulesZoneTopLeftWorldPos.y - (capsuleMarginY * (nbRow + 1)) - (nbRow * capsuleWorldHeight) - (capsuleWorldHeight / 2);
             capsuleCachedTransform.position = new Vector3(x, y, capsuleCachedTransform.position.z);
 			
 			// LevelData is read from index 1, so capsule i shows level i+1. Capsules past Count-1
@@ -302,10 +302,10 @@ public class LevelSelect: UIWindow
 
 		// CurrentSelection here is one page past WantedSelection, and the clamp keeps it in range.
 		// Update overwrites it from the position on the first frame.
-		CurrentSelection = ((playerLevelProgress - 1) / totalLevelLoaded) + 1;//Calculate page number of tell what page the player can be on.
+		CurrentSelection = ((playerLevelProgress - 1) / levelsPerPage) + 1;//Calculate page number of tell what page the player can be on.
 		// Page of the highest unlocked level: with progress 11 and 10 per page, (10/10) = page 1.
 		// With progress 0, (-1/10) truncates to 0.
-		WantedSelection = ((playerLevelProgress - 1) / totalLevelLoaded);
+		WantedSelection = ((playerLevelProgress - 1) / levelsPerPage);
 		
 		_firstUpdate=true; 
 		
