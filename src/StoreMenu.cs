@@ -573,7 +573,7 @@ public class StoreMenu : UIWindow
 			tab.Update();
 		}
 
-		float swipeDeadSpace = 0f;
+		float swipeOffset = 0f;
 		
 		if ( this.SwipeInputControl.AssignedTouches != null && this.SwipeInputControl.AssignedTouches.Count > 0 )
 		{
@@ -591,18 +591,18 @@ public class StoreMenu : UIWindow
 				this.WantedSelection--;
 			}
 
-			swipeDeadSpace = currentTouchInfo.GetDeltaPosFromStart().x;
-			float swipeSign = Mathf.Sign( swipeDeadSpace );
-			swipeDeadSpace = Mathf.Abs( swipeDeadSpace );
+			swipeOffset = currentTouchInfo.GetDeltaPosFromStart().x;
+			float swipeSign = Mathf.Sign( swipeOffset );
+			swipeOffset = Mathf.Abs( swipeOffset );
 			
 			// Drag offset with diminishing returns: it approaches 300 without reaching it. For
 			// example, a drag of 300 gives 150, and a drag of 900 gives 225.
-			swipeDeadSpace = ( -1f / ( ( swipeDeadSpace / 300f ) + 1f ) + 1f ) * 300f;
+			swipeOffset = ( -1f / ( ( swipeOffset / 300f ) + 1f ) + 1f ) * 300f;
 
-			swipeDeadSpace *= swipeSign;
+			swipeOffset *= swipeSign;
 		}
 		
-		Vector3 wantedCapsulePosition = new Vector3( this._wantedX + swipeDeadSpace, 
+		Vector3 wantedCapsulePosition = new Vector3( this._wantedX + swipeOffset, 
 		                                             this._capsulesParentCachedTransform.localPosition.y, 
 		                                             this._capsulesParentCachedTransform.localPosition.z );
 		
