@@ -57,9 +57,7 @@ public abstract class GenericMovieMenu : MonoBehaviour
 			return;
 		}
 
-		string fileName = GetMovieName();
-
-		StartRequestForLoad(fileName);
+		StartRequestForLoad(GetMovieName());
 	}
 
 	/// <summary>

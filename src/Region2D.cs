@@ -103,8 +103,8 @@ public class Region2D : MonoBehaviour
 
     private void DrawLine(Vector3 lastPoint, Vector3 nextPoint)
     {
-        Vector3 p1 = transform.TransformPoint(new Vector3(lastPoint.x, lastPoint.y, lastPoint.z));
-        Vector3 p2 = transform.TransformPoint(new Vector3(nextPoint.x, nextPoint.y, nextPoint.z));
+        Vector3 p1 = transform.TransformPoint(lastPoint);
+        Vector3 p2 = transform.TransformPoint(nextPoint);
         Gizmos.DrawLine(p1, p2);
     }
 

@@ -125,10 +125,7 @@ public class SharePopup : UIWindow
 		                                        GameData.Instance.CurrentRunData.TotalScore, GameManager.SelectedDifficulty, "" );
             // Facebook gets the link as a separate field, so the message itself is built with an
             // empty URL.
-            string inUrl = "";
-            inUrl = AssetBundleJSONDataLoader<ChaseBelnonoGameManager_Data>.Instance.AndroidAppUrlFacebook;
-
-            SellariaFacebookWrapper.FB_Command_PostScore.Link = inUrl;
+            SellariaFacebookWrapper.FB_Command_PostScore.Link = AssetBundleJSONDataLoader<ChaseBelnonoGameManager_Data>.Instance.AndroidAppUrlFacebook;
 
             StartCoroutine( SellariaFacebookWrapper.CommandPostScore.Execute( _socialCommandComplete ) );
         }

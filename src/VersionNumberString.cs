@@ -16,8 +16,7 @@ public class VersionNumberString : SellariaLocalize
         UILabel widgetLabel = _widget as UILabel;
 	
 		bool missing = false;
-		SellariaLocalization sellariaLoc = SellariaLocalization.Instance;
-		string localizedString = sellariaLoc.GetValue( key, out missing );
+		string localizedString = SellariaLocalization.Instance.GetValue( key, out missing );
 		
 		// On a missing key the label keeps whatever the base call set.
 		if (missing)
