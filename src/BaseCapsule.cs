@@ -127,8 +127,8 @@ public class BaseCapsule : MonoBehaviour
         }
         else
         {
-            BundleInfo _bundleInfo = UnityService<BundleLibrary>.Instance.GetBundleInfo(BundleID, true);
-            IsDownloaded = _bundleInfo != null && (_bundleInfo.HasLocalBundle || _bundleInfo.HasBundleProvider);
+            BundleInfo bundleInfo = UnityService<BundleLibrary>.Instance.GetBundleInfo(BundleID, true);
+            IsDownloaded = bundleInfo != null && (bundleInfo.HasLocalBundle || bundleInfo.HasBundleProvider);
         }
     }
     #endregion

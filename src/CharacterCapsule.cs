@@ -53,31 +53,31 @@ public class CharacterCapsule : BaseCapsule
         // Refreshed first because the label choice below reads IsDownloaded.
         UpdateDownloadedStatus();
 
-        bool _isCharacterSelected = GameManager.SelectedCharacter == Character;
+        bool isCharacterSelected = GameManager.SelectedCharacter == Character;
         // Indexed by enum value; true is treated as unlocked here.
-        bool _isCharacterUnlocked = GameData.Instance.CurrentPlayerData.CharacterLockStatus[(int)Character];
+        bool isCharacterUnlocked = GameData.Instance.CurrentPlayerData.CharacterLockStatus[(int)Character];
 
         foreach (UIButton button in _selectButtons)
         {
             // The selected character's buttons are disabled, and all others are enabled.
-            button.isEnabled = !_isCharacterSelected;
+            button.isEnabled = !isCharacterSelected;
             button.UpdateColor(button.isEnabled, false);
         }
 
         LabelCharacterName.text = GameManager.GetFullCharacterName(Character).ToUpper();
-        SelectButton.gameObject.SetActive(!_isCharacterSelected);
-        SelectedButton.gameObject.SetActive(_isCharacterSelected);
+        SelectButton.gameObject.SetActive(!isCharacterSelected);
+        SelectedButton.gameObject.SetActive(isCharacterSelected);
         SpriteCoin.gameObject.SetActive(false);
         Portrait.enabled = !string.IsNullOrEmpty(SpriteName);
         Portrait.spriteName = SpriteName;
 
         // Priority: unlocked but not downloaded shows Download; unlocked shows Select; otherwise
         // the price with the coin icon.
-        if (!IsDownloaded && _isCharacterUnlocked)
+        if (!IsDownloaded && isCharacterUnlocked)
         {
             SelectButtonLabel.text = SellariaLocalization.Instance.GetValue("CharacterCapsule_Download");
         }
-        else if (_isCharacterUnlocked)
+        else if (isCharacterUnlocked)
         {
             SelectButtonLabel.text = SellariaLocalization.Instance.GetValue("CharacterCapsule_Select");
         }
@@ -131,13 +131,13 @@ public class CharacterCapsule : BaseCapsule
                 {
                     _3DModel = (GameObject)Instantiate(ModelPrefab);
                     _3DModel.AddComponent<IdleBreakController>();
-                    Transform _modelTransform = _3DModel.transform;
+                    Transform modelTransform = _3DModel.transform;
                     // Resets the local transform under ModelParent and gives the whole hierarchy
                     // ModelParent's layer.
-                    _modelTransform.parent = ModelParent.transform;
-                    _modelTransform.localPosition = Vector3.zero;
-                    _modelTransform.localScale = Vector3.one;
-                    _modelTransform.localRotation = Quaternion.identity;
+                    modelTransform.parent = ModelParent.transform;
+                    modelTransform.localPosition = Vector3.zero;
+                    modelTransform.localScale = Vector3.one;
+                    modelTransform.localRotation = Quaternion.identity;
                     SetLayerRecursively(_3DModel, ModelParent.layer);
                 }
             }

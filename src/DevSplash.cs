@@ -19,7 +19,7 @@ public class DevSplash : SceneLoader
 		_state = State.Start;
 		ManagerSingleton<AndroidSettingsManager>.Instance.ApplySettings();
 
-		ELVOFENAnalytics _elvofenAnalytics = ELVOFENAnalytics.Instance;
+		ELVOFENAnalytics elvofenAnalytics = ELVOFENAnalytics.Instance;
 	}
 
 	public override void Update()
